@@ -1,0 +1,6 @@
+/// <summary>
+/// A distinct type so it gets its own pool, duration and registration.
+/// </summary>
+public class FlyoffScreenCurrencyPremium : FlyoffPlayerResource 
+{
+}

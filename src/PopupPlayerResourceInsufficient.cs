@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Popup with no behaviour of its own beyond PopupBase.
+/// </summary>
+public class PopupPlayerResourceInsufficient : PopupBase 
+{
+}

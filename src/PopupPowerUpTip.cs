@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A tip popup with no behaviour beyond PopupBase.
+/// </summary>
+public class PopupPowerUpTip : PopupBase
+{
+}

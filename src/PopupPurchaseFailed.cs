@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A purchase failure notice with no behaviour beyond PopupBase.
+/// </summary>
+public class PopupPurchaseFailed : PopupBase
+{
+}
