@@ -314,6 +314,7 @@ public class BallManager : MonoBehaviourSingleton<BallManager> {
 			prepare_for_launch ();
 		}
 		else {
+			set_state (BallState.Lost);
 			set_state (BallState.Idle);
 		}
 	}

@@ -578,7 +578,7 @@ public class GameMetrics : MonoBehaviourSingleton<GameMetrics>
 		{
 			// Relies on enum order: StarterPack and every variant declared after it count as
 			// starter packs.
-			if (productIap.ProductVariant >= IAPProductVariant.StarterPack)
+			if (productIap.ProductVariant >= ProductIAPCurrencyPremium.Variant.PackOne)
 			{
 				// Subtracts the granted gems to give the balance before the purchase, assuming the
 				// grant has already been applied.

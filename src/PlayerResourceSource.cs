@@ -35,4 +35,7 @@ public enum PlayerResourceSource
 	Tutorial = 18,
 	UnlockLevel = 19,
 	WorldObject = 20,
+	PowerUpBounceBall = 21,
+	PowerUpBumperPenalty = 22,
+	SetBase = 23,
 }

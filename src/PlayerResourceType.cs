@@ -7,9 +7,10 @@
 public enum PlayerResourceType
 {
 	/// <summary>
-	/// Invalid is -1, and no member uses 0.
+	/// Invalid is -1, and Coins is 0, below every other type.
 	/// </summary>
 	Invalid = -1,
+	Coins = 0,
 	CurrencyPremium = 1,
 	LevelBalls = 2,
 	LevelScore = 3,

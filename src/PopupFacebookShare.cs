@@ -43,7 +43,7 @@ public partial class PopupFacebookShare : PopupConfirmation
 		}
 		
 		// Show the popup.
-		MonoBehaviourSingleton<PopupManager>.Instance.get<PopupFacebookShare>().show(new PopupFacebookShare.Options());
+		MonoBehaviourSingleton<PopupManager>.Instance.get<PopupFacebookShare>().show(s_pending_options);
 		
 		// Clear the options.
 		s_pending_options = new Options();
@@ -56,6 +56,7 @@ public partial class PopupFacebookShare : PopupConfirmation
 	
 	public void show(PopupFacebookShare.Options options)
 	{
+		m_options = options;
 		show("TODO", "TODO");
 	}
 

@@ -7,10 +7,11 @@
 public enum PowerUpActivationType
 {
 	/// <summary>
-	/// Invalid is -1. The three activation points are numbered 0 to 2.
+	/// Invalid is -1. The activation points are numbered from 0.
 	/// </summary>
 	Invalid = -1,
 	PreLevel = 0,
 	PreLaunch = 1,
 	Loot = 2,
+	Channeling = 3,
 }

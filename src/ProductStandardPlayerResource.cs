@@ -42,7 +42,7 @@ public class ProductStandardPlayerResource : ProductStandard
 	/// </summary>
 	public override void finalize_purchase()
 	{
-		ShopSource shop_source = get_shop_source(Price);
+		PlayerResourceSource shop_source = get_shop_source(Price);
 		if (!PlayerResourceManager.Instance.remove_amount(Price, shop_source))
 		{
 			return;

@@ -7,8 +7,9 @@
 public enum WebRedirectSource
 {
 	/// <summary>
-	/// Both sources are numbered from 0, and no Invalid member exists.
+	/// Undefined is -1, and both sources are numbered from 0.
 	/// </summary>
+	Undefined = -1,
 	FreeCurrencyPremium = 0,
 	FreePlayerResourceLives = 1,
 }

@@ -31,4 +31,5 @@ public enum WorldObjectType
 	BossSpider = 303,
 	BossYeti = 304,
 	Loot = 400,
+	Tile_Background = 500,
 }

@@ -1,0 +1,53 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Top bar with the player resource counters, the landing spots of resource flyoffs, and the
+/// buttons that open the stores.
+/// </summary>
+public class HUDTop : UIBase
+{
+	#region Events
+	public static event Action on_add_currency_premium_click_event;
+	#endregion
+
+	#region Public Methods
+	public void on_add_currency_premium_click()
+	{
+		MonoBehaviourSingleton<PopupManager>.Instance.get<PopupCurrencyPremium>().show();
+
+		if (on_add_currency_premium_click_event != null)
+		{
+			on_add_currency_premium_click_event();
+		}
+	}
+
+	public void on_add_lives_click()
+	{
+		MonoBehaviourSingleton<PopupManager>.Instance.get<PopupLives>().show();
+	}
+
+	/// <summary>
+	/// The shown counter of that resource, or null when the bar does not show one.
+	/// </summary>
+	public WidgetPlayerResource get_widget(PlayerResourceType type)
+	{
+		foreach (WidgetPlayerResource widget in GetComponentsInChildren<WidgetPlayerResource>())
+		{
+			if (widget.ResourceType == type && widget.gameObject.activeInHierarchy)
+			{
+				return widget;
+			}
+		}
+		return null;
+	}
+	#endregion
+
+	#region Protected Methods
+	protected sealed override bool verify_tombstone_request(MonoBehaviour requester)
+	{
+		// Only UIManager may tombstone this bar.
+		return requester is UIManager;
+	}
+	#endregion
+}

@@ -1,0 +1,25 @@
+/* --------------------------------------------------
+ * NOTE:
+ * If you get a compilation error here then you are
+ * creating enums in two different places for some
+ * reason.  For example, if you are changing this
+ * enum you should be doing that in the ENUMS excel
+ * sheet in Tools.  If you are creating a new enum
+ * then create it in the ENUMS excel sheet in Tools
+ *
+ * DO NOT EDIT THIS DIRECTLY!!!
+ * --------------------------------------------------
+ */
+
+public enum KingdomType
+{
+	Invalid = -1,
+	Forest = 0,
+	Mushroom = 1,
+	Desert = 2,
+	Tundra = 3,
+	/// <summary>
+	/// The closing map past the last level; the bootstrap popup leaves it out.
+	/// </summary>
+	ComingSoon = 4,
+}

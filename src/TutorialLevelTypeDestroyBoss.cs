@@ -1,0 +1,7 @@
+public class TutorialLevelTypeDestroyBoss : TutorialBase
+{
+	public static void register()
+	{
+		register_level_type<TutorialLevelTypeDestroyBoss>(LevelType.DestroyBoss);
+	}
+}

@@ -1,0 +1,7 @@
+public class TutorialPowerUpExplosiveBarrel : TutorialBase
+{
+	public static void register()
+	{
+		register_power_up<TutorialPowerUpExplosiveBarrel>(PlayerResourceType.PowerUpExplosiveBarrel);
+	}
+}

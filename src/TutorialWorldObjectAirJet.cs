@@ -1,0 +1,7 @@
+public class TutorialWorldObjectAirJet : TutorialBase
+{
+	public static void register()
+	{
+		register_world_object<TutorialWorldObjectAirJet>(WorldObjectType.AirJet);
+	}
+}

@@ -1,0 +1,7 @@
+public class TutorialWorldObjectAnisotropic : TutorialBase
+{
+	public static void register()
+	{
+		register_world_object<TutorialWorldObjectAnisotropic>(WorldObjectType.Anisotropic);
+	}
+}

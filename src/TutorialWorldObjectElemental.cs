@@ -1,0 +1,7 @@
+public class TutorialWorldObjectElemental : TutorialBase
+{
+	public static void register()
+	{
+		register_world_object<TutorialWorldObjectElemental>(WorldObjectType.Elemental);
+	}
+}

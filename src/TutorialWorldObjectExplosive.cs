@@ -1,0 +1,7 @@
+public class TutorialWorldObjectExplosive : TutorialBase
+{
+	public static void register()
+	{
+		register_world_object<TutorialWorldObjectExplosive>(WorldObjectType.Explosive);
+	}
+}

@@ -1,0 +1,146 @@
+// Stand-in for UnityEngine.Animation, AnimationState, AnimationClip and WrapMode: state only. A
+// playing state's time advances with the frame (EngineHost) and a clip that does not loop stops
+// at its end. Play of a name with no clip plays a blank clip of that name (length 0).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum WrapMode
+	{
+		Default = 0,
+		Once = 1,
+		Loop = 2,
+		PingPong = 4,
+		ClampForever = 8,
+	}
+
+	public class AnimationClip : Object
+	{
+		/// <summary>Settable here so the host can give a clip its length.</summary>
+		public float length { get; set; }
+		public WrapMode wrapMode { get; set; }
+	}
+
+	public class AnimationState
+	{
+		public string name { get; internal set; }
+		public AnimationClip clip { get; internal set; }
+		public float time { get; set; }
+		public float speed { get; set; }
+		public bool enabled { get; set; }
+		public WrapMode wrapMode { get; set; }
+		public float length { get { return clip.length; } }
+		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
+	}
+
+	public sealed class Animation : Behaviour
+	{
+		static List<Animation> s_animations = new List<Animation>();
+
+		public AnimationClip clip;
+		public WrapMode wrapMode;
+		List<AnimationState> m_states = new List<AnimationState>();
+
+		public bool isPlaying { get { return m_states.Exists(s => s.enabled); } }
+
+		public AnimationState this[string name] { get { return state(name, false); } }
+
+		public void AddClip(AnimationClip clip, string name)
+		{
+			m_states.RemoveAll(s => s.name == name);
+			m_states.Add(new AnimationState { name = name, clip = clip, speed = 1f, wrapMode = clip.wrapMode });
+		}
+
+		public bool Play()
+		{
+			return clip != null && Play(clip.name);
+		}
+
+		public bool Play(string name)
+		{
+			AnimationState played = state(name, true);
+			foreach (AnimationState s in m_states)
+			{
+				if (s != played)
+				{
+					s.enabled = false;
+					s.time = 0f;
+				}
+			}
+			played.enabled = true;
+			if (!s_animations.Contains(this))
+			{
+				s_animations.Add(this);
+			}
+			return true;
+		}
+
+		public void CrossFade(string name) { Play(name); }
+
+		public bool IsPlaying(string name)
+		{
+			AnimationState s = state(name, false);
+			return s != null && s.enabled;
+		}
+
+		public void Stop()
+		{
+			foreach (AnimationState s in m_states)
+			{
+				s.enabled = false;
+				s.time = 0f;
+			}
+		}
+
+		public void Rewind()
+		{
+			m_states.ForEach(s => s.time = 0f);
+		}
+
+		public void Sample()
+		{
+		}
+
+		AnimationState state(string name, bool create)
+		{
+			AnimationState found = m_states.Find(s => s.name == name);
+			if (found == null && (create || clip != null && clip.name == name))
+			{
+				AnimationClip c = clip != null && clip.name == name ? clip : new AnimationClip { name = name };
+				found = new AnimationState { name = name, clip = c, speed = 1f, wrapMode = c.wrapMode };
+				m_states.Add(found);
+			}
+			return found;
+		}
+
+		internal static void advance_all(float dt)
+		{
+			foreach (Animation a in s_animations.ToArray())
+			{
+				if (is_null(a))
+				{
+					s_animations.Remove(a);
+					continue;
+				}
+				if (!a.isActiveAndEnabled)
+				{
+					continue;
+				}
+				foreach (AnimationState s in a.m_states)
+				{
+					if (!s.enabled)
+					{
+						continue;
+					}
+					s.time += dt * s.speed;
+					WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : a.wrapMode;
+					if ((s.time >= s.length && s.speed > 0f || s.time <= 0f && s.speed < 0f) && (mode == WrapMode.Default || mode == WrapMode.Once))
+					{
+						s.enabled = false;
+						s.time = 0f;
+					}
+				}
+			}
+		}
+	}
+}

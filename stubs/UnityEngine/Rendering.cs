@@ -1,0 +1,111 @@
+// Stand-ins for UnityEngine's rendering types: Renderer, SpriteRenderer, LineRenderer,
+// TrailRenderer, Material, Texture, Texture2D, Sprite and ParticleSystem. Nothing is drawn; they
+// keep the state the game sets and reads.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Renderer : Component
+	{
+		Material m_material;
+
+		public bool enabled = true;
+		public int sortingOrder;
+		public string sortingLayerName = "Default";
+		public Material sharedMaterial;
+
+		/// <summary>The renderer's own material: a copy of the shared one made on first use.</summary>
+		public Material material
+		{
+			get
+			{
+				if (m_material == null)
+				{
+					m_material = sharedMaterial != null ? new Material(sharedMaterial) : new Material();
+				}
+				return m_material;
+			}
+			set { m_material = value; }
+		}
+	}
+
+	public sealed class SpriteRenderer : Renderer
+	{
+		public Sprite sprite;
+		public Color color = new Color(1f, 1f, 1f, 1f);
+	}
+
+	public sealed class LineRenderer : Renderer
+	{
+		List<Vector3> m_positions = new List<Vector3>();
+
+		public void SetVertexCount(int count)
+		{
+			while (m_positions.Count < count)
+			{
+				m_positions.Add(Vector3.zero);
+			}
+			m_positions.RemoveRange(count, m_positions.Count - count);
+		}
+
+		public void SetPosition(int index, Vector3 position)
+		{
+			m_positions[index] = position;
+		}
+	}
+
+	public sealed class TrailRenderer : Renderer
+	{
+		public float time = 5f;
+	}
+
+	public class Material : Object
+	{
+		Dictionary<string, float> m_floats = new Dictionary<string, float>();
+
+		public Color color = new Color(1f, 1f, 1f, 1f);
+		public Texture mainTexture;
+
+		public Material()
+		{
+		}
+
+		public Material(Material source)
+		{
+			name = source.name;
+			color = source.color;
+			mainTexture = source.mainTexture;
+			m_floats = new Dictionary<string, float>(source.m_floats);
+		}
+
+		public void SetFloat(string property, float value) { m_floats[property] = value; }
+
+		public float GetFloat(string property)
+		{
+			float value;
+			m_floats.TryGetValue(property, out value);
+			return value;
+		}
+	}
+
+	public class Texture : Object
+	{
+	}
+
+	public class Texture2D : Texture
+	{
+	}
+
+	public class Sprite : Object
+	{
+	}
+
+	public sealed class ParticleSystem : Component
+	{
+		public bool isPlaying { get; private set; }
+
+		public void Play() { isPlaying = true; }
+		public void Stop() { isPlaying = false; }
+		public void Clear() { }
+	}
+}

@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class PresentationTests
+{
+	static void set_field(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+	}
+
+	static KingdomDefinition kingdom(KingdomType type, int level_index_min, int level_index_max)
+	{
+		KingdomDefinition definition = new KingdomDefinition();
+		set_field(definition, "m_kingdom_type", type);
+		set_field(definition, "m_level_index_min", level_index_min);
+		set_field(definition, "m_level_index_max", level_index_max);
+		return definition;
+	}
+
+	[Fact]
+	public void a_bezier_path_ends_at_its_end_point_and_finishes_once()
+	{
+		EngineHost.Reset();
+		BezierPath path = new GameObject("path").AddComponent<BezierPath>();
+		path.Points = new Vector3[] { Vector3.zero, new Vector3(0f, 4f, 0f), new Vector3(4f, 4f, 0f) };
+		Transform target = new GameObject("target").transform;
+		path.Target = target;
+		int finished = 0;
+		BezierPath.Options options = new BezierPath.Options { End = new Vector3(10f, 0f, 0f) };
+		options.OnFinishedEvent += () => finished++;
+
+		path.play(options);
+		Assert.True(target.position.magnitude < 0.001f);
+		EngineHost.Run(0.5f, 0.02f);
+		Assert.Equal(0, finished);
+		Assert.True(target.position.y > 0.5f);
+
+		EngineHost.Run(1f, 0.02f);
+		Assert.True((target.position - new Vector3(10f, 0f, 0f)).magnitude < 0.001f);
+		Assert.Equal(1, finished);
+	}
+
+	[Fact]
+	public void kingdoms_are_found_by_level_index_in_level_order()
+	{
+		EngineHost.Reset();
+		KingdomManager kingdoms = new GameObject("kingdoms").AddComponent<KingdomManager>();
+		kingdoms.KingdomDefinitions.Add(kingdom(KingdomType.Mushroom, 30, 61));
+		kingdoms.KingdomDefinitions.Add(kingdom(KingdomType.Forest, 0, 29));
+		kingdoms.setup();
+
+		Assert.Equal(KingdomType.Forest, kingdoms.KingdomDefinitions[0].KingdomType);
+		Assert.Equal(KingdomType.Forest, kingdoms.get_kingdom_type(29));
+		Assert.Equal(KingdomType.Mushroom, kingdoms.get_kingdom_type(30));
+		Assert.Equal(KingdomType.Invalid, kingdoms.get_kingdom_type(62));
+	}
+
+	[Fact]
+	public void a_tutorial_shows_on_its_first_encounter_only()
+	{
+		EngineHost.Reset();
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "presentation-tests-" + Guid.NewGuid().ToString("N"));
+		SaveSystem.load_game_state();
+		new GameObject("resources").AddComponent<ResourceManager>();
+		new GameObject("ui").AddComponent<UIPrefabReferences>().setup();
+		TutorialManager tutorials = new GameObject("tutorials").AddComponent<TutorialManager>();
+		GameObject holder = new GameObject("power up");
+		holder.SetActive(false);
+		PowerUpMagnetPaddle magnet = holder.AddComponent<PowerUpMagnetPaddle>();
+
+		TutorialBase.check_power_up_triggers(magnet);
+		TutorialPowerUpMagnetPaddle shown = UnityEngine.Object.FindObjectOfType<TutorialPowerUpMagnetPaddle>();
+		Assert.NotNull(shown);
+		Assert.True(tutorials.is_any_active());
+		Assert.True(Main.IsWorldPaused);
+
+		shown.on_dismiss_click();
+		EngineHost.Step(0.02f);
+		Assert.False(tutorials.is_any_active());
+		Assert.False(Main.IsWorldPaused);
+
+		SaveSystem.save_game_state("test");
+		SaveSystem.load_game_state();
+		TutorialBase.check_power_up_triggers(magnet);
+		Assert.False(tutorials.is_any_active());
+		Assert.Null(UnityEngine.Object.FindObjectOfType<TutorialPowerUpMagnetPaddle>());
+	}
+}
