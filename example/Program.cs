@@ -13,7 +13,7 @@ public static class Program
 
 	public static void Main(string[] args)
 	{
-		HostScene.start();
+		HostScene.start(args.Length > 0 ? args[0] : null);
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{

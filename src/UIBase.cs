@@ -56,8 +56,14 @@ public abstract class UIBase : MonoBehaviour
 		NGUITools.SetActive(gameObject, true);
 
 		m_show_starting = true;
-		on_show_start();
-		m_show_starting = false;
+		try
+		{
+			on_show_start();
+		}
+		finally
+		{
+			m_show_starting = false;
+		}
 
 		on_show_complete();
 
@@ -202,7 +208,7 @@ public abstract class UIBase : MonoBehaviour
 	/// </summary>
 	protected virtual void on_login_listener()
 	{
-		if (IsShowing)
+		if (IsShowing && m_seconds > 0f)
 		{
 			fetch_seconds();
 			on_timer_changed();

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Animation, AnimationState, AnimationClip and WrapMode: state only. A
-// playing state's time advances with the frame (EngineHost) and a clip that does not loop stops
-// at its end. Play of a name with no clip plays a blank clip of that name (length 0).
+// playing state's time advances with the frame (EngineHost) and stops at the clip's end (no
+// looping). Play of a name with no clip plays a blank clip of that name (length 0).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -18,7 +18,6 @@ namespace UnityEngine
 	{
 		/// <summary>Settable here so the host can give a clip its length.</summary>
 		public float length { get; set; }
-		public WrapMode wrapMode { get; set; }
 	}
 
 	public class AnimationState
@@ -28,9 +27,7 @@ namespace UnityEngine
 		public float time { get; set; }
 		public float speed { get; set; }
 		public bool enabled { get; set; }
-		public WrapMode wrapMode { get; set; }
 		public float length { get { return clip.length; } }
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 	}
 
 	public sealed class Animation : Behaviour
@@ -38,7 +35,6 @@ namespace UnityEngine
 		static List<Animation> s_animations = new List<Animation>();
 
 		public AnimationClip clip;
-		public WrapMode wrapMode;
 		List<AnimationState> m_states = new List<AnimationState>();
 
 		public bool isPlaying { get { return m_states.Exists(s => s.enabled); } }
@@ -48,7 +44,7 @@ namespace UnityEngine
 		public void AddClip(AnimationClip clip, string name)
 		{
 			m_states.RemoveAll(s => s.name == name);
-			m_states.Add(new AnimationState { name = name, clip = clip, speed = 1f, wrapMode = clip.wrapMode });
+			m_states.Add(new AnimationState { name = name, clip = clip, speed = 1f });
 		}
 
 		public bool Play()
@@ -97,6 +93,7 @@ namespace UnityEngine
 			m_states.ForEach(s => s.time = 0f);
 		}
 
+		// Applies the pose of the current time: there is no pose here.
 		public void Sample()
 		{
 		}
@@ -107,7 +104,7 @@ namespace UnityEngine
 			if (found == null && (create || clip != null && clip.name == name))
 			{
 				AnimationClip c = clip != null && clip.name == name ? clip : new AnimationClip { name = name };
-				found = new AnimationState { name = name, clip = c, speed = 1f, wrapMode = c.wrapMode };
+				found = new AnimationState { name = name, clip = c, speed = 1f };
 				m_states.Add(found);
 			}
 			return found;
@@ -133,8 +130,7 @@ namespace UnityEngine
 						continue;
 					}
 					s.time += dt * s.speed;
-					WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : a.wrapMode;
-					if ((s.time >= s.length && s.speed > 0f || s.time <= 0f && s.speed < 0f) && (mode == WrapMode.Default || mode == WrapMode.Once))
+					if (s.time >= s.length && s.speed > 0f || s.time <= 0f && s.speed < 0f)
 					{
 						s.enabled = false;
 						s.time = 0f;

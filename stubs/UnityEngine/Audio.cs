@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AudioSource, AudioClip and AudioListener: no sound, only state. A
+// Stand-in for UnityEngine.AudioSource and AudioClip: no sound, only state. A
 // playing source's time advances with the frame and stops at the clip's end unless it loops.
 using System.Collections.Generic;
 
@@ -10,19 +10,12 @@ namespace UnityEngine
 		public float length { get; set; }
 	}
 
-	public sealed class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
-	}
-
 	public sealed class AudioSource : Behaviour
 	{
 		static List<AudioSource> s_playing = new List<AudioSource>();
 
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public bool loop;
 		public bool mute;
 		public float time;
@@ -45,11 +38,6 @@ namespace UnityEngine
 			{
 				s_playing.Add(this);
 			}
-		}
-
-		public void PlayOneShot(AudioClip clip)
-		{
-			PlayOneShot(clip, 1f);
 		}
 
 		public void PlayOneShot(AudioClip clip, float volume_scale)
@@ -86,7 +74,7 @@ namespace UnityEngine
 					s_playing.Remove(s);
 					continue;
 				}
-				if (AudioListener.pause || !s.isActiveAndEnabled)
+				if (!s.isActiveAndEnabled)
 				{
 					continue;
 				}
@@ -95,17 +83,14 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				s.time += dt * s.pitch;
-				if (s.time >= s.clip.length)
+				s.time += dt;
+				if (s.loop)
 				{
-					if (s.loop && s.clip.length > 0f)
-					{
-						s.time %= s.clip.length;
-					}
-					else
-					{
-						s.Stop();
-					}
+					s.time = s.clip.length > 0f ? s.time % s.clip.length : 0f;
+				}
+				else if (s.time >= s.clip.length)
+				{
+					s.Stop();
 				}
 			}
 		}

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour: messages found by reflection
-// (private ones too), the life-cycle flags, coroutines and Invoke.
+// (private ones too), the life-cycle flags and coroutines.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,7 +17,6 @@ namespace UnityEngine
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
 
-		public Component GetComponent(Type type) { return m_game_object.GetComponent(type); }
 		public T GetComponent<T>() { return m_game_object.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return m_game_object.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_game_object.GetComponentInChildren<T>(); }
@@ -68,7 +67,7 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return m_enabled && !m_destroyed && gameObject.activeInHierarchy; } }
+		internal bool isActiveAndEnabled { get { return m_enabled && !m_destroyed && gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Debug: log lines go to standard output; drawing calls do nothing.
+// Stand-in for UnityEngine.Debug and Gizmos: log lines go to standard output; drawing does nothing.
 using System;
 
 namespace UnityEngine
@@ -8,22 +8,15 @@ namespace UnityEngine
 		public static bool isDebugBuild { get { return false; } }
 
 		public static void Log(object message) { Console.WriteLine(message); }
+		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
-		public static void DrawRay(Vector3 start, Vector3 direction) { }
-		public static void DrawRay(Vector3 start, Vector3 direction, Color color) { }
 		public static void DrawRay(Vector3 start, Vector3 direction, Color color, float duration) { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 		public static void Break() { }
 	}
 
-	/// <summary>Stand-in for UnityEngine.Gizmos: the colour is kept, drawing does nothing.</summary>
+	/// <summary>The colour is kept, drawing does nothing.</summary>
 	public static class Gizmos
 	{
 		public static Color color { get; set; }

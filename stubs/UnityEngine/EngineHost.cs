@@ -20,7 +20,8 @@ namespace UnityEngine
 		/// <summary>Every address the game passed to Application.OpenURL, in order.</summary>
 		public static List<string> OpenedUrls { get; private set; } = new List<string>();
 
-		/// <summary>Destroys every object and clears time, input, prefabs and PlayerPrefs memory.</summary>
+		/// <summary>Destroys every object and clears time, input and registered prefabs (the game saves through its own
+		/// SaveSystem file, so there is no PlayerPrefs memory to clear).</summary>
 		public static void Reset()
 		{
 			foreach (GameObject go in s_objects.ToArray())

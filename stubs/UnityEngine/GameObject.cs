@@ -146,6 +146,11 @@ namespace UnityEngine
 					}
 				}
 			}
+			return attach(type, run_life_cycle);
+		}
+
+		internal Component attach(Type type, bool run_life_cycle)
+		{
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.m_game_object = this;
 			m_components.Add(c);

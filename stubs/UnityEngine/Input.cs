@@ -27,11 +27,8 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; internal set; }
 		public Vector2 position { get; internal set; }
-		public Vector2 deltaPosition { get; internal set; }
 		public TouchPhase phase { get; internal set; }
-		public int tapCount { get; internal set; }
 	}
 
 	public static class Input
@@ -76,7 +73,6 @@ namespace UnityEngine
 		{
 			s_keys.AddRange(s_pending_keys);
 			s_pending_keys.Clear();
-			Vector2 previous = s_touch.position;
 			s_touch.phase = TouchPhase.Stationary;
 			while (s_pending.Count > 0)
 			{
@@ -99,8 +95,6 @@ namespace UnityEngine
 				if (e.Key == TouchPhase.Began)
 				{
 					s_pressed = s_down = true;
-					s_touch.tapCount = 1;
-					previous = e.Value;
 				}
 				else if (e.Key == TouchPhase.Ended)
 				{
@@ -109,7 +103,6 @@ namespace UnityEngine
 				}
 				s_touch.phase = s_down ? TouchPhase.Began : s_up ? TouchPhase.Ended : TouchPhase.Moved;
 			}
-			s_touch.deltaPosition = s_touch.position - previous;
 		}
 
 		internal static void end_frame()

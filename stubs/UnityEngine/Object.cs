@@ -147,7 +147,7 @@ namespace UnityEngine
 			{
 				if (!(c is Transform))
 				{
-					map[c] = copy.add_component(c.GetType(), false);
+					map[c] = copy.attach(c.GetType(), false);
 				}
 			}
 			foreach (Transform child in source.transform.m_children)
@@ -184,7 +184,7 @@ namespace UnityEngine
 
 		internal static bool is_serialized(FieldInfo f)
 		{
-			if (f.IsInitOnly || f.IsNotSerialized || f.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false))
+			if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false))
 			{
 				return false;
 			}

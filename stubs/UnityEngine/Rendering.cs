@@ -1,5 +1,5 @@
 // Stand-ins for UnityEngine's rendering types: Renderer, SpriteRenderer, LineRenderer,
-// TrailRenderer, Material, Texture, Texture2D, Sprite and ParticleSystem. Nothing is drawn; they
+// TrailRenderer, Material, Texture, Texture2D and ParticleSystem. Nothing is drawn; they
 // keep the state the game sets and reads.
 using System.Collections.Generic;
 
@@ -7,31 +7,11 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		Material m_material;
-
-		public bool enabled = true;
 		public int sortingOrder;
-		public string sortingLayerName = "Default";
-		public Material sharedMaterial;
-
-		/// <summary>The renderer's own material: a copy of the shared one made on first use.</summary>
-		public Material material
-		{
-			get
-			{
-				if (m_material == null)
-				{
-					m_material = sharedMaterial != null ? new Material(sharedMaterial) : new Material();
-				}
-				return m_material;
-			}
-			set { m_material = value; }
-		}
 	}
 
 	public sealed class SpriteRenderer : Renderer
 	{
-		public Sprite sprite;
 		public Color color = new Color(1f, 1f, 1f, 1f);
 	}
 
@@ -63,21 +43,6 @@ namespace UnityEngine
 	{
 		Dictionary<string, float> m_floats = new Dictionary<string, float>();
 
-		public Color color = new Color(1f, 1f, 1f, 1f);
-		public Texture mainTexture;
-
-		public Material()
-		{
-		}
-
-		public Material(Material source)
-		{
-			name = source.name;
-			color = source.color;
-			mainTexture = source.mainTexture;
-			m_floats = new Dictionary<string, float>(source.m_floats);
-		}
-
 		public void SetFloat(string property, float value) { m_floats[property] = value; }
 
 		public float GetFloat(string property)
@@ -96,16 +61,13 @@ namespace UnityEngine
 	{
 	}
 
-	public class Sprite : Object
-	{
-	}
-
 	public sealed class ParticleSystem : Component
 	{
 		public bool isPlaying { get; private set; }
 
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
+		// No particles are simulated, so there are none to remove.
 		public void Clear() { }
 	}
 }

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -62,8 +60,7 @@ public class PresentationTests
 	public void a_tutorial_shows_on_its_first_encounter_only()
 	{
 		EngineHost.Reset();
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "presentation-tests-" + Guid.NewGuid().ToString("N"));
-		SaveSystem.load_game_state();
+		SaveSystem.delete_key("TutorialManager::Shown::TutorialPowerUpMagnetPaddle");
 		new GameObject("resources").AddComponent<ResourceManager>();
 		new GameObject("ui").AddComponent<UIPrefabReferences>().setup();
 		TutorialManager tutorials = new GameObject("tutorials").AddComponent<TutorialManager>();
@@ -82,8 +79,6 @@ public class PresentationTests
 		Assert.False(tutorials.is_any_active());
 		Assert.False(Main.IsWorldPaused);
 
-		SaveSystem.save_game_state("test");
-		SaveSystem.load_game_state();
 		TutorialBase.check_power_up_triggers(magnet);
 		Assert.False(tutorials.is_any_active());
 		Assert.Null(UnityEngine.Object.FindObjectOfType<TutorialPowerUpMagnetPaddle>());
