@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// The host: builds the main scene, steps the player loop at a fixed rate and reads one command a line
-/// (wait S, touch X Y, drag X Y, release, click HANDLER, back, show, quit).
+/// (wait S, touch X Y, drag X Y, release, click HANDLER, pip LEVEL, back, show, quit).
 /// </summary>
 public static class Program
 {
@@ -40,6 +40,7 @@ public static class Program
 			case "release": EngineHost.TouchEnd(); EngineHost.Step(STEP); break;
 			case "back": EngineHost.KeyPress(KeyCode.Escape); EngineHost.Step(STEP); break;
 			case "click": Console.WriteLine(click(parts.Length > 1 ? parts[1] : "") ? "clicked " + parts[1] : "no handler " + line); EngineHost.Step(STEP); break;
+			case "pip": Console.WriteLine(HostScene.click_pip((int)number(parts, 1)) ? "picked level " + parts[1] : "no pip " + line); EngineHost.Step(STEP); break;
 			case "show": Console.Write(HostScene.describe()); break;
 			case "quit": return false;
 			default: Console.WriteLine("unknown command: " + line); break;

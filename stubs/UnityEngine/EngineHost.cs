@@ -41,6 +41,43 @@ namespace UnityEngine
 			Time.reset();
 			Input.reset();
 			Resources.reset();
+			drop_destroyed_listeners();
+		}
+
+		/// <summary>
+		/// A scene that is torn down in a running process leaves its objects subscribed to the game's static events;
+		/// the handlers whose target was destroyed are taken off, so the next run starts clean.
+		/// </summary>
+		static void drop_destroyed_listeners()
+		{
+			foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				if (assembly.IsDynamic || assembly.FullName.StartsWith("System") || assembly.FullName.StartsWith("Microsoft"))
+					continue;
+				Type[] types;
+				try { types = assembly.GetTypes(); }
+				catch (System.Reflection.ReflectionTypeLoadException) { continue; }
+				foreach (Type type in types)
+				{
+					if (type.ContainsGenericParameters)
+						continue;
+					foreach (System.Reflection.FieldInfo field in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+					{
+						Delegate handlers = typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsLiteral && !field.IsInitOnly ? field.GetValue(null) as Delegate : null;
+						if (handlers == null)
+							continue;
+						Delegate kept = handlers;
+						foreach (Delegate handler in handlers.GetInvocationList())
+						{
+							Object target = handler.Target as Object;
+							if (!ReferenceEquals(target, null) && target == null)
+								kept = Delegate.Remove(kept, handler);
+						}
+						if (kept != handlers)
+							field.SetValue(null, kept);
+					}
+				}
+			}
 		}
 
 		/// <summary>Runs one frame of dt seconds (unscaled).</summary>

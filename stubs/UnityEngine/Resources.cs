@@ -4,7 +4,6 @@
 // GameObject) fields get blank children carrying that component, null arrays and lists are empty.
 // Other asset types come back as a blank asset of the asked type. Prefabs stay out of the scene.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -26,11 +25,7 @@ namespace UnityEngine
 
 		public static Object Load(string path, Type type)
 		{
-			if (typeof(Component).IsAssignableFrom(type))
-			{
-				return ((GameObject)Load(path, typeof(GameObject))).GetComponent(type);
-			}
-			string key = type == typeof(GameObject) || type == typeof(Object) ? path : path + "|" + type.FullName;
+			string key = type == typeof(GameObject) ? path : path + "|" + type.FullName;
 			Object asset;
 			if (!s_assets.TryGetValue(key, out asset) || asset == null)
 			{
@@ -162,7 +157,7 @@ namespace UnityEngine
 							fill(c, depth + 1);
 						}
 					}
-					else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null && depth < 3)
+					else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && (ft.Namespace == null || !ft.Namespace.StartsWith("System")) && ft.GetConstructor(Type.EmptyTypes) != null && depth < 3)
 					{
 						object value = Activator.CreateInstance(ft);
 						f.SetValue(target, value);
