@@ -1,11 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 
 /// <summary>
 /// The host: builds the main scene, steps the player loop at a fixed rate and reads one command a line
-/// (wait S, touch X Y, drag X Y, release, click HANDLER, pip LEVEL, back, show, quit).
+/// (wait S, touch X Y, drag X Y, release, click HANDLER, pip LEVEL, back, pause S, show, quit).
 /// </summary>
 public static class Program
 {
@@ -19,6 +20,11 @@ public static class Program
 		{
 			if (!run_command(line.Trim()))
 			{
+				break;
+			}
+			if (EngineHost.QuitRequested)
+			{
+				Console.WriteLine("the game quit");
 				break;
 			}
 		}
@@ -39,8 +45,9 @@ public static class Program
 			case "drag": EngineHost.TouchMove(new Vector2(number(parts, 1), number(parts, 2))); EngineHost.Step(STEP); break;
 			case "release": EngineHost.TouchEnd(); EngineHost.Step(STEP); break;
 			case "back": EngineHost.KeyPress(KeyCode.Escape); EngineHost.Step(STEP); break;
-			case "click": Console.WriteLine(click(parts.Length > 1 ? parts[1] : "") ? "clicked " + parts[1] : "no handler " + line); EngineHost.Step(STEP); break;
+			case "click": Console.WriteLine(click(parts.Length > 1 ? parts[1] : "", (int)number(parts, 2)) ? "clicked " + parts[1] : "no handler " + line); EngineHost.Step(STEP); break;
 			case "pip": Console.WriteLine(HostScene.click_pip((int)number(parts, 1)) ? "picked level " + parts[1] : "no pip " + line); EngineHost.Step(STEP); break;
+			case "pause": pause(number(parts, 1)); break;
 			case "show": Console.Write(HostScene.describe()); break;
 			case "quit": return false;
 			default: Console.WriteLine("unknown command: " + line); break;
@@ -49,20 +56,47 @@ public static class Program
 	}
 
 	/// <summary>
-	/// Calls a handler by name on the top popup, else on a showing screen or HUD, as a wired NGUI button does.
+	/// Calls a handler by name on the top popup, else on a showing screen or HUD, as a wired NGUI button does;
+	/// a handler of the UI's own widgets (such as a store entry's) goes to the index-th showing widget that has it;
+	/// the showing toasts (the pre-launch power-ups) come last.
 	/// </summary>
-	public static bool click(string handler)
+	public static bool click(string handler, int index = 0)
 	{
-		foreach (UIBase ui in HostScene.showing_ui())
+		List<MonoBehaviour> showing = new List<MonoBehaviour>(HostScene.showing_ui());
+		showing.AddRange(UnityEngine.Object.FindObjectsOfType<ToastBase>());
+		foreach (MonoBehaviour ui in showing)
 		{
-			MethodInfo method = ui.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
-			if (method != null && method.GetParameters().Length == 0)
+			List<MonoBehaviour> targets = new List<MonoBehaviour>();
+			foreach (MonoBehaviour target in ui.GetComponentsInChildren<MonoBehaviour>())
+				if (handler_of(target, handler) != null)
+					targets.Add(target);
+			if (index < targets.Count)
 			{
-				method.Invoke(ui, null);
+				handler_of(targets[index], handler).Invoke(targets[index], null);
 				return true;
 			}
 		}
 		return false;
+	}
+
+	static MethodInfo handler_of(MonoBehaviour target, string handler)
+	{
+		MethodInfo method = target.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
+		return method != null && method.GetParameters().Length == 0 ? method : null;
+	}
+
+	/// <summary>
+	/// The application goes to the background for the given seconds and comes back: only real time passes meanwhile.
+	/// </summary>
+	public static void pause(float seconds)
+	{
+		EngineHost.ApplicationPause(true);
+		float time_scale = Time.timeScale;
+		Time.timeScale = 0f;
+		EngineHost.Run(seconds, 1f);
+		Time.timeScale = time_scale;
+		EngineHost.ApplicationPause(false);
+		EngineHost.Step(STEP);
 	}
 
 	static float number(string[] parts, int index)

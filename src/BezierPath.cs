@@ -153,6 +153,8 @@ public class BezierPath : MonoBehaviour
 		GameObject game_object = point as GameObject;
 		if (game_object != null)
 			return game_object.transform.position;
+		if (point is Vector2)
+			return (Vector2)point;
 		return (Vector3)point;
 	}
 	#endregion
@@ -172,7 +174,7 @@ public class BezierPath : MonoBehaviour
 	#endregion
 
 	/// <summary>
-	/// Start and End are a Transform (or other scene object) or a Vector3.
+	/// Start and End are a Transform (or other scene object), a Vector3 or a Vector2.
 	/// </summary>
 	public struct Options
 	{

@@ -69,6 +69,7 @@ public class DynamicDifficultyManager : MonoBehaviourSingleton<DynamicDifficulty
 	{
 		Instance = this;
 		LevelManager.on_level_setup_start_event += on_level_setup_start_listener;
+		LevelManager.on_level_setup_complete_event += on_level_setup_complete_listener;
 		LevelManager.on_level_quit_event += on_level_quit_listener;
 		BallManager.on_ball_state_changed_event += on_ball_state_changed_listener;
 	}
@@ -76,6 +77,7 @@ public class DynamicDifficultyManager : MonoBehaviourSingleton<DynamicDifficulty
 	void OnDestroy()
 	{
 		LevelManager.on_level_setup_start_event -= on_level_setup_start_listener;
+		LevelManager.on_level_setup_complete_event -= on_level_setup_complete_listener;
 		LevelManager.on_level_quit_event -= on_level_quit_listener;
 		BallManager.on_ball_state_changed_event -= on_ball_state_changed_listener;
 	}
@@ -89,21 +91,7 @@ public class DynamicDifficultyManager : MonoBehaviourSingleton<DynamicDifficulty
 	{
 		List<DynamicDifficultyFloat> improvable = values.FindAll(x => x != null);
 		improvable.ForEach(x => x.register(owner));
-
-		int assist_points = CurrentLevelAssistPoints;
-		while (assist_points > 0 && improvable.Count > 0)
-		{
-			int index = UnityEngine.Random.Range(0, improvable.Count);
-			int spent = improvable[index].improve(assist_points);
-			if (spent == int.MaxValue || spent <= 0)
-			{
-				improvable.RemoveAt(index);
-			}
-			else
-			{
-				assist_points -= spent;
-			}
-		}
+		spend_assist_points(improvable);
 	}
 
 	/// <summary>
@@ -124,6 +112,27 @@ public class DynamicDifficultyManager : MonoBehaviourSingleton<DynamicDifficulty
 
 	#region Private Methods
 	/// <summary>
+	/// Spends the level's assist points on the registered values at random.
+	/// </summary>
+	void spend_assist_points(List<DynamicDifficultyFloat> improvable)
+	{
+		int assist_points = CurrentLevelAssistPoints;
+		while (assist_points > 0 && improvable.Count > 0)
+		{
+			int index = UnityEngine.Random.Range(0, improvable.Count);
+			int spent = improvable[index].improve(assist_points);
+			if (spent == int.MaxValue || spent <= 0)
+			{
+				improvable.RemoveAt(index);
+			}
+			else
+			{
+				assist_points -= spent;
+			}
+		}
+	}
+
+	/// <summary>
 	/// Fails count for as long as the same level is played again.
 	/// </summary>
 	void on_level_setup_start_listener()
@@ -136,6 +145,14 @@ public class DynamicDifficultyManager : MonoBehaviourSingleton<DynamicDifficulty
 			CurrentLevelNumFails = 0;
 		}
 		CurrentLevelNumLaunches = 0;
+	}
+
+	/// <summary>
+	/// BallManager registers the ball speed timer as the setup starts; the fails ease it too.
+	/// </summary>
+	void on_level_setup_complete_listener()
+	{
+		spend_assist_points(new List<DynamicDifficultyFloat>() { MonoBehaviourSingleton<BallManager>.Instance.BallAccelerationTime });
 	}
 
 	void on_level_quit_listener(LevelQuitSource source)

@@ -194,7 +194,7 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager>
 		
 		if (flyoff == null)
 		{
-			flyoff = UIPrefabReferences.instantiate<T>();
+			flyoff = UIPrefabReferences.instantiate<T>(false);
 			GameHelper.add_child_to_parent(flyoff.transform, m_panel_transforms[flyoff.Depth], true);
 		}
 		

@@ -5,5 +5,8 @@ public enum LevelQuitSource
 	LevelComplete = 1,
 	LevelFailed = 2,
 	LevelRetry = 3,
-	Manual = 4,
+	/// <summary>
+	/// The player's own quit, from the quit popup: the same value as LevelAbandoned.
+	/// </summary>
+	Manual = LevelAbandoned,
 }

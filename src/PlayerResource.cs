@@ -13,7 +13,8 @@ public class PlayerResource
 	public static event Action<int, int, PlayerResourceSource> on_lives_changed_event;
 	public static event Action<PlayerResourceType, int, int, PlayerResourceSource> on_power_up_changed_event;
 	/// <summary>
-	/// Raised when an add would pass the limit; the amount stops at the limit.
+	/// Raised when an add finds the amount already at its limit; a partial add stops at the limit
+	/// quietly, as a lives refill does.
 	/// </summary>
 	public static event Action<PlayerResourceType, int, int, PlayerResourceSource> on_resource_overflow_event;
 	#endregion
@@ -53,7 +54,7 @@ public class PlayerResource
 			raise_changed(added, source);
 		}
 
-		if (added < amount && on_resource_overflow_event != null)
+		if (added <= 0 && amount > 0 && on_resource_overflow_event != null)
 		{
 			on_resource_overflow_event(m_type, m_amount, amount, source);
 		}

@@ -9,7 +9,7 @@ public class ResourceRecords
 	#region Constants
 	static readonly Dictionary<int, string> PATHS = new Dictionary<int, string>()
 	{
-		// UI prefabs, in UIPrefabReferences.setup order (0-70)
+		// UI prefabs, in UIPrefabReferences.setup order (0-80)
 		{ 0, "UI/FlyoffPopupCurrencyPremium00" },
 		{ 1, "UI/FlyoffPopupCurrencyPremium01" },
 		{ 2, "UI/FlyoffScreenCurrencyPremium" },
@@ -81,6 +81,16 @@ public class ResourceRecords
 		{ 68, "UI/TutorialWorldObjectTurretHoming" },
 		{ 69, "UI/TutorialInputGesture" },
 		{ 70, "UI/WidgetDebug" },
+		{ 71, "UI/PopupConfirmation" },
+		{ 72, "UI/PopupFacebookShare" },
+		{ 73, "UI/PopupPlayerResourceOffer" },
+		{ 74, "UI/PopupSaleCurrencyPremium" },
+		{ 75, "UI/PopupStarterPack" },
+		{ 76, "UI/PopupVideoNotReady" },
+		{ 77, "UI/PopupWatchVideos" },
+		{ 78, "UI/FlyoffPopupPoints" },
+		{ 79, "UI/FlyoffPopupPointsBonus" },
+		{ 80, "UI/FlyoffPowerUp" },
 		// Product and power-up icons for UIHelper.attach_widget (100-111)
 		{ 100, "UI/Icons/CurrencyPremium/WidgetIcon2D" },
 		{ 101, "UI/Icons/LevelBalls/WidgetIcon2D" },

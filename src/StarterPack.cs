@@ -112,6 +112,7 @@ public class StarterPack
 	private void on_main_login_listener()
 	{
 		Main.on_login_event -= on_main_login_listener;
+		init();
 	}
 	private void on_purchase_successful_listener(IAPOffer offer)
 	{

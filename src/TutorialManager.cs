@@ -28,6 +28,13 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
 	{
 		return m_active != null || m_pending.Count > 0;
 	}
+	/// <summary>
+	/// Back closes the showing tutorial; false when none shows.
+	/// </summary>
+	public bool navigate_backwards()
+	{
+		return m_active != null && m_active.navigate_backwards();
+	}
 	public bool was_shown<T>() where T : TutorialBase
 	{
 		return SaveSystem.get_bool(string.Format(SHOWN_SAVE_KEY, typeof(T).Name));

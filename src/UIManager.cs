@@ -121,10 +121,17 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
 	}
 
 	/// <summary>
-	/// Back goes to the top popup first, then to the HUD during a level, then to the top screen.
+	/// Back goes to a showing tutorial first, then to the top popup, then to the HUD during a level,
+	/// then to the top screen.
 	/// </summary>
 	public void navigate_backwards()
 	{
+		TutorialManager tutorials = MonoBehaviourSingleton<TutorialManager>.Instance;
+		if (tutorials != null && tutorials.navigate_backwards())
+		{
+			return;
+		}
+
 		if (MonoBehaviourSingleton<PopupManager>.Instance.is_any_active())
 		{
 			MonoBehaviourSingleton<PopupManager>.Instance.navigate_backwards();

@@ -85,6 +85,16 @@ public class UIPrefabReferences : MonoBehaviourSingleton<UIPrefabReferences>
 	[SerializeField] private ResourceID m_tutorial_world_object_turret_homing;
 	[SerializeField] private ResourceID m_tutorial_input_gesture;
 	[SerializeField] private ResourceID m_widget_debug;
+	[SerializeField] private ResourceID m_popup_confirmation;
+	[SerializeField] private ResourceID m_popup_facebook_share;
+	[SerializeField] private ResourceID m_popup_player_resource_offer;
+	[SerializeField] private ResourceID m_popup_sale_currency_premium;
+	[SerializeField] private ResourceID m_popup_starter_pack;
+	[SerializeField] private ResourceID m_popup_video_not_ready;
+	[SerializeField] private ResourceID m_popup_watch_videos;
+	[SerializeField] private ResourceID m_flyoff_popup_points;
+	[SerializeField] private ResourceID m_flyoff_popup_points_bonus;
+	[SerializeField] private ResourceID m_flyoff_power_up;
 
 	/*========================================================================*/
 	/*                                                                        */
@@ -246,6 +256,16 @@ public class UIPrefabReferences : MonoBehaviourSingleton<UIPrefabReferences>
 		prefab_mappings.Add(typeof(TutorialWorldObjectTurretHoming), m_tutorial_world_object_turret_homing);
 		prefab_mappings.Add(typeof(TutorialInputGesture), m_tutorial_input_gesture);
 		prefab_mappings.Add(typeof(WidgetDebug), m_widget_debug);
+		prefab_mappings.Add(typeof(PopupConfirmation), m_popup_confirmation);
+		prefab_mappings.Add(typeof(PopupFacebookShare), m_popup_facebook_share);
+		prefab_mappings.Add(typeof(PopupPlayerResourceOffer), m_popup_player_resource_offer);
+		prefab_mappings.Add(typeof(PopupSaleCurrencyPremium), m_popup_sale_currency_premium);
+		prefab_mappings.Add(typeof(PopupStarterPack), m_popup_starter_pack);
+		prefab_mappings.Add(typeof(PopupVideoNotReady), m_popup_video_not_ready);
+		prefab_mappings.Add(typeof(PopupWatchVideos), m_popup_watch_videos);
+		prefab_mappings.Add(typeof(FlyoffPopupPoints), m_flyoff_popup_points);
+		prefab_mappings.Add(typeof(FlyoffPopupPointsBonus), m_flyoff_popup_points_bonus);
+		prefab_mappings.Add(typeof(FlyoffPowerUp), m_flyoff_power_up);
 
 		// This must happen before register_tutorials, which reads the static map. Calling setup
 		// again replaces the whole map.

@@ -120,6 +120,7 @@ public class WidgetProductIAP : WidgetProductBase
 	{
 		remove_listeners();
 		m_parent_ui.enable_input(this);
+		MonoBehaviourSingleton<PopupManager>.Instance.get<PopupPurchaseFailed>().show();
 	}
 
 	private void on_purchase_initiated_listener(string sku)

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Application, RuntimePlatform, NetworkReachability and SystemInfo: a
-// played Android build. Quit and OpenURL are recorded in EngineHost for the host to read.
+// played Android build. Quit and OpenURL are recorded in EngineHost for the host to read; OpenURL is printed.
 using System.Diagnostics;
 using System.IO;
 
@@ -53,6 +53,7 @@ namespace UnityEngine
 		public static void OpenURL(string url)
 		{
 			EngineHost.OpenedUrls.Add(url);
+			Debug.Log("OpenURL: " + url);
 		}
 
 		public static void LoadLevel(int index)

@@ -41,6 +41,7 @@ namespace UnityEngine
 			Time.reset();
 			Input.reset();
 			Resources.reset();
+			Random.InitState(Random.DEFAULT_SEED);
 			drop_destroyed_listeners();
 		}
 

@@ -247,7 +247,8 @@ namespace UnityEngine
 			}
 			if (vt.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(vt) && (vt.Namespace == null || !vt.Namespace.StartsWith("System")))
 			{
-				object target = Activator.CreateInstance(vt, true);
+				// The serializer builds a class without a parameterless constructor without running one.
+				object target = vt.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(vt, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(vt);
 				for (Type t = vt; t != null && t != typeof(object); t = t.BaseType)
 				{
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -1,5 +1,5 @@
 // Stands in for the OS local-notification service behind NotificationsManager. No device: scheduled
-// notifications are kept in a list (Scheduled); open() plays the player opening one.
+// notifications are kept in a list (Scheduled) and printed; open() plays the player opening one.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,6 +25,7 @@ public static class LocalNotificationsPlugin
 	{
 		cancel(notification.Name);
 		Scheduled.Add(notification);
+		UnityEngine.Debug.Log("LocalNotifications: " + notification.Name + " at " + notification.FireTime.ToString("ddd yyyy-MM-dd HH:mm", System.Globalization.CultureInfo.InvariantCulture) + ": " + notification.AlertBody);
 	}
 
 	public static void cancel(string name)

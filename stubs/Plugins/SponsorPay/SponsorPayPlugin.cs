@@ -1,6 +1,7 @@
 // Stands in for the SponsorPay (Fyber) plug-in: rewarded videos ("BrandEngage"), the virtual
-// currency server and interstitials. No network: an offer is always there, and a shown ad takes the
-// screen (the game is paused, then resumed) and closes finished or aborted as AdsWatchedToEnd says.
+// currency server and interstitials. No network: an offer is there unless OffersAvailable is off,
+// and a shown ad takes the screen (the game is paused, then resumed) and closes finished or aborted
+// as AdsWatchedToEnd says.
 // Each finished video earns one coin, reported once by the next RequestNewCoins.
 using System.Collections.Generic;
 using UnityEngine;
@@ -26,6 +27,8 @@ namespace SponsorPay
 
 		/// <summary>Set by the caller of the stand-in (a test or the host): whether shown ads are watched to the end.</summary>
 		public static bool AdsWatchedToEnd { get; set; } = true;
+		/// <summary>Set by the caller of the stand-in: whether a video offer answers a request.</summary>
+		public static bool OffersAvailable { get; set; } = true;
 
 		public void Start(string appId, string userId, string securityToken)
 		{
@@ -49,7 +52,8 @@ namespace SponsorPay
 
 		public void RequestBrandEngageOffers(string currencyName, bool queryVCS)
 		{
-			PluginCallbacks.post(() => { if (OnBrandEngageRequestResponseReceived != null) OnBrandEngageRequestResponseReceived(true); });
+			bool available = OffersAvailable;
+			PluginCallbacks.post(() => { if (OnBrandEngageRequestResponseReceived != null) OnBrandEngageRequestResponseReceived(available); });
 		}
 
 		public void StartBrandEngage()

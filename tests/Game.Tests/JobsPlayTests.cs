@@ -1,0 +1,239 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs 6, 7, 20 and 21 (pause and quit, power-ups, tutorials, dynamic difficulty), played on the host's scene
+/// with example/Program's commands as a player would.
+/// </summary>
+public class JobsPlayTests
+{
+	static void run(params string[] commands)
+	{
+		foreach (string command in commands)
+			Assert.True(Program.run_command(command), command);
+	}
+
+	static void click(string handler, int index = 0)
+	{
+		Assert.True(Program.click(handler, index), handler);
+		run("wait 0.3");
+	}
+
+	static T showing<T>() where T : UIBase
+	{
+		return (T)HostScene.showing_ui().Find(x => x is T);
+	}
+
+	static int amount(PlayerResourceType type)
+	{
+		return MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(type);
+	}
+
+	static PowerUpBase power_up(PlayerResourceType type)
+	{
+		return MonoBehaviourSingleton<PowerUpManager>.Instance.get_power_up(type);
+	}
+
+	/// <summary>Boots on a fresh save folder and leaves the login screen for the map.</summary>
+	static void start()
+	{
+		HostScene.start(Path.Combine(Path.GetTempPath(), "jobs-play-" + Guid.NewGuid().ToString("N")));
+		run("click on_play_click", "wait 1");
+	}
+
+	/// <summary>Picks the level on the map, plays it and closes what shows over it (story, tutorials, offers).</summary>
+	static void play(int level)
+	{
+		run("pip " + level, "click on_play_click", "wait 0.5");
+		for (int i = 0; i < 10 && (HostScene.showing_ui().Exists(x => x is PopupBase || x is TutorialBase)); i++)
+			run(showing<TutorialBase>() != null ? "click on_dismiss_click" : showing<PopupStoryProgression>() != null ? "click on_next_click" : "back", "wait 0.3");
+		Assert.NotNull(MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel);
+	}
+
+	/// <summary>Level 1's bricks stand straight above the paddle: a straight launch wins it; back on the map after.</summary>
+	static void win_level_1()
+	{
+		play(1);
+		run("touch 320 800", "wait 0.1", "release", "wait 16", "click on_continue_click", "wait 3");
+		Assert.Equal(1, MonoBehaviourSingleton<LevelManager>.Instance.CurrentProgressionIndex);
+	}
+
+	[Fact]
+	public void pause_holds_the_world_and_mutes_quit_leaves_the_level_for_the_map_and_back_on_the_map_asks_to_quit_the_game()
+	{
+		start();
+		play(1);
+		SoundManager sound = MonoBehaviourSingleton<SoundManager>.Instance;
+		click("on_settings_click");
+		Assert.True(Main.IsWorldPaused);
+		click("on_music_click");
+		click("on_sfx_click");
+		Assert.True(sound.MuteMusic && sound.MuteSFX);
+		click("on_settings_click");
+		Assert.False(Main.IsWorldPaused);
+
+		run("back");
+		Assert.NotNull(showing<PopupQuitLevel>());
+		click("on_quit_click");
+		Assert.Null(MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel);
+		Assert.NotNull(showing<ScreenMap>());
+
+		// Back on the map goes to the login screen, and back there asks to quit.
+		for (int i = 0; i < 4 && showing<PopupQuitGame>() == null; i++)
+			run("back", "wait 0.5");
+		Assert.NotNull(showing<PopupQuitGame>());
+		click("on_quit_game_click");
+		Assert.True(EngineHost.QuitRequested);
+	}
+
+	[Fact]
+	public void pre_level_and_pre_launch_power_ups_are_queued_bought_spent_and_do_their_effect()
+	{
+		start();
+		win_level_1();
+		// Reaching level 2 gifts the power-ups it unlocks and tells of one.
+		Assert.NotNull(showing<PopupPowerUpUnlocked>());
+		Assert.Equal(1, amount(PlayerResourceType.PowerUpLevelBalls));
+		run("back", "wait 0.5", "pip 2");
+
+		// Level ready: the extra ball is queued; the meteor storm, none held, is bought for crystals and queues itself.
+		click("on_toggle_click", 0);
+		Assert.True(MonoBehaviourSingleton<PowerUpManager>.Instance.is_queued(power_up(PlayerResourceType.PowerUpLevelBalls)));
+		int crystals = amount(PlayerResourceType.CurrencyPremium);
+		click("on_add_click", 1);
+		Assert.NotNull(showing<PopupPowerUpPreLevel>());
+		click("on_purchase_click");
+		click("on_confirm_click");
+		Assert.True(amount(PlayerResourceType.CurrencyPremium) < crystals);
+		Assert.True(MonoBehaviourSingleton<PowerUpManager>.Instance.is_queued<PowerUpMeteorStorm>());
+
+		play(2);
+		run("wait 3");
+		Assert.Equal(0, amount(PlayerResourceType.PowerUpLevelBalls));
+		Assert.Equal(0, amount(PlayerResourceType.PowerUpMeteorStorm));
+		Assert.Equal(4, amount(PlayerResourceType.LevelBalls));
+		Assert.True(MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel.ObjectivesProgress > 0f);
+
+		// The pre-launch toast: the fireball goes with the launch and the ball hits harder.
+		Assert.Equal(BallState.PendingLaunch, MonoBehaviourSingleton<BallManager>.Instance.BallState);
+		click("on_toggle_click", 0);
+		run("touch 320 800", "wait 0.1", "release", "wait 0.2");
+		Assert.Equal(0, amount(PlayerResourceType.PowerUpFireball));
+		Assert.True(power_up(PlayerResourceType.PowerUpFireball).IsActive);
+		Assert.Equal(2, MonoBehaviourSingleton<BallManager>.Instance.LaunchBall.DamageModifier);
+	}
+
+	[Fact]
+	public void loot_power_ups_act_as_they_are_picked_up()
+	{
+		start();
+		play(1);
+		run("touch 320 800", "wait 0.1", "release", "wait 0.2");
+		PlayerResourceManager resources = MonoBehaviourSingleton<PlayerResourceManager>.Instance;
+		resources.add_amount(PlayerResourceType.PowerUpMultiBall, 1, PlayerResourceSource.Loot);
+		Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<Ball>().Length);
+		resources.add_amount(PlayerResourceType.PowerUpSlowField, 1, PlayerResourceSource.Loot);
+		Assert.True(power_up(PlayerResourceType.PowerUpSlowField).IsActive);
+		// The missiles fly up from the paddle one after another.
+		resources.add_amount(PlayerResourceType.PowerUpMagicMissile, 1, PlayerResourceSource.Loot);
+		run("wait 0.02");
+		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<ProjectileBase>());
+		Assert.True(power_up(PlayerResourceType.PowerUpMagicMissile).IsActive);
+		run("wait 1.5");
+		Assert.False(power_up(PlayerResourceType.PowerUpMagicMissile).IsActive);
+		Assert.Equal(0, amount(PlayerResourceType.PowerUpMultiBall) + amount(PlayerResourceType.PowerUpSlowField) + amount(PlayerResourceType.PowerUpMagicMissile));
+	}
+
+	[Fact]
+	public void the_first_level_shows_its_tutorials_once_holding_the_world_until_each_is_dismissed()
+	{
+		start();
+		run("pip 1", "click on_play_click", "wait 0.5", "click on_next_click", "click on_next_click", "wait 0.5");
+		Assert.NotNull(showing<TutorialInputGesture>());
+		Assert.True(Main.IsWorldPaused);
+		click("on_dismiss_click");
+		// Back closes a tutorial too, before it reaches the level.
+		Assert.NotNull(showing<TutorialLevelTypeDestroyAll>());
+		run("back", "wait 0.3");
+		Assert.Null(showing<TutorialBase>());
+		Assert.Null(showing<PopupQuitLevel>());
+
+		// The offers that follow close on back; then back asks to quit the level.
+		for (int i = 0; i < 4 && showing<PopupQuitLevel>() == null; i++)
+			run("back", "wait 0.3");
+		click("on_quit_click");
+		run("wait 1", "pip 1", "click on_play_click", "wait 1");
+		Assert.NotNull(MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel);
+		Assert.False(MonoBehaviourSingleton<TutorialManager>.Instance.is_any_active());
+	}
+
+	[Fact]
+	public void a_difficulty_value_has_one_owner_starts_on_the_hard_side_and_improves_within_its_range_by_its_points()
+	{
+		EngineHost.Reset();
+		MonoBehaviour owner = new GameObject("difficulty").AddComponent<DynamicDifficultyManager>();
+		MonoBehaviour other = new GameObject("other").AddComponent<LootTableEntryData>();
+		DynamicDifficultyFloat value = new DynamicDifficultyFloat("timer", 4, 60f, 20f);
+		value.Value = 5f;
+		Assert.Equal(0f, value.Value);
+
+		value.register(owner);
+		// A quarter of the range stays reserved for improving: 20 to 50.
+		Assert.InRange(value.Value, 20f, 50f);
+		float drawn = value.Value;
+		value.register(other);
+		Assert.Equal(drawn, value.Value);
+		Assert.Equal(int.MaxValue, new DynamicDifficultyFloat("fixed", 4, 5f, 5f).improve(10));
+
+		for (int i = 0; i < 20; i++)
+		{
+			float before = value.Value;
+			Assert.InRange(value.improve(1), 0, 1);
+			Assert.InRange(value.Value, before, 60f);
+		}
+		Assert.True(value.reset(owner));
+		Assert.False(value.IsRegistered);
+	}
+
+	[Fact]
+	public void a_failed_level_played_again_eases_the_ball_speed_timer_and_its_dynamic_brick()
+	{
+		start();
+		win_level_1();
+		run("back", "wait 0.5");
+		// The ball speed timer as BallManager draws it at the setup start, and after the setup; level 2's top brick is dynamic.
+		List<float> drawn = new List<float>();
+		List<float> eased = new List<float>();
+		List<Vitality> top_brick = new List<Vitality>();
+		Action on_start = () => drawn.Add(MonoBehaviourSingleton<BallManager>.Instance.BallAccelerationTime.Value);
+		Action on_complete = () =>
+		{
+			eased.Add(MonoBehaviourSingleton<BallManager>.Instance.BallAccelerationTime.Value);
+			top_brick.Add(LevelCells.get_cell(6, 13).WorldObject.Vitality);
+		};
+		LevelManager.on_level_setup_start_event += on_start;
+		LevelManager.on_level_setup_complete_event += on_complete;
+		try
+		{
+			play(2);
+			for (int ball = 3; ball > 0; ball--)
+				run("touch 320 800", "wait 0.1", "release", "touch 560 300", "wait 6", "release");
+			run("click on_decline_click", "wait 5", "click on_retry_click", "click on_play_click", "wait 1");
+		}
+		finally
+		{
+			LevelManager.on_level_setup_start_event -= on_start;
+			LevelManager.on_level_setup_complete_event -= on_complete;
+		}
+		DynamicDifficultyManager difficulty = MonoBehaviourSingleton<DynamicDifficultyManager>.Instance;
+		Assert.Equal(1, difficulty.CurrentLevelNumFails);
+		Assert.True(difficulty.CurrentLevelAssistPoints > 0);
+		Assert.Equal(2, eased.Count);
+		Assert.Equal(drawn[0], eased[0]);
+		Assert.True(eased[1] > drawn[1]);
+		Assert.Equal(new List<Vitality> { Vitality.Three, Vitality.One }, top_brick);
+	}
+}

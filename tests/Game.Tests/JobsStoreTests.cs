@@ -1,0 +1,313 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Tapjoy;
+using SponsorPay;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs 10-13 and 16 (lives, store, sales and offers, level locks, rewarded video and offer wall),
+/// played on the host's scene as a player would.
+/// </summary>
+public class JobsStoreTests
+{
+	static PlayerResourceManager s_resources;
+
+	/// <summary>Boots the host's scene on a fresh save folder, logs in and leaves the login screen for the map.</summary>
+	static void start()
+	{
+		// A fresh process: the save state is read again, from an empty folder.
+		typeof(SaveSystem).GetField("s_loaded", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+		HostScene.start(Path.Combine(Path.GetTempPath(), "jobs-store-" + Guid.NewGuid().ToString("N")));
+		wait(1f);
+		s_resources = MonoBehaviourSingleton<PlayerResourceManager>.Instance;
+		Assert.True(Program.click("on_play_click"));
+		wait(1f);
+		// The kingdom's story comes up once the map has loaded; the player reads it through.
+		MonoBehaviourSingleton<PopupManager>.Instance.show_pending_popups();
+		wait(0.5f);
+		for (int i = 0; i < 10 && popup<PopupStoryProgression>().IsShowing; i++)
+			click("on_next_click");
+	}
+
+	/// <summary>Lets hours pass on the map: the fixed step grows with the frame, as no level is in play.</summary>
+	static void pass(float seconds, float step)
+	{
+		Time.fixedDeltaTime = step;
+		try
+		{
+			EngineHost.Run(seconds, step);
+		}
+		finally
+		{
+			Time.fixedDeltaTime = 0.02f;
+		}
+	}
+
+	static double seconds(Component ui)
+	{
+		string[] parts = text(ui, "m_label_timer").Split(':');
+		return int.Parse(parts[0]) * 3600 + int.Parse(parts[1]) * 60 + int.Parse(parts[2]);
+	}
+
+	static void wait(float seconds)
+	{
+		Program.run_command("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
+	}
+
+	static void click(string handler, int index = 0)
+	{
+		Assert.True(Program.click(handler, index), handler);
+		wait(0.5f);
+	}
+
+	static T popup<T>() where T : PopupBase
+	{
+		return MonoBehaviourSingleton<PopupManager>.Instance.get<T>();
+	}
+
+	static int amount(PlayerResourceType type)
+	{
+		return s_resources.get_amount(type);
+	}
+
+	static string text(Component ui, string label)
+	{
+		return ui.transform.Find(label).GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void a_level_start_costs_a_life_and_with_none_left_the_map_opens_PopupLives_until_one_refills()
+	{
+		start();
+		int max = ABVariables.PLAYER_RESOURCE_LIVES_MAX.Value;
+		Assert.True(HostScene.click_pip(1));
+		click("on_play_click");
+		Assert.NotNull(MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel);
+		Assert.Equal(max - 1, amount(PlayerResourceType.Lives));
+
+		popup<PopupQuitLevel>().on_quit_click();
+		Assert.True(s_resources.remove_amount(PlayerResourceType.Lives, max - 1, PlayerResourceSource.LevelSetup));
+		wait(0.5f);
+		Assert.True(HostScene.click_pip(1));
+		Assert.True(popup<PopupLives>().IsShowing);
+		Assert.False(popup<PopupLevelReady>().IsShowing);
+
+		// The popup closes itself when a life comes back.
+		pass(PlayerResourceManager.LIFE_REFILL_SECONDS + 1f, 10f);
+		Assert.Equal(1, amount(PlayerResourceType.Lives));
+		Assert.False(popup<PopupLives>().IsShowing);
+	}
+
+	[Fact]
+	public void the_store_lists_its_offers_and_an_unpaid_purchase_fails_while_a_paid_one_grants_the_currency()
+	{
+		start();
+		click("on_add_currency_premium_click");
+		PopupCurrencyPremium store = popup<PopupCurrencyPremium>();
+		Assert.True(store.IsShowing);
+		WidgetProductIAP[] widgets = store.GetComponentsInChildren<WidgetProductIAP>();
+		Assert.Equal(6, widgets.Length);
+		Assert.Equal("0.99", text(widgets[0], "m_label_price"));
+		Assert.Equal("99.99", text(widgets[5], "m_label_price"));
+
+		int currency = amount(PlayerResourceType.CurrencyPremium);
+		click("on_purchase_click");
+		Assert.True(popup<PopupPurchaseFailed>().IsShowing);
+		Assert.Equal(currency, amount(PlayerResourceType.CurrencyPremium));
+		Assert.Equal(0, widgets[0].Product.NumPurchases);
+
+		Program.run_command("back");
+		Assert.True(store.IsShowing);
+		AppStoreBilling.approve_next_purchase();
+		click("on_purchase_click");
+		Assert.Equal(currency + widgets[0].Product.Amount, amount(PlayerResourceType.CurrencyPremium));
+		Assert.Equal(1, widgets[0].Product.NumPurchases);
+		Assert.True(popup<PopupPurchaseSuccessful>().IsShowing);
+		Assert.False(store.IsShowing);
+	}
+
+	[Fact]
+	public void lives_bought_with_too_little_currency_open_the_currency_store_and_with_enough_refill_after_confirming()
+	{
+		start();
+		int max = ABVariables.PLAYER_RESOURCE_LIVES_MAX.Value;
+		s_resources.remove_amount(PlayerResourceType.Lives, 2, PlayerResourceSource.LevelSetup);
+		click("on_add_lives_click");
+		ProductStandardPlayerResource lives = MonoBehaviourSingleton<ProductManager>.Instance.get_products(PlayerResourceType.Lives)[0];
+		int price = lives.Price.ChangeAmount;
+		Assert.Equal(Mathf.CeilToInt(ABVariables.PLAYER_RESOURCE_PRICES_LIVES[0].Value * 2f / max), price);
+
+		int currency = amount(PlayerResourceType.CurrencyPremium);
+		s_resources.remove_amount(PlayerResourceType.CurrencyPremium, currency - price + 1, PlayerResourceSource.Shop);
+		click("on_purchase_click");
+		Assert.True(popup<PopupCurrencyPremium>().IsShowing);
+		Assert.Equal(max - 2, amount(PlayerResourceType.Lives));
+
+		Program.run_command("back");
+		s_resources.add_amount(PlayerResourceType.CurrencyPremium, 1, PlayerResourceSource.Shop);
+		click("on_purchase_click");
+		click("on_confirm_click");
+		Assert.Equal(max, amount(PlayerResourceType.Lives));
+		Assert.Equal(0, amount(PlayerResourceType.CurrencyPremium));
+		Assert.True(popup<PopupPurchaseSuccessful>().IsShowing);
+		// A refill that stops at the limit raises no "maxed" message under it.
+		Program.run_command("back");
+		Assert.False(MonoBehaviourSingleton<PopupManager>.Instance.is_any_active());
+	}
+
+	[Fact]
+	public void the_sale_starts_at_login_and_its_popup_and_the_starter_pack_count_down()
+	{
+		start();
+		Assert.True(IAPHelper.IsSaleActive);
+		Assert.Equal(6, MonoBehaviourSingleton<ProductManager>.Instance.ProductsIAPCurrencyPremiumOnSale.Length);
+		Assert.True(PopupSaleCurrencyPremium.Pending);
+
+		// The sale popup waits for a moment with no screen up (in a level); here it is opened at once.
+		PopupSaleCurrencyPremium sale = popup<PopupSaleCurrencyPremium>();
+		sale.show();
+		Assert.Equal("825", text(sale.GetComponentsInChildren<WidgetProductIAP>()[1], "m_label_amount"));
+		double before = seconds(sale);
+		Assert.InRange(before, 1790, 1800);
+		wait(60f);
+		Assert.InRange(before - seconds(sale), 59, 61);
+		Program.run_command("back");
+
+		// The starter pack waits while a resource is at its limit.
+		Assert.True(PopupStarterPack.Pending);
+		s_resources.remove_amount(PlayerResourceType.Lives, 1, PlayerResourceSource.LevelSetup);
+		MonoBehaviourSingleton<PopupManager>.Instance.show_pending_popups();
+		wait(1f);
+		PopupStarterPack starter_pack = popup<PopupStarterPack>();
+		Assert.True(starter_pack.IsShowing);
+		Assert.InRange(seconds(starter_pack), 8 * 3600 - 120, 8 * 3600 - 60);
+	}
+
+	[Fact]
+	public void a_sale_that_ends_unused_counts_as_ignored_and_a_premium_purchase_during_one_resets_the_count()
+	{
+		start();
+		ProductManager products = MonoBehaviourSingleton<ProductManager>.Instance;
+		pass(SaleCurrencyPremiumBase.TimeRemainingSeconds + 2f, 1f);
+		Assert.Equal(1, products.NumSalesIgnored);
+		Assert.False(products.UtilizedLastSale);
+
+		AppStoreBilling.approve_next_purchase();
+		products.get_product(ProductIAPCurrencyPremium.Variant.Two).finalize_purchase();
+		wait(0.5f);
+		Assert.True(products.UtilizedLastSale);
+		Assert.Equal(0, products.NumSalesIgnored);
+	}
+
+	[Fact]
+	public void an_unlock_level_blocks_progress_until_it_is_paid_for_or_its_timer_runs_out()
+	{
+		start();
+		// Levels 1 and 2 done, as the debug widget's next-level button does it.
+		LevelManager levels = MonoBehaviourSingleton<LevelManager>.Instance;
+		levels.debug_set_current_progression_index(2);
+		wait(0.5f);
+		Assert.True(HostScene.click_pip(-2));
+		PopupUnlockLevel unlock = popup<PopupUnlockLevel>();
+		Assert.True(unlock.IsShowing);
+		Assert.InRange(seconds(unlock), ABVariables.ROADBLOCK_TIME_TO_WAIT.Value - 2, ABVariables.ROADBLOCK_TIME_TO_WAIT.Value);
+		int price = levels.LevelLock.Price;
+		Assert.True(price > 0);
+
+		int currency = amount(PlayerResourceType.CurrencyPremium);
+		s_resources.remove_amount(PlayerResourceType.CurrencyPremium, currency - price + 1, PlayerResourceSource.Shop);
+		click("on_unlock_click");
+		Assert.True(popup<PopupCurrencyPremium>().IsShowing);
+		Assert.Equal(2, levels.CurrentProgressionIndex);
+		Program.run_command("back");
+
+		s_resources.add_amount(PlayerResourceType.CurrencyPremium, 1, PlayerResourceSource.Shop);
+		click("on_unlock_click");
+		Assert.Equal(3, levels.CurrentProgressionIndex);
+		Assert.Equal(0, amount(PlayerResourceType.CurrencyPremium));
+		Assert.True(popup<PopupUnlockLevelComplete>().IsShowing);
+
+		// Left alone, the lock opens by itself once its day has passed.
+		start();
+		levels = MonoBehaviourSingleton<LevelManager>.Instance;
+		levels.debug_set_current_progression_index(2);
+		wait(0.5f);
+		Assert.True(HostScene.click_pip(-2));
+		Program.run_command("back");
+		pass(ABVariables.ROADBLOCK_TIME_TO_WAIT.Value + 2f, 60f);
+		Assert.Equal(3, levels.CurrentProgressionIndex);
+		Assert.Equal(100, amount(PlayerResourceType.CurrencyPremium));
+	}
+
+	[Fact]
+	public void offer_wall_points_become_currency_and_finished_videos_fill_the_reward_bar()
+	{
+		start();
+		int currency = amount(PlayerResourceType.CurrencyPremium);
+		try
+		{
+			// Points earned on the wall since the last reading are paid when the game comes back.
+			wait(2f);
+			TapjoyPlugin.TapPoints += 30;
+			EngineHost.ApplicationPause(true);
+			EngineHost.ApplicationPause(false);
+			wait(3f);
+			Assert.Equal(currency + 30, amount(PlayerResourceType.CurrencyPremium));
+			PopupPlayerResourceOffer offer = popup<PopupPlayerResourceOffer>();
+			Assert.True(offer.IsShowing);
+
+			wait(3f);
+			click("on_confirm_click");
+			PopupWatchVideos videos = popup<PopupWatchVideos>();
+			Assert.True(videos.IsShowing);
+			Assert.Equal("2 videos to go!", text(videos, "m_label_progress"));
+
+			click("on_watch_click");
+			wait(5f);
+			Assert.True(videos.IsShowing);
+			Assert.Equal("1 video to go!", text(videos, "m_label_progress"));
+			Assert.Equal(currency + 30, amount(PlayerResourceType.CurrencyPremium));
+
+			click("on_watch_click");
+			wait(10f);
+			Assert.Equal(currency + 30 + ABVariables.VIDEO_CURRENCY_PREMIUM_REWARD_AMOUNT.Value, amount(PlayerResourceType.CurrencyPremium));
+		}
+		finally
+		{
+			TapjoyPlugin.TapPoints = 0;
+		}
+	}
+
+	[Fact]
+	public void with_no_video_to_show_PopupVideoNotReady_follows_and_an_aborted_video_grants_nothing()
+	{
+		SponsorPayPlugin.OffersAvailable = false;
+		try
+		{
+			start();
+			int currency = amount(PlayerResourceType.CurrencyPremium);
+			PopupWatchVideos videos = popup<PopupWatchVideos>();
+			videos.show();
+			click("on_watch_click");
+			wait(12f);
+			Assert.True(popup<PopupVideoNotReady>().IsShowing);
+			Program.run_command("back");
+
+			SponsorPayPlugin.OffersAvailable = true;
+			SponsorPayPlugin.AdsWatchedToEnd = false;
+			videos.show();
+			click("on_watch_click");
+			wait(5f);
+			Assert.Equal(currency, amount(PlayerResourceType.CurrencyPremium));
+			Assert.False(videos.IsShowing);
+			Assert.True(popup<PopupPlayerResourceOffer>().IsShowing);
+		}
+		finally
+		{
+			SponsorPayPlugin.AdsWatchedToEnd = true;
+			SponsorPayPlugin.OffersAvailable = true;
+		}
+	}
+}

@@ -1,0 +1,416 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Jobs 8 (enemies, projectiles, boss), 9 (loot) and 22 (level editor), played on the host's scene.
+[Collection("Engine")]
+public class JobsWorldTests
+{
+	const float STEP = 1f / 60f;
+
+	#region Helpers
+	static void start_host()
+	{
+		HostScene.start(Path.Combine(Path.GetTempPath(), "jobs-world-" + Guid.NewGuid().ToString("N")));
+	}
+
+	/// <summary>The host's first level whose saved objects hold one of this type.</summary>
+	static LevelDefinition level_with(WorldObjectType type)
+	{
+		foreach (LevelDefinition definition in (List<LevelDefinition>)HostScene.get(MonoBehaviourSingleton<LevelManager>.Instance, "m_level_definitions"))
+		{
+			GameObject prefab = Resources.Load(ResourceRecords.Instance.get_path(definition.ResourceID)) as GameObject;
+			LevelBase level = prefab != null ? prefab.GetComponent<LevelBase>() : null;
+			if (level != null && level.WorldObjects.Exists(x => x.WorldObjectType == type))
+				return definition;
+		}
+		return null;
+	}
+
+	/// <summary>Plays the level from its ready popup, closes what shows on top and launches the ball.</summary>
+	static void play(LevelDefinition definition)
+	{
+		MonoBehaviourSingleton<LevelManager>.Instance.prep_level(definition);
+		MonoBehaviourSingleton<PopupManager>.Instance.get<PopupLevelReady>().show();
+		EngineHost.Step(STEP);
+		Assert.True(Program.click("on_play_click"));
+		EngineHost.Run(1f, STEP);
+		Assert.NotNull(MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel);
+		for (int i = 0; i < 10 && HostScene.showing_ui().Exists(x => x is PopupBase || x is TutorialBase); i++)
+		{
+			HostScene.showing_ui().FindAll(x => x is PopupBase || x is TutorialBase).ForEach(x => x.dismiss());
+			EngineHost.Run(0.5f, STEP);
+		}
+		launch();
+	}
+
+	static void launch()
+	{
+		Program.run_command("touch 320 800");
+		Program.run_command("drag 330 800");
+		Program.run_command("release");
+		Assert.Equal(BallState.InPlay, MonoBehaviourSingleton<BallManager>.Instance.BallState);
+	}
+
+	static StatusEffectController paddle_status()
+	{
+		return (StatusEffectController)HostScene.get(MonoBehaviourSingleton<Paddle>.Instance, "m_status_effects");
+	}
+
+	/// <summary>Steps until the condition holds, relaunching a lost ball; false when time runs out.</summary>
+	static bool run_until(Func<bool> condition, float seconds, bool relaunch = true)
+	{
+		for (float t = 0f; t < seconds; t += STEP)
+		{
+			if (condition())
+				return true;
+			if (relaunch && MonoBehaviourSingleton<BallManager>.Instance.BallState == BallState.PendingLaunch)
+				launch();
+			EngineHost.Step(STEP);
+		}
+		return condition();
+	}
+
+	static List<WorldObjectBase> world_objects(WorldObjectType type)
+	{
+		return MonoBehaviourSingleton<WorldObjectManager>.Instance.get_world_objects(type);
+	}
+
+	/// <summary>A ball's hit from below at the object's centre.</summary>
+	static void hit(WorldObjectBase world_object, int amount)
+	{
+		world_object.apply_damage(new DamageEventData { Amount = amount, Direction = Vector3.up, Normal = -Vector2.up, ContactPoint = world_object.Center });
+	}
+
+	/// <summary>A world object from the host's prefab for that ResourceID, set on the grid.</summary>
+	static T place<T>(int resource_id, int column, int row, Vitality? vitality = null) where T : WorldObjectBase
+	{
+		GameObject prefab = (GameObject)Resources.Load(ResourceRecords.Instance.get_path(new ResourceID(resource_id)));
+		T world_object = ((GameObject)UnityEngine.Object.Instantiate(prefab)).GetComponent<T>();
+		if (vitality.HasValue)
+			HostScene.set(world_object, "m_vitality", vitality.Value);
+		world_object.spawn(LevelCells.get_cell(column, row));
+		return world_object;
+	}
+
+	/// <summary>The level editor over the host's scene, its kingdom's art covering the given looks.</summary>
+	static LevelEditorCanvas level_editor(params object[] looks)
+	{
+		start_host();
+		LevelCells.clear();
+		// The world camera is on once no screen is stacked.
+		for (List<UIBase> screens; (screens = HostScene.showing_ui().FindAll(x => x is ScreenBase)).Count > 0; )
+		{
+			screens.ForEach(x => x.dismiss());
+			EngineHost.Step(STEP);
+		}
+		Assert.NotNull(Camera.main);
+		List<KingdomDefinition> kingdoms = (List<KingdomDefinition>)HostScene.get(MonoBehaviourSingleton<KingdomManager>.Instance, "m_kingdom_definitions");
+		List<KingdomDefinition.VisualDefinition> visuals = (List<KingdomDefinition.VisualDefinition>)HostScene.get(kingdoms[0], "m_visual_definitions");
+		for (int i = 0; i < looks.Length; i += 3)
+		{
+			KingdomDefinition.VisualDefinition visual = new KingdomDefinition.VisualDefinition();
+			HostScene.set(visual, "m_world_object_type", looks[i]);
+			HostScene.set(visual, "m_footprint", looks[i + 1]);
+			HostScene.set(visual, "m_vitality", looks[i + 2]);
+			visuals.Add(visual);
+		}
+		LevelEditorCanvas editor = new GameObject("LevelEditorCanvas").AddComponent<LevelEditorCanvas>();
+		editor.KingdomType = kingdoms[0].KingdomType;
+		return editor;
+	}
+	#endregion
+
+	[Fact]
+	public void a_turret_fires_at_the_paddle_and_its_stun_applies_then_expires()
+	{
+		start_host();
+		List<ProjectileBase> fired = new List<ProjectileBase>();
+		Action<ProjectileBase> listener = x => fired.Add(x);
+		ProjectileManager.on_projectile_spawned_event += listener;
+		try
+		{
+			play(level_with(WorldObjectType.Enemy));
+			WorldObjectBase turret = world_objects(WorldObjectType.Enemy)[0];
+
+			Assert.True(run_until(() => fired.Count > 0, 5f));
+			Assert.Equal(ProjectileType.Turret_00, fired[0].ProjectileType);
+			Assert.True(fired[0].Velocity.y < 0f);
+			Assert.Equal(Mathf.Sign(MonoBehaviourSingleton<Paddle>.Instance.transform.position.x - turret.Center.x), Mathf.Sign(fired[0].Velocity.x));
+
+			// Balls shoot some shots down; one gets through.
+			Assert.True(run_until(() => paddle_status().is_active(StatusEffectType.Stun), 20f));
+			Assert.True(run_until(() => !paddle_status().is_active(StatusEffectType.Stun), 2f));
+		}
+		finally
+		{
+			ProjectileManager.on_projectile_spawned_event -= listener;
+		}
+	}
+
+	[Fact]
+	public void a_ball_shoots_down_a_projectile()
+	{
+		start_host();
+		play(level_with(WorldObjectType.Enemy));
+		Ball ball = UnityEngine.Object.FindObjectOfType<Ball>();
+		ProjectileBase projectile = MonoBehaviourSingleton<ProjectileManager>.Instance.spawn(ProjectileType.Turret_00, new ProjectileSpawnPayload { Origin = ball.Position + new Vector3(0f, 1.5f), Direction = -Vector2.up, Speed = 1f, Rotation = Quaternion.identity });
+		DamageEventData shot = null;
+		Action<DamageEventData> listener = x => shot = x;
+		ProjectileBase.on_projectile_apply_damage_event += listener;
+		try
+		{
+			Assert.True(run_until(() => !projectile.gameObject.activeSelf, 2f));
+			Assert.Same(projectile, shot.Victim);
+			Assert.Same(ball, shot.Culprit);
+		}
+		finally
+		{
+			ProjectileBase.on_projectile_apply_damage_event -= listener;
+		}
+	}
+
+	[Fact]
+	public void the_slime_boss_throws_minions_splits_in_two_and_is_beaten()
+	{
+		start_host();
+		bool won = false;
+		Action<ObjectiveBase> listener = x => won = true;
+		LevelBase.on_all_objectives_complete_event += listener;
+		try
+		{
+			play(level_with(WorldObjectType.BossSlime));
+			WorldObjectBase boss = world_objects(WorldObjectType.BossSlime)[0];
+			Vector3 boss_position = boss.Position;
+			Assert.Equal(5, boss.CurrentHP);
+
+			// A hit throws a minion from the contact point to a free cell below.
+			hit(boss, 1);
+			EngineHost.Step(STEP);
+			WorldObjectBase minion = world_objects(WorldObjectType.Enemy)[0];
+			Assert.True(minion.IsTraveling);
+			Assert.True(run_until(() => !minion.IsTraveling, 2f));
+			Assert.True(minion.Position.y < boss_position.y);
+
+			// At the split threshold the split state runs first; when it ends two copies share the HP left.
+			hit(boss, boss.CurrentHP - 2);
+			EngineHost.Step(STEP);
+			Assert.Empty(world_objects(WorldObjectType.BossSlimeDoppelganger));
+			Assert.True(run_until(() => world_objects(WorldObjectType.BossSlimeDoppelganger).Count == 2, 2f));
+			Assert.Empty(world_objects(WorldObjectType.BossSlime));
+			List<WorldObjectBase> copies = world_objects(WorldObjectType.BossSlimeDoppelganger);
+			Assert.True(run_until(() => !copies[0].IsTraveling && !copies[1].IsTraveling, 2f));
+			Assert.True(copies[0].Position.x < boss_position.x != copies[1].Position.x < boss_position.x);
+			Assert.True(copies[0].CurrentHP > 0 && copies[0].CurrentHP <= 2);
+
+			// Damage to one copy is damage to both; the killing blow takes both down.
+			hit(copies[0], copies[0].CurrentHP - 1);
+			Assert.Equal(1, copies[1].CurrentHP);
+			hit(copies[1], 1);
+			Assert.Empty(world_objects(WorldObjectType.BossSlimeDoppelganger));
+
+			// The minions left are the last targets.
+			Assert.True(run_until(() => { world_objects(WorldObjectType.Enemy).ForEach(x => hit(x, 5)); return won; }, 3f));
+		}
+		finally
+		{
+			LevelBase.on_all_objectives_complete_event -= listener;
+		}
+	}
+
+	[Fact]
+	public void a_destroyed_turret_drops_its_rolled_loot_and_the_paddle_collects_it()
+	{
+		start_host();
+		play(level_with(WorldObjectType.Enemy));
+		WorldObjectBase turret = world_objects(WorldObjectType.Enemy)[0];
+		LootTableEntryData loot_data = turret.GetComponent<LootTableEntryData>();
+		Assert.NotNull(loot_data.PendingLootEntry);
+		Assert.True(loot_data.improve_pending_loot(PlayerResourceType.CurrencyPremium));
+		LootTable.Entry entry = loot_data.PendingLootEntry;
+		PlayerResourceChangeData reward = entry.PlayerResources[0];
+		Assert.Equal(PlayerResourceType.CurrencyPremium, reward.PlayerResourceType);
+		PlayerResourceManager resources = MonoBehaviourSingleton<PlayerResourceManager>.Instance;
+		int before = resources.get_amount(reward.PlayerResourceType);
+		LootEventData acquired = null;
+		Action<LootEventData> listener = x => acquired = x;
+		List<FlyoffBase> flyoffs = new List<FlyoffBase>();
+		Action<FlyoffBase> flyoff_listener = x => flyoffs.Add(x);
+		LootBase.on_loot_acquired_event += listener;
+		FlyoffBase.on_dismiss_event += flyoff_listener;
+		try
+		{
+			turret.doom(DamageType.Impact);
+			Assert.True(run_until(() => acquired != null, 6f, false));
+			Assert.Same(entry.PlayerResources, acquired.PlayerResources);
+			Assert.Equal(before + reward.ChangeAmount, resources.get_amount(PlayerResourceType.CurrencyPremium));
+			Assert.True(run_until(() => flyoffs.Exists(x => x is FlyoffScreenCurrencyPremium), 3f, false));
+		}
+		finally
+		{
+			LootBase.on_loot_acquired_event -= listener;
+			FlyoffBase.on_dismiss_event -= flyoff_listener;
+		}
+	}
+
+	[Fact]
+	public void the_level_editor_places_a_brush_only_on_free_cells_its_kingdom_has_art_for()
+	{
+		LevelEditorCanvas editor = level_editor(WorldObjectType.Brick, Footprint._1x1, Vitality.Two, WorldObjectType.Brick, Footprint._2x2, Vitality.Two);
+		// Outside the editor the canvas switches itself off.
+		Assert.False(editor.gameObject.activeSelf);
+		place<WorldObjectBrick>(400, 5, 5);
+
+		editor.WorldObjectType = WorldObjectType.Tile_Background;
+		editor.Footprint = Footprint.Invalid;
+		Assert.Equal(WorldObjectType.Brick, editor.WorldObjectType);
+		Assert.Equal(Footprint._1x1, editor.Footprint);
+		Assert.Equal(400, editor.Brush.ID);
+
+		// Vitality One has no art here: the first vitality with art is taken.
+		Assert.False(editor.is_placement_valid(LevelCells.get_cell(6, 5)));
+		editor.find_first_available_resource();
+		Assert.Equal(Vitality.Two, editor.Vitality);
+		Assert.True(editor.is_placement_valid(LevelCells.get_cell(6, 5)));
+		Assert.False(editor.is_placement_valid(LevelCells.get_cell(5, 5)));
+		Assert.False(editor.is_placement_valid(null));
+
+		// Footprints step to the next one with a prefab and stop at the last.
+		editor.change_footprint(false);
+		Assert.Equal(Footprint._1x2, editor.Footprint);
+		editor.Footprint = Footprint._2x2;
+		editor.change_footprint(false);
+		Assert.Equal(Footprint._2x2, editor.Footprint);
+		editor.clear_actives();
+		Assert.Equal(403, editor.Brush.ID);
+		Assert.False(editor.is_placement_valid(LevelCells.get_cell(4, 4)));
+		Assert.False(editor.is_placement_valid(LevelCells.get_cell(13, 0)));
+		Assert.True(editor.is_placement_valid(LevelCells.get_cell(12, 15)));
+
+		editor.Vitality = Vitality.Bottomless;
+		editor.change_vitality(false);
+		Assert.Equal(Vitality.Bottomless, editor.Vitality);
+		editor.Vitality = Vitality.One;
+		editor.change_vitality(true);
+		editor.change_vitality(true);
+		Assert.Equal(Vitality.Invulnerable, editor.Vitality);
+
+		// The editor's gizmos mark the cell under the pointer green where the brush fits, red where not.
+		editor.Vitality = Vitality.Two;
+		editor.gameObject.SetActive(true);
+		foreach (int column in new int[] { 8, 4 })
+		{
+			EngineHost.TouchBegin(Camera.main.WorldToScreenPoint(LevelCells.get_cell(column, 4).Position));
+			EngineHost.Step(STEP);
+			editor.clear_actives();
+			editor.SendMessage("OnDrawGizmosSelected");
+			Assert.Same(LevelCells.get_cell(column, 4), editor.ActiveCell);
+			Assert.Equal(column == 8 ? Color.green.g : Color.red.g, Gizmos.color.g);
+			EngineHost.TouchEnd();
+			EngineHost.Step(STEP);
+		}
+	}
+
+	[Fact]
+	public void enemy_waypoints_run_straight_through_free_cells()
+	{
+		LevelEditorCanvas editor = level_editor(WorldObjectType.Enemy, Footprint._1x1, Vitality.Two);
+		editor.WorldObjectType = WorldObjectType.Enemy;
+		editor.Footprint = Footprint._1x1;
+		editor.Vitality = Vitality.Two;
+		editor.LevelEditorMode = LevelEditorMode.Enemy;
+		Assert.False(editor.is_placement_valid(LevelCells.get_cell(3, 8)));
+
+		WorldObjectEnemy enemy = place<WorldObjectEnemy>(406, 3, 3);
+		place<WorldObjectBrick>(400, 6, 8);
+		editor.SelectedEnemy = enemy;
+		Assert.True(editor.is_placement_valid(LevelCells.get_cell(3, 8)));
+		Assert.False(editor.is_placement_valid(LevelCells.get_cell(5, 8)));
+
+		// The next waypoint starts from the last one; the sweep must not cross an object.
+		enemy.Waypoints.Add(new IntVector2(3, 8));
+		Assert.True(editor.is_placement_valid(LevelCells.get_cell(5, 8)));
+		Assert.False(editor.is_placement_valid(LevelCells.get_cell(9, 8)));
+		Assert.True(editor.is_placement_valid(LevelCells.get_cell(0, 8)));
+	}
+
+	[Fact]
+	public void status_effects_replace_their_own_time_and_value_and_end_once()
+	{
+		start_host();
+		StatusEffectController effects = paddle_status();
+		List<StatusEffectType> removed = new List<StatusEffectType>();
+		effects.on_status_effect_removed_event += removed.Add;
+
+		Assert.Equal(StatusEffectType.Invalid, effects.apply_status_effect(StatusEffectSource.Invalid, 1f, 1f));
+		Assert.Equal(StatusEffectType.Invalid, effects.apply_status_effect(StatusEffectSource.Web, 1f, 1f));
+		Assert.Equal(StatusEffectType.Slow, effects.apply_status_effect(StatusEffectSource.Slime, 1f, 0.5f));
+		Assert.Equal(0.5f, effects.SlowFactor, 3);
+		Assert.Equal(StatusEffectType.Slow, effects.apply_status_effect(StatusEffectSource.Slime, 3f, 0.2f));
+		Assert.Equal(0.8f, effects.SlowFactor, 3);
+		Assert.Equal(3f, effects.remaining_time(StatusEffectType.Slow), 3);
+
+		// Swipes shorten only effects that allow it; a paused world holds the time.
+		effects.reduce_effect_times(5f, StatusEffectController.Direction.Both);
+		Main.pause_world(MonoBehaviourSingleton<Paddle>.Instance);
+		effects.update(5f);
+		Main.unpause_world(MonoBehaviourSingleton<Paddle>.Instance);
+		Assert.True(effects.is_active(StatusEffectType.Slow));
+
+		effects.update(2.5f);
+		Assert.True(effects.is_active(StatusEffectType.Slow));
+		effects.update(0.5f);
+		effects.update(1f);
+		Assert.False(effects.is_active(StatusEffectType.Slow));
+		Assert.Equal(new List<StatusEffectType> { StatusEffectType.Slow }, removed);
+	}
+
+	[Fact]
+	public void loot_is_rolled_by_weight_leaving_out_locked_power_ups()
+	{
+		start_host();
+		LootManager loot = MonoBehaviourSingleton<LootManager>.Instance;
+		LootTable table = loot.GetComponentInChildren<LootTable>();
+		LootTable.Entry locked = new LootTable.Entry();
+		HostScene.set(locked, "m_weight", 100);
+		HostScene.set(locked, "m_player_resources", new List<PlayerResourceChangeData> { new PlayerResourceChangeData(PlayerResourceType.PowerUpMeteorStorm, 1) });
+		table.Entries.Add(locked);
+
+		LootTableEntryData data = new GameObject("loot").AddComponent<LootTableEntryData>();
+		HostScene.set(data, "m_loot_table_variant", table.LootTableVariant);
+		Dictionary<PlayerResourceType, int> picks = new Dictionary<PlayerResourceType, int>();
+		for (int i = 0; i < 400; i++)
+		{
+			PlayerResourceType type = loot.get_random_entry(data).get_dominant_player_resource_type();
+			picks[type] = (picks.ContainsKey(type) ? picks[type] : 0) + 1;
+		}
+		Assert.False(picks.ContainsKey(PlayerResourceType.PowerUpMeteorStorm));
+		Assert.InRange(picks[PlayerResourceType.CurrencyPremium], 250, 350);
+		Assert.Equal(400, picks[PlayerResourceType.CurrencyPremium] + picks[PlayerResourceType.LevelBalls]);
+
+		// A data's own resource type narrows the roll; a type or table without entries gives nothing.
+		HostScene.set(data, "m_player_resource_type", PlayerResourceType.LevelBalls);
+		Assert.Equal(PlayerResourceType.LevelBalls, loot.get_random_entry(data).get_dominant_player_resource_type());
+		Assert.False(data.improve_pending_loot(PlayerResourceType.Lives));
+		HostScene.set(data, "m_loot_table_variant", LootTableVariant.Z);
+		Assert.Null(loot.get_random_entry(data));
+	}
+
+	[Fact]
+	public void an_anisotropic_brick_shrugs_off_hits_along_its_direction()
+	{
+		start_host();
+		WorldObjectAnisotropic brick = place<WorldObjectAnisotropic>(405, 4, 4, Vitality.Three);
+		Assert.Equal(WorldObjectAnisotropic.Direction.Down, brick.AnisotropicDirection);
+
+		// A ball coming from below meets the brick's downward face: no damage.
+		brick.apply_damage(new DamageEventData { Amount = 1, Normal = -Vector2.up });
+		Assert.Equal(3, brick.CurrentHP);
+		brick.apply_damage(new DamageEventData { Amount = 1, Normal = Vector2.right });
+		brick.apply_damage(new DamageEventData { Amount = 1, Normal = Vector2.up });
+		brick.apply_damage(new DamageEventData { Amount = 1 });
+		Assert.Equal(0, brick.CurrentHP);
+	}
+}
