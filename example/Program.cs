@@ -6,7 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// The host: builds the main scene, steps the player loop at a fixed rate and reads one command a line
-/// (wait S, touch X Y, drag X Y, release, click HANDLER, pip LEVEL, back, pause S, show, quit).
+/// (wait S, touch X Y, drag X Y, release, click HANDLER, pip LEVEL, back, pause S, offerwall N, video finished/aborted/none,
+/// show, quit).
 /// </summary>
 public static class Program
 {
@@ -48,6 +49,9 @@ public static class Program
 			case "click": Console.WriteLine(click(parts.Length > 1 ? parts[1] : "", (int)number(parts, 2)) ? "clicked " + parts[1] : "no handler " + line); EngineHost.Step(STEP); break;
 			case "pip": Console.WriteLine(HostScene.click_pip((int)number(parts, 1)) ? "picked level " + parts[1] : "no pip " + line); EngineHost.Step(STEP); break;
 			case "pause": pause(number(parts, 1)); break;
+			// The ad stand-ins' side: points the player earns on the offer wall, and how the next videos go (finished, aborted, none).
+			case "offerwall": Tapjoy.TapjoyPlugin.TapPoints += (int)number(parts, 1); break;
+			case "video": video(parts.Length > 1 ? parts[1] : "finished"); break;
 			case "show": Console.Write(HostScene.describe()); break;
 			case "quit": return false;
 			default: Console.WriteLine("unknown command: " + line); break;
@@ -97,6 +101,14 @@ public static class Program
 		Time.timeScale = time_scale;
 		EngineHost.ApplicationPause(false);
 		EngineHost.Step(STEP);
+	}
+
+	/// <summary>How the next videos go: watched to the end, closed early, or none to be had (a cached one still plays).</summary>
+	static void video(string outcome)
+	{
+		SponsorPay.SponsorPayPlugin.OffersAvailable = outcome != "none";
+		if (outcome != "none")
+			SponsorPay.SponsorPayPlugin.AdsWatchedToEnd = outcome == "finished";
 	}
 
 	static float number(string[] parts, int index)

@@ -6,16 +6,11 @@ public static class ABTestManager
 {
 	#region Properties
 	public static string CurrentState { get; private set; }
-	public static string PreviousState { get; private set; }
 	#endregion
 
 	#region Public Methods
 	public static void advance_to_state(string state)
 	{
-		if (state == CurrentState)
-			return;
-
-		PreviousState = CurrentState;
 		CurrentState = state;
 	}
 	#endregion

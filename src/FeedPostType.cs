@@ -5,6 +5,4 @@ public enum FeedPostType
 {
 	Invalid = -1,
 	LevelComplete = 0,
-	LevelUnlocked = 1,
-	KingdomComplete = 2,
 }

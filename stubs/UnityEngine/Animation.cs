@@ -7,11 +7,8 @@ namespace UnityEngine
 {
 	public enum WrapMode
 	{
-		Default = 0,
-		Once = 1,
 		Loop = 2,
 		PingPong = 4,
-		ClampForever = 8,
 	}
 
 	public class AnimationClip : Object
@@ -36,8 +33,6 @@ namespace UnityEngine
 
 		public AnimationClip clip;
 		List<AnimationState> m_states = new List<AnimationState>();
-
-		public bool isPlaying { get { return m_states.Exists(s => s.enabled); } }
 
 		public AnimationState this[string name] { get { return state(name, false); } }
 

@@ -30,10 +30,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		internal Type m_type0, m_type1, m_type2;
+		internal Type m_type;
 
-		public RequireComponent(Type type) { m_type0 = type; }
-		public RequireComponent(Type type, Type type2) { m_type0 = type; m_type1 = type2; }
-		public RequireComponent(Type type, Type type2, Type type3) { m_type0 = type; m_type1 = type2; m_type2 = type3; }
+		public RequireComponent(Type type) { m_type = type; }
 	}
 }

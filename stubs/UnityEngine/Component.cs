@@ -14,22 +14,14 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_game_object; } }
 		public Transform transform { get { return m_game_object.transform; } }
 		public override string name { get { return m_game_object.name; } set { m_game_object.name = value; } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
 
 		public T GetComponent<T>() { return m_game_object.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return m_game_object.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_game_object.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool include_inactive = false) { return m_game_object.GetComponentsInChildren<T>(include_inactive); }
-		public T GetComponentInParent<T>() { return m_game_object.GetComponentInParent<T>(); }
 		public void SendMessage(string method_name) { m_game_object.SendMessage(method_name); }
-		public void SendMessage(string method_name, object value) { m_game_object.SendMessage(method_name, value); }
-		public void SendMessage(string method_name, SendMessageOptions options) { m_game_object.SendMessage(method_name, options); }
-		public void SendMessage(string method_name, object value, SendMessageOptions options) { m_game_object.SendMessage(method_name, value, options); }
-		public void BroadcastMessage(string method_name) { m_game_object.BroadcastMessage(method_name); }
-		public void BroadcastMessage(string method_name, object value) { m_game_object.BroadcastMessage(method_name, value); }
 		public void BroadcastMessage(string method_name, SendMessageOptions options) { m_game_object.BroadcastMessage(method_name, options); }
-		public void BroadcastMessage(string method_name, object value, SendMessageOptions options) { m_game_object.BroadcastMessage(method_name, value, options); }
 
 		internal override void destroy_now()
 		{
@@ -223,25 +215,6 @@ namespace UnityEngine
 			}
 			Debug.LogError("Coroutine '" + method_name + "' couldn't be started!");
 			return null;
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in m_coroutines.ToArray())
-			{
-				if (c.m_routine == routine)
-				{
-					c.stop();
-				}
-			}
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null && routine.m_owner == this)
-			{
-				routine.stop();
-			}
 		}
 
 		public void StopCoroutine(string method_name)

@@ -138,12 +138,9 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type t in new Type[] { required.m_type0, required.m_type1, required.m_type2 })
+				if (GetComponent(required.m_type) == null)
 				{
-					if (t != null && GetComponent(t) == null)
-					{
-						add_component(t, run_life_cycle);
-					}
+					add_component(required.m_type, run_life_cycle);
 				}
 			}
 			return attach(type, run_life_cycle);
@@ -242,13 +239,8 @@ namespace UnityEngine
 
 		#region Messages
 		public void SendMessage(string method_name) { send(method_name, null, SendMessageOptions.RequireReceiver, false); }
-		public void SendMessage(string method_name, object value) { send(method_name, value, SendMessageOptions.RequireReceiver, false); }
-		public void SendMessage(string method_name, SendMessageOptions options) { send(method_name, null, options, false); }
 		public void SendMessage(string method_name, object value, SendMessageOptions options) { send(method_name, value, options, false); }
-		public void BroadcastMessage(string method_name) { send(method_name, null, SendMessageOptions.RequireReceiver, true); }
-		public void BroadcastMessage(string method_name, object value) { send(method_name, value, SendMessageOptions.RequireReceiver, true); }
 		public void BroadcastMessage(string method_name, SendMessageOptions options) { send(method_name, null, options, true); }
-		public void BroadcastMessage(string method_name, object value, SendMessageOptions options) { send(method_name, value, options, true); }
 
 		void send(string method_name, object value, SendMessageOptions options, bool children)
 		{

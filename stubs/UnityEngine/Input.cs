@@ -10,12 +10,10 @@ namespace UnityEngine
 		Moved = 1,
 		Stationary = 2,
 		Ended = 3,
-		Canceled = 4,
 	}
 
 	public enum KeyCode
 	{
-		None = 0,
 		Return = 13,
 		Escape = 27,
 		P = 112,

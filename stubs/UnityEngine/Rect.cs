@@ -7,13 +7,5 @@ namespace UnityEngine
 		public float y;
 		public float width;
 		public float height;
-
-		public Rect(float x, float y, float width, float height)
-		{
-			this.x = x;
-			this.y = y;
-			this.width = width;
-			this.height = height;
-		}
 	}
 }

@@ -44,13 +44,6 @@ namespace UnityEngine
 		Dictionary<string, float> m_floats = new Dictionary<string, float>();
 
 		public void SetFloat(string property, float value) { m_floats[property] = value; }
-
-		public float GetFloat(string property)
-		{
-			float value;
-			m_floats.TryGetValue(property, out value);
-			return value;
-		}
 	}
 
 	public class Texture : Object

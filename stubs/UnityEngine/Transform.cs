@@ -51,9 +51,6 @@ namespace UnityEngine
 			get { return m_parent == null ? localScale : scale(m_parent.lossyScale, localScale); }
 		}
 
-		public Vector3 up { get { return rotation * new Vector3(0f, 1f, 0f); } }
-		public Vector3 right { get { return rotation * new Vector3(1f, 0f, 0f); } }
-
 		public void SetParent(Transform parent)
 		{
 			SetParent(parent, true);

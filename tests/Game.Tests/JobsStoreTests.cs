@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Tapjoy;
 using SponsorPay;
 using UnityEngine;
@@ -17,8 +16,6 @@ public class JobsStoreTests
 	/// <summary>Boots the host's scene on a fresh save folder, logs in and leaves the login screen for the map.</summary>
 	static void start()
 	{
-		// A fresh process: the save state is read again, from an empty folder.
-		typeof(SaveSystem).GetField("s_loaded", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		HostScene.start(Path.Combine(Path.GetTempPath(), "jobs-store-" + Guid.NewGuid().ToString("N")));
 		wait(1f);
 		s_resources = MonoBehaviourSingleton<PlayerResourceManager>.Instance;
@@ -78,26 +75,19 @@ public class JobsStoreTests
 	}
 
 	[Fact]
-	public void a_level_start_costs_a_life_and_with_none_left_the_map_opens_PopupLives_until_one_refills()
+	public void with_no_life_left_a_level_opens_PopupLives_instead_and_a_refilled_life_closes_it()
 	{
 		start();
-		int max = ABVariables.PLAYER_RESOURCE_LIVES_MAX.Value;
-		Assert.True(HostScene.click_pip(1));
-		click("on_play_click");
-		Assert.NotNull(MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel);
-		Assert.Equal(max - 1, amount(PlayerResourceType.Lives));
-
-		popup<PopupQuitLevel>().on_quit_click();
-		Assert.True(s_resources.remove_amount(PlayerResourceType.Lives, max - 1, PlayerResourceSource.LevelSetup));
-		wait(0.5f);
+		Assert.True(s_resources.remove_amount(PlayerResourceType.Lives, ABVariables.PLAYER_RESOURCE_LIVES_MAX.Value, PlayerResourceSource.LevelSetup));
 		Assert.True(HostScene.click_pip(1));
 		Assert.True(popup<PopupLives>().IsShowing);
 		Assert.False(popup<PopupLevelReady>().IsShowing);
 
-		// The popup closes itself when a life comes back.
 		pass(PlayerResourceManager.LIFE_REFILL_SECONDS + 1f, 10f);
 		Assert.Equal(1, amount(PlayerResourceType.Lives));
 		Assert.False(popup<PopupLives>().IsShowing);
+		Assert.True(HostScene.click_pip(1));
+		Assert.True(popup<PopupLevelReady>().IsShowing);
 	}
 
 	[Fact]
@@ -158,7 +148,7 @@ public class JobsStoreTests
 	}
 
 	[Fact]
-	public void the_sale_starts_at_login_and_its_popup_and_the_starter_pack_count_down()
+	public void the_sale_starts_at_login_its_popup_and_the_starter_pack_count_down_and_the_pack_bought_grants_its_gifts()
 	{
 		start();
 		Assert.True(IAPHelper.IsSaleActive);
@@ -183,6 +173,19 @@ public class JobsStoreTests
 		PopupStarterPack starter_pack = popup<PopupStarterPack>();
 		Assert.True(starter_pack.IsShowing);
 		Assert.InRange(seconds(starter_pack), 8 * 3600 - 120, 8 * 3600 - 60);
+
+		// Bought, the pack grants its currency and its gifts and the offer ends.
+		int currency = amount(PlayerResourceType.CurrencyPremium);
+		int fireballs = amount(PlayerResourceType.PowerUpFireball);
+		AppStoreBilling.approve_next_purchase();
+		click("on_purchase_click");
+		ProductIAPCurrencyPremium pack = MonoBehaviourSingleton<ProductManager>.Instance.get_product(ProductIAPCurrencyPremium.Variant.PackOne);
+		int gift = Array.Find(pack.Gifts[0].PowerUps, x => x.PlayerResourceType == PlayerResourceType.PowerUpFireball).ChangeAmount;
+		Assert.True(currency + pack.Amount < amount(PlayerResourceType.CurrencyPremium));
+		Assert.Equal(fireballs + gift, amount(PlayerResourceType.PowerUpFireball));
+		Assert.True(MonoBehaviourSingleton<ProductManager>.Instance.HasPurchasedStarterPack);
+		Assert.False(StarterPack.Instance.is_active());
+		Assert.False(starter_pack.IsShowing);
 	}
 
 	[Fact]

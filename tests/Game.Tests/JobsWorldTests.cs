@@ -246,7 +246,9 @@ public class JobsWorldTests
 			Assert.True(run_until(() => acquired != null, 6f, false));
 			Assert.Same(entry.PlayerResources, acquired.PlayerResources);
 			Assert.Equal(before + reward.ChangeAmount, resources.get_amount(PlayerResourceType.CurrencyPremium));
-			Assert.True(run_until(() => flyoffs.Exists(x => x is FlyoffScreenCurrencyPremium), 3f, false));
+			// The currency flies to the HUD counter, which then shows the new total.
+			WidgetPlayerResource counter = UIManager.HUDTop.get_widget(PlayerResourceType.CurrencyPremium);
+			Assert.True(run_until(() => flyoffs.Exists(x => x is FlyoffScreenCurrencyPremium) && !counter.Paused && counter.DisplayValue == before + reward.ChangeAmount, 6f, false));
 		}
 		finally
 		{

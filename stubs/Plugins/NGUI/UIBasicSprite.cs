@@ -4,10 +4,6 @@ public abstract class UIBasicSprite : UIWidget
 	public enum Type
 	{
 		Simple,
-		Sliced,
-		Tiled,
-		Filled,
-		Advanced,
 	}
 
 	public Type type = Type.Simple;

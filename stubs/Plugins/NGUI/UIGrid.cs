@@ -3,13 +3,6 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	/// <summary>
 	/// Cells per line; 0 keeps every cell on one line.
 	/// </summary>
@@ -18,8 +11,7 @@ public class UIGrid : MonoBehaviour
 	public float cellHeight = 200f;
 
 	/// <summary>
-	/// Places each active child, in child order, at its cell: lines run right (horizontal) or down
-	/// (vertical) from the grid's origin.
+	/// Places each active child, in child order, at its cell: lines run right from the grid's origin.
 	/// </summary>
 	public void Reposition()
 	{
@@ -36,9 +28,7 @@ public class UIGrid : MonoBehaviour
 			}
 
 			float z = child.localPosition.z;
-			child.localPosition = (arrangement == Arrangement.Horizontal) ?
-				new Vector3(cellWidth * x, -cellHeight * y, z) :
-				new Vector3(cellWidth * y, -cellHeight * x, z);
+			child.localPosition = new Vector3(cellWidth * x, -cellHeight * y, z);
 
 			if (++x >= maxPerLine && maxPerLine > 0)
 			{

@@ -11,11 +11,6 @@ public class UITweener : MonoBehaviour
 	float mDirection = 1f;
 	float mDelayLeft = -1f;
 
-	public float tweenFactor
-	{
-		get { return mFactor; }
-	}
-
 	public void PlayForward()
 	{
 		Play(true);

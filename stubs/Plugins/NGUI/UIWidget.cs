@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIWidget: size, colour and owning panel as plain state. No drawing.
+// Stand-in for NGUI's UIWidget: size and colour as plain state. No drawing.
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
@@ -6,8 +6,6 @@ public class UIWidget : MonoBehaviour
 	public enum AspectRatioSource
 	{
 		Free,
-		BasedOnWidth,
-		BasedOnHeight,
 	}
 
 	public Color color = Color.white;
@@ -19,8 +17,6 @@ public class UIWidget : MonoBehaviour
 
 	[SerializeField] protected int mWidth = 100;
 	[SerializeField] protected int mHeight = 100;
-
-	protected UIPanel mPanel;
 
 	public int width
 	{
@@ -34,24 +30,11 @@ public class UIWidget : MonoBehaviour
 		set { mHeight = Mathf.Max(2, value); }
 	}
 
-	public UIPanel panel
-	{
-		get
-		{
-			if (mPanel == null)
-			{
-				mPanel = NGUITools.FindInParents<UIPanel>(transform);
-			}
-			return mPanel;
-		}
-	}
-
 	/// <summary>
-	/// Called after reparenting: the widget looks up its panel again.
+	/// Called after reparenting. No panel is cached or drawn here, so there is nothing to look up again.
 	/// </summary>
 	public void ParentHasChanged()
 	{
-		mPanel = null;
 	}
 
 	/// <summary>
