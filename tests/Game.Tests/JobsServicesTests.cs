@@ -22,6 +22,7 @@ public class JobsServicesTests
 	static void start(string folder)
 	{
 		HostScene.start(folder);
+		AnalyticsPlugin.RecordedEvents.Clear();
 		run("wait 1");
 	}
 
@@ -113,7 +114,6 @@ public class JobsServicesTests
 	public void level_starts_quits_completions_and_popups_are_handed_to_metrics()
 	{
 		start(new_save_folder());
-		AnalyticsPlugin.RecordedEvents.Clear();
 		play_level_1();
 		AnalyticsPlugin.RecordedEvent started = last_event("LevelStarted");
 		Assert.Equal("Level01", started.Parameters["Level"]);
@@ -199,6 +199,7 @@ public class JobsServicesTests
 
 		PopupRateUs.Pending = true;
 		Assert.False(PopupRateUs.show_if_pending());
+		PopupRateUs.Pending = false;
 	}
 
 	[Fact]
