@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -67,15 +66,6 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
 		NGUITools.SetLayer(tutorial.gameObject, LayerDefinitions.Tutorial);
 		return tutorial;
 	}
-	/// <summary>
-	/// Each tutorial sets its trigger in its static register().
-	/// </summary>
-	static void register_tutorials()
-	{
-		foreach (Type type in typeof(TutorialBase).Assembly.GetTypes())
-			if (type.IsSubclassOf(typeof(TutorialBase)) && !type.IsAbstract)
-				type.GetMethod("register", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
-	}
 	IEnumerator show_next_coroutine()
 	{
 		m_showing_next = true;
@@ -123,7 +113,6 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
 	void Awake()
 	{
 		Instance = this;
-		register_tutorials();
 		TutorialBase.on_tutorial_dismiss_event += on_tutorial_dismiss_listener;
 		PowerUpBase.on_power_up_activation_start_event += on_power_up_activation_start_listener;
 		LevelManager.on_level_setup_complete_event += on_level_setup_complete_listener;

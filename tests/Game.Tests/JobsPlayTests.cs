@@ -152,11 +152,11 @@ public class JobsPlayTests
 	{
 		start();
 		run("pip 1", "click on_play_click", "wait 0.5", "click on_next_click", "click on_next_click", "wait 0.5");
-		Assert.NotNull(showing<TutorialInputGesture>());
+		Assert.NotNull(showing<TutorialLevelTypeDestroyAll>());
 		Assert.True(Main.IsWorldPaused);
 		click("on_dismiss_click");
 		// Back closes a tutorial too, before it reaches the level.
-		Assert.NotNull(showing<TutorialLevelTypeDestroyAll>());
+		Assert.NotNull(showing<TutorialInputGesture>());
 		run("back", "wait 0.3");
 		Assert.Null(showing<TutorialBase>());
 		Assert.Null(showing<PopupQuitLevel>());

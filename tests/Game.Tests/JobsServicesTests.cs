@@ -51,6 +51,15 @@ public class JobsServicesTests
 		return texts;
 	}
 
+	static List<string> visible_labels(Component ui)
+	{
+		List<string> texts = new List<string>();
+		foreach (UILabel label in ui.GetComponentsInChildren<UILabel>())
+			if (label.gameObject.activeInHierarchy && !string.IsNullOrEmpty(label.text))
+				texts.Add(label.text);
+		return texts;
+	}
+
 	static int amount(PlayerResourceType type)
 	{
 		return MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(type);
@@ -182,6 +191,23 @@ public class JobsServicesTests
 	}
 
 	[Fact]
+	public void a_share_missing_a_text_is_not_posted_and_a_failed_one_still_resumes_the_world()
+	{
+		FacebookSdk.logout();
+		start(new_save_folder());
+		SocialManager social = MonoBehaviourSingleton<SocialManager>.Instance;
+		Assert.False(Main.IsWorldPaused);
+		social.post_to_feed("level01.png", "Level 1 done!", "", FeedPostType.LevelComplete);
+		Assert.False(Main.IsWorldPaused);
+		Assert.Null(last_event("Share"));
+
+		social.post_to_feed("level01.png", "Level 1 done!", "Three bricks down.", FeedPostType.LevelComplete);
+		Assert.True(Main.IsWorldPaused);
+		run("wait 0.1");
+		Assert.False(Main.IsWorldPaused);
+	}
+
+	[Fact]
 	public void the_rate_us_prompt_opens_the_store_page_once_per_progression_point()
 	{
 		start(new_save_folder());
@@ -257,15 +283,6 @@ public class JobsServicesTests
 		run("wait 1");
 		Assert.Null(showing<PopupBootstrap>());
 		Assert.NotNull(levels.CurrentLevel);
-	}
-
-	static List<string> visible_labels(Component ui)
-	{
-		List<string> texts = new List<string>();
-		foreach (UILabel label in ui.GetComponentsInChildren<UILabel>())
-			if (label.gameObject.activeInHierarchy && !string.IsNullOrEmpty(label.text))
-				texts.Add(label.text);
-		return texts;
 	}
 
 	[Fact]

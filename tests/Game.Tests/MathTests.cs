@@ -4,10 +4,17 @@ using Xunit;
 public class MathTests
 {
 	[Fact]
-	public void reflect_turns_the_velocity_about_the_normal()
+	public void bounce_helpers_reflect_rotate_and_snap_to_the_nearest_axis()
 	{
-		Vector2 reflected = MathHelper.reflect(new Vector2(1f, -1f), Vector2.up);
+		Vector2 reflected = MathHelper.reflect(new Vector2(1f, -1f), new Vector2(0f, 2f));
 		Assert.Equal(1f, reflected.x, 4);
 		Assert.Equal(1f, reflected.y, 4);
+
+		Vector2 rotated = MathHelper.rotate(Vector2.right, Mathf.PI * 0.5f);
+		Assert.Equal(0f, rotated.x, 4);
+		Assert.Equal(1f, rotated.y, 4);
+
+		Assert.Equal(Vector2.right * -1f, MathHelper.nearest_axis(new Vector2(-3f, 2f)));
+		Assert.Equal(Vector2.up, MathHelper.nearest_axis(new Vector2(2f, 2f)));
 	}
 }
