@@ -3,40 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static HostSteps;
 
 /// <summary>
 /// Jobs 1 to 5 from the host's main scene, typed as a player would act (example/Program's commands).
 /// </summary>
 public class JobTests
 {
-	static string new_save_folder()
-	{
-		string folder = Path.Combine(Path.GetTempPath(), "job-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(folder);
-		return folder;
-	}
-
-	static void run(params string[] commands)
-	{
-		foreach (string command in commands)
-			Assert.True(Program.run_command(command), command);
-	}
-
-	static T showing<T>() where T : UIBase
-	{
-		return (T)HostScene.showing_ui().Find(x => x is T);
-	}
-
-	static List<string> labels(UIBase ui)
-	{
-		return new List<UILabel>(ui.GetComponentsInChildren<UILabel>()).ConvertAll(x => x.text);
-	}
-
-	static int amount(PlayerResourceType type)
-	{
-		return MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(type);
-	}
-
 	/// <summary>Past the story panels and tutorials that show on entering a level.</summary>
 	static void dismiss_story_and_tutorials()
 	{

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static HostSteps;
 
 /// <summary>
 /// Jobs 6, 7, 20 and 21 (pause and quit, power-ups, tutorials, dynamic difficulty), played on the host's scene
@@ -10,26 +11,10 @@ using Xunit;
 /// </summary>
 public class JobsPlayTests
 {
-	static void run(params string[] commands)
-	{
-		foreach (string command in commands)
-			Assert.True(Program.run_command(command), command);
-	}
-
 	static void click(string handler, int index = 0)
 	{
 		Assert.True(Program.click(handler, index), handler);
 		run("wait 0.3");
-	}
-
-	static T showing<T>() where T : UIBase
-	{
-		return (T)HostScene.showing_ui().Find(x => x is T);
-	}
-
-	static int amount(PlayerResourceType type)
-	{
-		return MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(type);
 	}
 
 	static PowerUpBase power_up(PlayerResourceType type)

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static HostSteps;
 
 /// <summary>
 /// Jobs 14, 15, 17, 18, 19 and 23 (notifications, metrics, social, settings, kingdoms and story, save and resume),
@@ -12,13 +13,6 @@ using Xunit;
 /// </summary>
 public class JobsServicesTests
 {
-	static string new_save_folder()
-	{
-		string folder = Path.Combine(Path.GetTempPath(), "jobs-services-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(folder);
-		return folder;
-	}
-
 	static void start(string folder)
 	{
 		HostScene.start(folder);
@@ -26,29 +20,10 @@ public class JobsServicesTests
 		run("wait 1");
 	}
 
-	static void run(params string[] commands)
-	{
-		foreach (string command in commands)
-			Assert.True(Program.run_command(command), command);
-	}
-
 	static void click(string handler, int index = 0)
 	{
 		Assert.True(Program.click(handler, index), handler);
 		run("wait 0.2");
-	}
-
-	static T showing<T>() where T : UIBase
-	{
-		return (T)HostScene.showing_ui().Find(x => x is T);
-	}
-
-	static List<string> labels(Component ui)
-	{
-		List<string> texts = new List<string>();
-		foreach (UILabel label in ui.GetComponentsInChildren<UILabel>())
-			texts.Add(label.text);
-		return texts;
 	}
 
 	static List<string> visible_labels(Component ui)
@@ -58,11 +33,6 @@ public class JobsServicesTests
 			if (label.gameObject.activeInHierarchy && !string.IsNullOrEmpty(label.text))
 				texts.Add(label.text);
 		return texts;
-	}
-
-	static int amount(PlayerResourceType type)
-	{
-		return MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(type);
 	}
 
 	/// <summary>The story panels, tutorials and offers that stand in the way, passed as a player would.</summary>
