@@ -576,7 +576,7 @@ public class GameMetrics : MonoBehaviourSingleton<GameMetrics>
 		ProductIAPCurrencyPremium productIap = product as ProductIAPCurrencyPremium;
 		if (productIap != null)
 		{
-			// Relies on enum order: StarterPack and every variant declared after it count as
+			// Relies on enum order: PackOne and every variant declared after it count as
 			// starter packs.
 			if (productIap.ProductVariant >= ProductIAPCurrencyPremium.Variant.PackOne)
 			{
