@@ -1,16 +1,6 @@
 /// <summary>
-/// A Facebook friend who plays the game.
+/// A Facebook friend who plays the game; the friends are counted by id.
 /// </summary>
 public class GCFacebookFriend
 {
-	#region Properties
-	public string Id { get; private set; }
-	public string Name { get; private set; }
-	#endregion
-
-	public GCFacebookFriend(string id, string name)
-	{
-		Id = id;
-		Name = name;
-	}
 }

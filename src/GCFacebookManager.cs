@@ -105,7 +105,7 @@ public class GCFacebookManager : MonoBehaviourSingleton<GCFacebookManager>
 		Friends = new Dictionary<string, GCFacebookFriend>();
 		foreach (KeyValuePair<string, string> friend in friends)
 		{
-			Friends[friend.Key] = new GCFacebookFriend(friend.Key, friend.Value);
+			Friends[friend.Key] = new GCFacebookFriend();
 		}
 		if (on_friends_loaded_event != null)
 		{

@@ -131,43 +131,26 @@ public class ResourceRecords
 		{ 230, "PowerUps/Meteor00/PowerUpMeteor" },
 		{ 231, "PowerUps/Meteor01/PowerUpMeteor" },
 		{ 232, "PowerUps/Meteor02/PowerUpMeteor" },
-		// Status effect visuals by StatusEffectType (240-243)
+		// Status effect visuals: stun and slow (240, 242)
 		{ 240, "StatusEffects/Stun/StatusEffectVisual" },
-		{ 241, "StatusEffects/Knockback/StatusEffectVisual" },
 		{ 242, "StatusEffects/Slow/StatusEffectVisual" },
-		{ 243, "StatusEffects/Damage/StatusEffectVisual" },
-		// Kingdom maps by KingdomType (250-254)
+		// Kingdom maps by KingdomType (250-251)
 		{ 250, "Maps/Forest/WidgetMap" },
 		{ 251, "Maps/Mushroom/WidgetMap" },
-		{ 252, "Maps/Desert/WidgetMap" },
-		{ 253, "Maps/Tundra/WidgetMap" },
-		{ 254, "Maps/ComingSoon/WidgetMap" },
-		// Levels (300-309)
+		// Levels (300-303)
 		{ 300, "Levels/Level01/LevelBase" },
 		{ 301, "Levels/Level02/LevelBase" },
 		{ 302, "Levels/Level03/LevelBase" },
 		{ 303, "Levels/Level04/LevelBase" },
-		{ 304, "Levels/Level05/LevelBase" },
-		{ 305, "Levels/Level06/LevelBase" },
-		{ 306, "Levels/Level07/LevelBase" },
-		{ 307, "Levels/Level08/LevelBase" },
-		{ 308, "Levels/Level09/LevelBase" },
-		{ 309, "Levels/Level10/LevelBase" },
 		// World objects by type and footprint (400-408)
 		{ 400, "WorldObjects/Brick_1x1/WorldObjectBrick" },
 		{ 401, "WorldObjects/Brick_1x2/WorldObjectBrick" },
 		{ 402, "WorldObjects/Brick_2x1/WorldObjectBrick" },
 		{ 403, "WorldObjects/Brick_2x2/WorldObjectBrick" },
-		{ 404, "WorldObjects/AirJet_1x1/WorldObjectAirJet" },
 		{ 405, "WorldObjects/Anisotropic_1x1/WorldObjectAnisotropic" },
 		{ 406, "WorldObjects/Enemy_1x1/WorldObjectEnemy" },
 		{ 407, "WorldObjects/BossSlime_3x3/WorldObjectBossSlime" },
 		{ 408, "WorldObjects/BossSlimeDoppelganger_2x2/WorldObjectBossSlimeDoppelganger" },
-		// Music clips for SoundItemResource (500-503)
-		{ 500, "Sounds/Music/MusicFanfare00" },
-		{ 501, "Sounds/Music/MusicGameOver00" },
-		{ 502, "Sounds/Music/MusicGameplay00" },
-		{ 503, "Sounds/Music/MusicOverworld00" },
 	};
 	#endregion
 

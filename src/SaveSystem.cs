@@ -96,19 +96,6 @@ public static class SaveSystem
 		File.Copy(temp_path, FilePath, true);
 		File.Delete(temp_path);
 	}
-	/// <summary>
-	/// Replaces the state in memory with the saved one and tells the listeners.
-	/// </summary>
-	public static void load_game_state()
-	{
-		s_loaded = true;
-		if (on_load_game_state_started_event != null)
-			on_load_game_state_started_event();
-
-		bool success = read_file();
-		if (on_load_game_state_finished_event != null)
-			on_load_game_state_finished_event(success);
-	}
 	#endregion
 
 	#region Private Methods

@@ -10,7 +10,6 @@ public static class StringDefinitions
 	#region Constants
 	public static readonly Dictionary<PlayerResourceType, string> DISPLAY_NAMES_PLAYER_RESOURCE = new Dictionary<PlayerResourceType, string>()
 	{
-		{ PlayerResourceType.Coins,						"Coin" },
 		{ PlayerResourceType.CurrencyPremium,			"Crystal" },
 		{ PlayerResourceType.LevelBalls,				"Ball" },
 		{ PlayerResourceType.LevelScore,				"Point" },
@@ -27,7 +26,6 @@ public static class StringDefinitions
 	};
 	public static readonly Dictionary<PlayerResourceType, string> DISPLAY_NAMES_PLAYER_RESOURCE_PLURAL = new Dictionary<PlayerResourceType, string>()
 	{
-		{ PlayerResourceType.Coins,						"Coins" },
 		{ PlayerResourceType.CurrencyPremium,			"Crystals" },
 		{ PlayerResourceType.LevelBalls,				"Balls" },
 		{ PlayerResourceType.LevelScore,				"Points" },
@@ -44,7 +42,6 @@ public static class StringDefinitions
 	};
 	public static readonly Dictionary<PlayerResourceType, string> DESCRIPTIONS_PLAYER_RESOURCE = new Dictionary<PlayerResourceType, string>()
 	{
-		{ PlayerResourceType.Coins,						"Coins are earned while playing." },
 		{ PlayerResourceType.CurrencyPremium,			"Crystals buy lives, balls and power-ups." },
 		{ PlayerResourceType.LevelBalls,				"Each ball lost costs one. Lose them all and the level is failed." },
 		{ PlayerResourceType.LevelScore,				"Points earned this level decide its stars." },

@@ -56,13 +56,11 @@ public class TutorialManager : MonoBehaviourSingleton<TutorialManager>
 
 	#region Private Methods
 	/// <summary>
-	/// Without a prefab the tutorial comes up as a bare overlay. It draws on the tutorial layer.
+	/// The tutorial's prefab, drawn on the tutorial layer.
 	/// </summary>
 	T instantiate<T>() where T : TutorialBase
 	{
 		T tutorial = UIPrefabReferences.instantiate<T>(transform);
-		if (tutorial == null)
-			tutorial = GameHelper.add_child<T>(this, typeof(T).Name);
 		NGUITools.SetLayer(tutorial.gameObject, LayerDefinitions.Tutorial);
 		return tutorial;
 	}

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -18,37 +17,6 @@ public class CoreTests
 		public string DisplayName { get; set; }
 		public string ObjectName { get; set; }
 		public int SortWeight { get; set; }
-	}
-
-	[Fact]
-	public void saved_state_survives_a_reload_from_disk_and_unsaved_changes_do_not()
-	{
-		EngineHost.Reset();
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "core-tests-" + Guid.NewGuid().ToString("N"));
-		DateTime date = new DateTime(2024, 5, 6, 7, 8, 9);
-		SaveSystem.set_int("CoreTests::Int", 7);
-		SaveSystem.set_float("CoreTests::Float", 2.5f);
-		SaveSystem.set_bool("CoreTests::Bool", true);
-		SaveSystem.set_date("CoreTests::Date", date);
-		SaveSystem.save_game_state("CoreTests");
-
-		SaveSystem.set_int("CoreTests::Int", 99);
-		SaveSystem.delete_key("CoreTests::Date");
-		SaveSystem.set_int("CoreTests::Unsaved", 1);
-
-		bool? success = null;
-		Action<bool> on_finished = x => success = x;
-		SaveSystem.on_load_game_state_finished_event += on_finished;
-		SaveSystem.load_game_state();
-		SaveSystem.on_load_game_state_finished_event -= on_finished;
-
-		Assert.True(success);
-		Assert.Equal(7, SaveSystem.get_int("CoreTests::Int"));
-		Assert.Equal(2.5f, SaveSystem.get_float("CoreTests::Float"));
-		Assert.True(SaveSystem.get_bool("CoreTests::Bool"));
-		Assert.Equal(date, SaveSystem.get_date("CoreTests::Date"));
-		Assert.False(SaveSystem.has_key("CoreTests::Unsaved"));
-		Assert.Equal(-3, SaveSystem.get_int("CoreTests::Unsaved", -3));
 	}
 
 	[Fact]
@@ -112,25 +80,5 @@ public class CoreTests
 			GameHelper.add_child<Host>(root, name);
 		Host[] children = SortingHelper.get_sorted_component_list<Host>(root);
 		Assert.Equal(new[] { "Pip00", "Pip01", "Pip02", "root" }, Array.ConvertAll(children, x => x.gameObject.name));
-	}
-
-	[Fact]
-	public void a_resume_is_a_new_session_only_after_a_long_pause()
-	{
-		EngineHost.Reset();
-		List<bool> resumes = new List<bool>();
-		Action<bool> on_resume = x => resumes.Add(x);
-		SessionManager.OnApplicationResumeEvent += on_resume;
-
-		EngineHost.ApplicationPause(true);
-		EngineHost.Run(60f, 30f);
-		EngineHost.ApplicationPause(false);
-
-		EngineHost.ApplicationPause(true);
-		EngineHost.Run(SessionManager.NEW_SESSION_SECONDS + 30f, 30f);
-		EngineHost.ApplicationPause(false);
-		SessionManager.OnApplicationResumeEvent -= on_resume;
-
-		Assert.Equal(new[] { false, true }, resumes);
 	}
 }

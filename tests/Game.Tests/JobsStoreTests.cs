@@ -196,6 +196,9 @@ public class JobsStoreTests
 		pass(SaleCurrencyPremiumBase.TimeRemainingSeconds + 2f, 1f);
 		Assert.Equal(1, products.NumSalesIgnored);
 		Assert.False(products.UtilizedLastSale);
+		// The A/B rule still holds, so a fresh half-hour sale follows.
+		Assert.True(IAPHelper.IsSaleActive);
+		Assert.True(SaleCurrencyPremiumBase.TimeRemainingSeconds > 1000f);
 
 		AppStoreBilling.approve_next_purchase();
 		products.get_product(ProductIAPCurrencyPremium.Variant.Two).finalize_purchase();

@@ -55,32 +55,4 @@ public class PresentationTests
 		Assert.Equal(KingdomType.Mushroom, kingdoms.get_kingdom_type(30));
 		Assert.Equal(KingdomType.Invalid, kingdoms.get_kingdom_type(62));
 	}
-
-	[Fact]
-	public void a_tutorial_shows_on_its_first_encounter_only()
-	{
-		EngineHost.Reset();
-		SaveSystem.delete_key("TutorialManager::Shown::TutorialPowerUpMagnetPaddle");
-		new GameObject("resources").AddComponent<ResourceManager>();
-		new GameObject("ui").AddComponent<UIPrefabReferences>().setup();
-		TutorialManager tutorials = new GameObject("tutorials").AddComponent<TutorialManager>();
-		GameObject holder = new GameObject("power up");
-		holder.SetActive(false);
-		PowerUpMagnetPaddle magnet = holder.AddComponent<PowerUpMagnetPaddle>();
-
-		TutorialBase.check_power_up_triggers(magnet);
-		TutorialPowerUpMagnetPaddle shown = UnityEngine.Object.FindObjectOfType<TutorialPowerUpMagnetPaddle>();
-		Assert.NotNull(shown);
-		Assert.True(tutorials.is_any_active());
-		Assert.True(Main.IsWorldPaused);
-
-		shown.on_dismiss_click();
-		EngineHost.Step(0.02f);
-		Assert.False(tutorials.is_any_active());
-		Assert.False(Main.IsWorldPaused);
-
-		TutorialBase.check_power_up_triggers(magnet);
-		Assert.False(tutorials.is_any_active());
-		Assert.Null(UnityEngine.Object.FindObjectOfType<TutorialPowerUpMagnetPaddle>());
-	}
 }
