@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Connectivity from Application.internetReachability, with an event when it changes, and the
-/// trusted date, answered on the next frame from the machine's clock. A hidden object polls.
+/// trusted date, answered on the next frame from the time server. A hidden object polls.
 /// </summary>
 public static class NetworkStateManager
 {
@@ -67,7 +67,7 @@ public static class NetworkStateManager
 			{
 				s_date_query_pending = false;
 				if (on_date_set_event != null)
-					on_date_set_event(DateTime.Now);
+					on_date_set_event(TimeServerPlugin.Now);
 			}
 		}
 	}

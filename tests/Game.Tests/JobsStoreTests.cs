@@ -232,14 +232,15 @@ public class JobsStoreTests
 		Assert.Equal(0, amount(PlayerResourceType.CurrencyPremium));
 		Assert.True(popup<PopupUnlockLevelComplete>().IsShowing);
 
-		// Left alone, the lock opens by itself once its day has passed.
+		// Away from the game for its day, the player finds the lock open on return.
 		start();
 		levels = MonoBehaviourSingleton<LevelManager>.Instance;
 		levels.debug_set_current_progression_index(2);
 		wait(0.5f);
 		Assert.True(HostScene.click_pip(-2));
 		Program.run_command("back");
-		pass(ABVariables.ROADBLOCK_TIME_TO_WAIT.Value + 2f, 60f);
+		Program.run_command("pause " + (ABVariables.ROADBLOCK_TIME_TO_WAIT.Value + 2));
+		wait(2f);
 		Assert.Equal(3, levels.CurrentProgressionIndex);
 		Assert.Equal(100, amount(PlayerResourceType.CurrencyPremium));
 	}
