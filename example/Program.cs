@@ -6,8 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// The host: builds the main scene, steps the player loop at a fixed rate and reads one command a line
-/// (wait S, touch X Y, drag X Y, release, click HANDLER, pip LEVEL, back, pause S, offerwall N, video finished/aborted/none,
-/// show, quit).
+/// (wait S, touch X Y, drag X Y, release, click HANDLER, pip LEVEL, back, pause S, notification NAME, offerwall N,
+/// video finished/aborted/none, show, quit).
 /// </summary>
 public static class Program
 {
@@ -49,6 +49,7 @@ public static class Program
 			case "click": Console.WriteLine(click(parts.Length > 1 ? parts[1] : "", (int)number(parts, 2)) ? "clicked " + parts[1] : "no handler " + line); EngineHost.Step(STEP); break;
 			case "pip": Console.WriteLine(HostScene.click_pip((int)number(parts, 1)) ? "picked level " + parts[1] : "no pip " + line); EngineHost.Step(STEP); break;
 			case "pause": pause(number(parts, 1)); break;
+			case "notification": Console.WriteLine(pause(0f, parts.Length > 1 ? parts[1] : "") ? "opened " + parts[1] : "no notification " + line); break;
 			// The ad stand-ins' side: points the player earns on the offer wall, and how the next videos go (finished, aborted, none).
 			case "offerwall": Tapjoy.TapjoyPlugin.TapPoints += (int)number(parts, 1); break;
 			case "video": video(parts.Length > 1 ? parts[1] : "finished"); break;
@@ -91,16 +92,23 @@ public static class Program
 
 	/// <summary>
 	/// The application goes to the background for the given seconds and comes back: only real time passes meanwhile.
+	/// Given a scheduled notification's name, it stays there until the notification is delivered (its fire time on the
+	/// machine's clock) and the player opens the app from it; false when none of that name is scheduled.
 	/// </summary>
-	public static void pause(float seconds)
+	public static bool pause(float seconds, string notification = null)
 	{
 		EngineHost.ApplicationPause(true);
+		LocalNotificationsPlugin.ScheduledNotification delivered = LocalNotificationsPlugin.Scheduled.Find(x => x.Name == notification);
+		if (delivered != null)
+			seconds = Math.Max(0f, (float)(delivered.FireTime - DateTime.Now).TotalSeconds);
 		float time_scale = Time.timeScale;
 		Time.timeScale = 0f;
 		EngineHost.Run(seconds, 1f);
 		Time.timeScale = time_scale;
+		bool opened = delivered != null && LocalNotificationsPlugin.open(notification);
 		EngineHost.ApplicationPause(false);
 		EngineHost.Step(STEP);
+		return opened;
 	}
 
 	/// <summary>How the next videos go: watched to the end, closed early, or none to be had (a cached one still plays).</summary>

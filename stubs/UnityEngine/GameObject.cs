@@ -150,6 +150,7 @@ namespace UnityEngine
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.m_game_object = this;
+			Object.fill_serializable(c, 0);
 			m_components.Add(c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null)

@@ -191,6 +191,34 @@ namespace UnityEngine
 			return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
 		}
 
+		internal static bool is_serializable_class(Type type)
+		{
+			return type.IsClass && !type.IsAbstract && !type.IsArray && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type) && (type.Namespace == null || !type.Namespace.StartsWith("System"));
+		}
+
+		// The serializer builds a class without a parameterless constructor without running one.
+		internal static object new_serializable(Type type)
+		{
+			return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+		}
+
+		// As Unity's loader does, no serialized field of a [Serializable] class is left null (a few levels deep).
+		internal static void fill_serializable(object target, int depth)
+		{
+			for (Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (depth < 3 && is_serialized(f) && is_serializable_class(f.FieldType) && f.GetValue(target) == null)
+					{
+						object value = new_serializable(f.FieldType);
+						f.SetValue(target, value);
+						fill_serializable(value, depth + 1);
+					}
+				}
+			}
+		}
+
 		static bool copy_value(object value, Type type, Dictionary<Object, Object> map, int depth, out object copy)
 		{
 			copy = value;
@@ -245,10 +273,9 @@ namespace UnityEngine
 			{
 				return true;
 			}
-			if (vt.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(vt) && (vt.Namespace == null || !vt.Namespace.StartsWith("System")))
+			if (is_serializable_class(vt))
 			{
-				// The serializer builds a class without a parameterless constructor without running one.
-				object target = vt.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(vt, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(vt);
+				object target = new_serializable(vt);
 				for (Type t = vt; t != null && t != typeof(object); t = t.BaseType)
 				{
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -126,11 +126,12 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!Object.is_serialized(f) || f.GetValue(target) != null)
+					Type ft = f.FieldType;
+					object value = f.GetValue(target);
+					if (!Object.is_serialized(f) || value != null && !Object.is_serializable_class(ft))
 					{
 						continue;
 					}
-					Type ft = f.FieldType;
 					if (ft == typeof(string))
 					{
 						f.SetValue(target, "");
@@ -157,10 +158,8 @@ namespace UnityEngine
 							fill(c, depth + 1);
 						}
 					}
-					else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && (ft.Namespace == null || !ft.Namespace.StartsWith("System")) && ft.GetConstructor(Type.EmptyTypes) != null && depth < 3)
+					else if (value != null && depth < 3)
 					{
-						object value = Activator.CreateInstance(ft);
-						f.SetValue(target, value);
 						fill(value, depth + 1);
 					}
 				}

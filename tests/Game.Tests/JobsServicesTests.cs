@@ -74,7 +74,9 @@ public class JobsServicesTests
 				Assert.True(other == notification || Math.Abs((other.FireTime - notification.FireTime).TotalHours) >= ABVariables.NOTIFICATIONS_MIN_HOURS_BETWEEN.Value);
 		}
 
-		// The player opens the rewarded one: the app comes back, the schedule is cleared and the reward is paid.
+		// The player opens one without a reward, then the rewarded one: the app comes back, the schedule is cleared and
+		// the reward is paid.
+		Assert.True(LocalNotificationsPlugin.open("Notification00"));
 		Assert.True(LocalNotificationsPlugin.open("Notification01"));
 		EngineHost.ApplicationPause(false);
 		run("wait 0.1");
