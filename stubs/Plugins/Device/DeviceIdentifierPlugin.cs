@@ -1,19 +1,21 @@
 // Stands in for the native device plug-in behind DeviceUtilities that reads the advertising id.
-// No device here: the id is a random one made once per process, answered on the next frame as the
-// native callback would be.
+// No device here: the id is a random one made once and kept in Application.persistentDataPath, as a
+// device keeps its own; it is answered on the next frame as the native callback would be.
 using System;
+using System.IO;
+using UnityEngine;
 
 public static class DeviceIdentifierPlugin
 {
-	static string s_advertiser_id;
-
 	public static void request_advertiser_id(Action<string> on_obtained)
 	{
-		if (s_advertiser_id == null)
+		string path = Path.Combine(Application.persistentDataPath, "advertising-id");
+		if (!File.Exists(path))
 		{
-			s_advertiser_id = Guid.NewGuid().ToString();
+			Directory.CreateDirectory(Application.persistentDataPath);
+			File.WriteAllText(path, Guid.NewGuid().ToString());
 		}
-		string id = s_advertiser_id;
+		string id = File.ReadAllText(path);
 		PluginCallbacks.post(() => on_obtained(id));
 	}
 }
