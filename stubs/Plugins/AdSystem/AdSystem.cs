@@ -1,9 +1,7 @@
+// Stands in for the ad service that Main asks for the ad profile of the store the game was built
+// for, once the network is up. No ad server is reached: the request is logged.
 using UnityEngine;
 
-/// <summary>
-/// Asks for the ad profile of the store the game was built for, once the network is up. No ad
-/// server is reached here: the request is logged.
-/// </summary>
 public static class AdSystem
 {
 	public static void request_profile(string platform)
