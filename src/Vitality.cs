@@ -22,9 +22,5 @@ public enum Vitality
 	Three = 3,
 	Four = 4,
 	Five = 5,
-	Ten = 10,
-	Twenty = 20,
-	Thirty = 30,
-	Fifty = 50,
-	Bottomless = 999,
+	Bottomless = 6,
 }

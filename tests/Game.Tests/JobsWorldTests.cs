@@ -291,7 +291,8 @@ public class JobsWorldTests
 		Assert.False(editor.is_placement_valid(LevelCells.get_cell(13, 0)));
 		Assert.True(editor.is_placement_valid(LevelCells.get_cell(12, 15)));
 
-		editor.Vitality = Vitality.Bottomless;
+		editor.Vitality = Vitality.Five;
+		editor.change_vitality(false);
 		editor.change_vitality(false);
 		Assert.Equal(Vitality.Bottomless, editor.Vitality);
 		editor.Vitality = Vitality.One;
