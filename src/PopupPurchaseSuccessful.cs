@@ -24,6 +24,7 @@ public class PopupPurchaseSuccessful : PopupBase
 		m_player_resource_type				= PlayerResourceType.CurrencyPremium;
 
 		m_widget_product_iap.populate(m_product_iap);
+		m_widget_product_player_resource.populate(null);
 
 		show();
 	}
@@ -39,6 +40,7 @@ public class PopupPurchaseSuccessful : PopupBase
 		m_player_resource_type				= product.Amount.PlayerResourceType;
 
 		m_widget_product_player_resource.populate(m_product_player_resource);
+		m_widget_product_iap.populate(null);
 
 		show();
 	}

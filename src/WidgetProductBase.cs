@@ -77,7 +77,7 @@ public abstract class WidgetProductBase : WidgetScrollable
 		
 		if (m_label_title != null)
 		{
-			UILabel[] titles = m_label_title.GetComponentsInChildren<UILabel>();
+			UILabel[] titles = m_label_title.GetComponentsInChildren<UILabel>(true);
 			foreach (UILabel title_item in titles)
 			{
 				title_item.text = m_data.DisplayName;

@@ -116,6 +116,17 @@ public class JobsStoreTests
 		Assert.Equal(1, widgets[0].Product.NumPurchases);
 		Assert.True(popup<PopupPurchaseSuccessful>().IsShowing);
 		Assert.False(store.IsShowing);
+
+		// Filled while hidden, the popup shows the product bought next.
+		wait(2f);
+		Program.run_command("back");
+		s_resources.remove_amount(PlayerResourceType.Lives, 1, PlayerResourceSource.LevelSetup);
+		click("on_add_lives_click");
+		click("on_purchase_click");
+		click("on_confirm_click");
+		PopupPurchaseSuccessful successful = popup<PopupPurchaseSuccessful>();
+		Assert.Null(successful.GetComponentInChildren<WidgetProductIAP>());
+		Assert.Equal(MonoBehaviourSingleton<ProductManager>.Instance.get_products(PlayerResourceType.Lives)[0].DisplayName, text(successful.GetComponentInChildren<WidgetProductPlayerResource>(), "m_label_title"));
 	}
 
 	[Fact]
