@@ -44,10 +44,31 @@ public class HUDTop : UIBase
 	#endregion
 
 	#region Protected Methods
+	protected override void setup_listeners()
+	{
+		base.setup_listeners();
+		LevelManager.on_level_setup_complete_event += on_level_setup_complete_listener;
+	}
+
 	protected sealed override bool verify_tombstone_request(MonoBehaviour requester)
 	{
 		// Only UIManager may tombstone this bar.
 		return requester is UIManager;
+	}
+	#endregion
+
+	#region Private Methods
+	/// <summary>
+	/// The level's score and balls were set, not earned: the counters, paused by the set, show them
+	/// at once and count on from there.
+	/// </summary>
+	void on_level_setup_complete_listener()
+	{
+		foreach (WidgetPlayerResource widget in GetComponentsInChildren<WidgetPlayerResource>())
+		{
+			widget.refresh();
+			widget.unpause();
+		}
 	}
 	#endregion
 }

@@ -85,9 +85,9 @@ public class LevelBase : MonoBehaviour
 		PlayerResourceManager manager = MonoBehaviourSingleton<PlayerResourceManager>.Instance;
 		int delta = amount - manager.get_amount(type);
 		if (delta > 0)
-			manager.add_amount(type, delta, PlayerResourceSource.LevelSetup);
+			manager.add_amount(type, delta, PlayerResourceSource.SetBase);
 		else if (delta < 0)
-			manager.remove_amount(type, -delta, PlayerResourceSource.LevelSetup);
+			manager.remove_amount(type, -delta, PlayerResourceSource.SetBase);
 	}
 
 	void on_objective_completed_listener(ObjectiveBase objective)

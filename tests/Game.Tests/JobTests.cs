@@ -116,6 +116,25 @@ public class JobTests
 	}
 
 	[Fact]
+	public void the_next_level_starts_from_set_score_and_balls_and_quitting_it_closes_the_pre_launch_toast()
+	{
+		win_level_1(new_save_folder());
+		run("wait 12", "click on_continue_click", "wait 2", "pip 2", "click on_play_click", "wait 0.5");
+		dismiss_story_and_tutorials();
+		// Set, not spent: the HUD shows the level's score at once.
+		Assert.Equal(0, Statistics.get_num_spent(PlayerResourceType.LevelScore));
+		Assert.Equal(0, UIManager.HUDTop.get_widget(PlayerResourceType.LevelScore).DisplayValue);
+		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<ToastPowerUpPreLaunch>());
+
+		// The offers over the level close on back; then back asks to quit it.
+		for (int i = 0; i < 4 && showing<PopupQuitLevel>() == null; i++)
+			run("back", "wait 0.3");
+		run("click on_quit_click", "wait 1");
+		Assert.NotNull(showing<ScreenMap>());
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<ToastPowerUpPreLaunch>());
+	}
+
+	[Fact]
 	public void losing_every_ball_offers_more_then_fails_the_level_with_retry_and_back_to_the_map()
 	{
 		win_level_1(new_save_folder());
