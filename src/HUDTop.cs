@@ -48,6 +48,7 @@ public class HUDTop : UIBase
 	{
 		base.setup_listeners();
 		LevelManager.on_level_setup_complete_event += on_level_setup_complete_listener;
+		WorldObjectBase.on_world_object_murder_complete_event += on_world_object_murder_complete_listener;
 	}
 
 	protected sealed override bool verify_tombstone_request(MonoBehaviour requester)
@@ -68,6 +69,35 @@ public class HUDTop : UIBase
 		{
 			widget.refresh();
 			widget.unpause();
+		}
+	}
+
+	/// <summary>
+	/// The score a destroyed object gives flies from it to the score counter, in bigger flyoffs for
+	/// bigger scores.
+	/// </summary>
+	void on_world_object_murder_complete_listener(DamageEventData damage_event_data)
+	{
+		WorldObjectBase world_object = (WorldObjectBase)damage_event_data.Victim;
+		int score = world_object.Score;
+		if (damage_event_data.DamageType == DamageType.FriendlyFire || score <= 0)
+		{
+			return;
+		}
+
+		FlyoffManager flyoffs = MonoBehaviourSingleton<FlyoffManager>.Instance;
+		Vector3 start = world_object.Center;
+		if (score < FlyoffScreenLevelScore00.LIMIT)
+		{
+			flyoffs.show_resource_flyoffs<FlyoffScreenLevelScore00>(score, 0f, start);
+		}
+		else if (score < FlyoffScreenLevelScore01.LIMIT)
+		{
+			flyoffs.show_resource_flyoffs<FlyoffScreenLevelScore01>(score, 0f, start);
+		}
+		else
+		{
+			flyoffs.show_resource_flyoffs<FlyoffScreenLevelScore02>(score, 0f, start);
 		}
 	}
 	#endregion

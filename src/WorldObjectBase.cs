@@ -43,6 +43,7 @@ public abstract class WorldObjectBase : MonoBehaviour, IPoolResource
 	public abstract WorldObjectType WorldObjectType { get; }
 	public virtual int CurrentHP { get; protected set; }
 	public Vitality Vitality { get { return m_vitality; } }
+	public int Score { get { return m_score; } }
 	public VisualVariant VisualVariant { get { return m_visual_variant; } }
 	public int ResourceID { get { return m_resource_id; } set { m_resource_id = value; } }
 	public Cell[,] Cells { get; private set; }

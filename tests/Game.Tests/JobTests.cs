@@ -95,6 +95,30 @@ public class JobTests
 	}
 
 	[Fact]
+	public void a_broken_brick_s_score_flies_to_the_hud_counter_in_the_flyoff_its_size_picks()
+	{
+		play_level_1(new_save_folder());
+		int[] scores = { 100, 200, 500 };
+		List<WorldObjectBase> bricks = MonoBehaviourSingleton<WorldObjectManager>.Instance.get_world_objects(WorldObjectType.Brick);
+		for (int i = 0; i < bricks.Count; i++)
+			HostScene.set(bricks[i], "m_score", scores[i]);
+		Transform destination = UIManager.HUDTop.get_widget(PlayerResourceType.LevelScore).FlyoffDestination;
+		List<string> landed = new List<string>();
+		Action<FlyoffBase> listener = x => { if (x is FlyoffPlayerResource && x.transform.position == destination.position) landed.Add(x.GetType().Name); };
+		FlyoffBase.on_dismiss_event += listener;
+		try
+		{
+			run("touch 320 800", "wait 0.1", "release", "wait 3");
+		}
+		finally
+		{
+			FlyoffBase.on_dismiss_event -= listener;
+		}
+		landed.Sort();
+		Assert.Equal(new List<string> { "FlyoffScreenLevelScore00", "FlyoffScreenLevelScore01", "FlyoffScreenLevelScore02" }, landed);
+	}
+
+	[Fact]
 	public void winning_celebrates_shows_the_score_tier_gives_the_life_back_and_opens_the_next_level()
 	{
 		string folder = new_save_folder();
