@@ -95,6 +95,30 @@ public class JobTests
 	}
 
 	[Fact]
+	public void a_broken_brick_s_score_flies_to_the_hud_counter_in_the_flyoff_its_size_picks()
+	{
+		play_level_1(new_save_folder());
+		int[] scores = { 100, 200, 500 };
+		List<WorldObjectBase> bricks = MonoBehaviourSingleton<WorldObjectManager>.Instance.get_world_objects(WorldObjectType.Brick);
+		for (int i = 0; i < bricks.Count; i++)
+			HostScene.set(bricks[i], "m_score", scores[i]);
+		Transform destination = UIManager.HUDTop.get_widget(PlayerResourceType.LevelScore).FlyoffDestination;
+		List<string> landed = new List<string>();
+		Action<FlyoffBase> listener = x => { if (x is FlyoffPlayerResource && x.transform.position == destination.position) landed.Add(x.GetType().Name); };
+		FlyoffBase.on_dismiss_event += listener;
+		try
+		{
+			run("touch 320 800", "wait 0.1", "release", "wait 3");
+		}
+		finally
+		{
+			FlyoffBase.on_dismiss_event -= listener;
+		}
+		landed.Sort();
+		Assert.Equal(new List<string> { "FlyoffScreenLevelScore00", "FlyoffScreenLevelScore01", "FlyoffScreenLevelScore02" }, landed);
+	}
+
+	[Fact]
 	public void winning_celebrates_shows_the_score_tier_gives_the_life_back_and_opens_the_next_level()
 	{
 		string folder = new_save_folder();
@@ -113,6 +137,25 @@ public class JobTests
 		EngineHost.Quit();
 		HostScene.start(folder);
 		Assert.Equal(1, MonoBehaviourSingleton<LevelManager>.Instance.CurrentProgressionIndex);
+	}
+
+	[Fact]
+	public void the_next_level_starts_from_set_score_and_balls_and_quitting_it_closes_the_pre_launch_toast()
+	{
+		win_level_1(new_save_folder());
+		run("wait 12", "click on_continue_click", "wait 2", "pip 2", "click on_play_click", "wait 0.5");
+		dismiss_story_and_tutorials();
+		// Set, not spent: the HUD shows the level's score at once.
+		Assert.Equal(0, Statistics.get_num_spent(PlayerResourceType.LevelScore));
+		Assert.Equal(0, UIManager.HUDTop.get_widget(PlayerResourceType.LevelScore).DisplayValue);
+		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<ToastPowerUpPreLaunch>());
+
+		// The offers over the level close on back; then back asks to quit it.
+		for (int i = 0; i < 4 && showing<PopupQuitLevel>() == null; i++)
+			run("back", "wait 0.3");
+		run("click on_quit_click", "wait 1");
+		Assert.NotNull(showing<ScreenMap>());
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<ToastPowerUpPreLaunch>());
 	}
 
 	[Fact]
