@@ -42,15 +42,14 @@ public class BezierPath : MonoBehaviour
 
 	#region Public Methods
 	/// <summary>
-	/// Places the target at T_Start and starts moving. T_Start and T_End both 0 (the default)
-	/// run the whole curve. OnFinishedEvent fires once, when T_End is reached.
+	/// Places the target at T_Start and starts moving; with T_End equal to T_Start it only places
+	/// it. OnFinishedEvent fires once, when T_End is reached.
 	/// </summary>
 	public void play(Options options)
 	{
 		m_options = options;
-		bool whole = options.T_Start == 0f && options.T_End == 0f;
 		m_t_start = Mathf.Clamp01(options.T_Start);
-		m_t_end = whole ? 1f : Mathf.Clamp01(options.T_End);
+		m_t_end = Mathf.Clamp01(options.T_End);
 		m_play_duration = m_duration * Mathf.Abs(m_t_end - m_t_start);
 		m_time = 0f;
 

@@ -92,7 +92,10 @@ public abstract class FlyoffBase : MonoBehaviour
 
 		on_show();
 
+		// A flyoff runs its whole path.
 		BezierPath.Options bezier_options = options.BezierOptions;
+		bezier_options.T_Start = 0f;
+		bezier_options.T_End = 1f;
 		bezier_options.OnFinishedEvent += on_path_finished;
 		m_bezier.Target = transform;
 		m_bezier.play(bezier_options);

@@ -27,7 +27,7 @@ public class PresentationTests
 		Transform target = new GameObject("target").transform;
 		path.Target = target;
 		int finished = 0;
-		BezierPath.Options options = new BezierPath.Options { End = new Vector3(10f, 0f, 0f) };
+		BezierPath.Options options = new BezierPath.Options { End = new Vector3(10f, 0f, 0f), T_End = 1f };
 		options.OnFinishedEvent += () => finished++;
 
 		path.play(options);
