@@ -132,6 +132,7 @@ public class ProjectileManager : MonoBehaviourSingleton<ProjectileManager>
             return null;
         }
         projectile.gameObject.SetActive(true);
+        payload.ProjectileType = projectile_type;
         projectile.on_spawned(payload);
         on_projectile_spawned_event(projectile);
         return projectile;
