@@ -35,7 +35,8 @@ namespace UnityEngine
 			set { s_persistent_data_path = value; }
 		}
 
-		public static bool isEditor { get { return false; } }
+		/// <summary>Set by the host while it plays Unity's editor for the level editor.</summary>
+		public static bool isEditor { get; set; }
 		public static bool isPlaying { get { return true; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static int targetFrameRate { get; set; }

@@ -38,6 +38,7 @@ namespace UnityEngine
 			s_fixed_accumulator = 0f;
 			QuitRequested = false;
 			OpenedUrls.Clear();
+			Application.isEditor = false;
 			Time.reset();
 			Input.reset();
 			Resources.reset();
