@@ -6,8 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// The host: builds the main scene, steps the player loop at a fixed rate and reads one command a line
-/// (wait S, touch X Y, drag X Y, release, click HANDLER, pip LEVEL, back, pause S, offerwall N, video finished/aborted/none,
-/// show, quit).
+/// (wait S, touch X Y, drag X Y, release, click HANDLER, pip LEVEL, editor LEVEL, back, pause S, offerwall N,
+/// video finished/aborted/none, show, quit).
 /// </summary>
 public static class Program
 {
@@ -46,8 +46,15 @@ public static class Program
 			case "drag": EngineHost.TouchMove(new Vector2(number(parts, 1), number(parts, 2))); EngineHost.Step(STEP); break;
 			case "release": EngineHost.TouchEnd(); EngineHost.Step(STEP); break;
 			case "back": EngineHost.KeyPress(KeyCode.Escape); EngineHost.Step(STEP); break;
-			case "click": Console.WriteLine(click(parts.Length > 1 ? parts[1] : "", (int)number(parts, 2)) ? "clicked " + parts[1] : "no handler " + line); EngineHost.Step(STEP); break;
+			case "click":
+				// A true/false after the handler is its argument (the level editor's change_footprint, change_vitality).
+				bool flag;
+				object[] arguments = parts.Length > 2 && bool.TryParse(parts[2], out flag) ? new object[] { flag } : new object[0];
+				Console.WriteLine(click(parts.Length > 1 ? parts[1] : "", arguments.Length > 0 ? 0 : (int)number(parts, 2), arguments) ? "clicked " + parts[1] : "no handler " + line);
+				EngineHost.Step(STEP);
+				break;
 			case "pip": Console.WriteLine(HostScene.click_pip((int)number(parts, 1)) ? "picked level " + parts[1] : "no pip " + line); EngineHost.Step(STEP); break;
+			case "editor": Console.WriteLine(HostScene.open_level_editor((int)number(parts, 1)) ? "level editor over level " + parts[1] : "no level " + line); EngineHost.Step(STEP); break;
 			case "pause": pause(number(parts, 1)); break;
 			// The ad stand-ins' side: points the player earns on the offer wall, and how the next videos go (finished, aborted, none).
 			case "offerwall": Tapjoy.TapjoyPlugin.TapPoints += (int)number(parts, 1); break;
@@ -62,31 +69,32 @@ public static class Program
 	/// <summary>
 	/// Calls a handler by name on the top popup, else on a showing screen or HUD, as a wired NGUI button does;
 	/// a handler of the UI's own widgets (such as a store entry's) goes to the index-th showing widget that has it;
-	/// the showing toasts (the pre-launch power-ups) come last.
+	/// the showing toasts (the pre-launch power-ups) and an open level editor come last.
 	/// </summary>
-	public static bool click(string handler, int index = 0)
+	public static bool click(string handler, int index = 0, params object[] arguments)
 	{
 		List<MonoBehaviour> showing = new List<MonoBehaviour>(HostScene.showing_ui());
 		showing.AddRange(UnityEngine.Object.FindObjectsOfType<ToastBase>());
+		showing.AddRange(UnityEngine.Object.FindObjectsOfType<LevelEditorCanvas>());
 		foreach (MonoBehaviour ui in showing)
 		{
 			List<MonoBehaviour> targets = new List<MonoBehaviour>();
 			foreach (MonoBehaviour target in ui.GetComponentsInChildren<MonoBehaviour>())
-				if (handler_of(target, handler) != null)
+				if (handler_of(target, handler, arguments.Length) != null)
 					targets.Add(target);
 			if (index < targets.Count)
 			{
-				handler_of(targets[index], handler).Invoke(targets[index], null);
+				handler_of(targets[index], handler, arguments.Length).Invoke(targets[index], arguments);
 				return true;
 			}
 		}
 		return false;
 	}
 
-	static MethodInfo handler_of(MonoBehaviour target, string handler)
+	static MethodInfo handler_of(MonoBehaviour target, string handler, int arguments)
 	{
 		MethodInfo method = target.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
-		return method != null && method.GetParameters().Length == 0 ? method : null;
+		return method != null && method.GetParameters().Length == arguments ? method : null;
 	}
 
 	/// <summary>

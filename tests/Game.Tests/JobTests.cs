@@ -25,11 +25,11 @@ public class JobTests
 		dismiss_story_and_tutorials();
 	}
 
-	/// <summary>Level 1's bricks stand straight above the paddle: a straight launch breaks them all.</summary>
+	/// <summary>Level 1's bricks stand straight above the paddle: a straight launch breaks them all (the offers on top closed first).</summary>
 	static void win_level_1(string folder)
 	{
 		play_level_1(folder);
-		run("touch 320 800", "wait 0.1", "release", "wait 2");
+		run("click dismiss", "click dismiss", "touch 320 800", "wait 0.1", "release", "wait 2");
 	}
 
 	[Fact]
@@ -72,6 +72,17 @@ public class JobTests
 	}
 
 	[Fact]
+	public void the_map_loads_in_the_second_kingdom_with_the_hero_on_its_first_level()
+	{
+		string folder = new_save_folder();
+		File.WriteAllText(Path.Combine(folder, "GameState.sav"), "LevelManager::MaxLevelCompleted\t3\n");
+		HostScene.start(folder);
+		run("click on_play_click", "wait 1");
+		Assert.False(ScreenMap.IsLoading);
+		Assert.Contains("level 3 DestroyAll: open | level 4 DestroyBoss: locked | hero at 0% of the Mushroom path", HostScene.describe());
+	}
+
+	[Fact]
 	public void playing_spends_a_life_places_the_bricks_and_the_launched_ball_breaks_them()
 	{
 		play_level_1(new_save_folder());
@@ -103,13 +114,21 @@ public class JobTests
 		Assert.Equal(1, MonoBehaviourSingleton<LevelManager>.Instance.CurrentProgressionIndex);
 		Assert.Equal(5, amount(PlayerResourceType.Lives));
 
-		run("wait 12");
+		// The two balls left fly off, each for a crystal, and end the celebration before its 10 s timeout.
+		run("wait 6");
+		Assert.False(LevelCelebration.IsPlaying);
+		Assert.Equal(102, amount(PlayerResourceType.CurrencyPremium));
+		run("wait 6");
 		Assert.Equal(ScoreTier.Two, MonoBehaviourSingleton<LevelManager>.Instance.LevelDefinitions[0].ScoreTier);
 		Assert.NotNull(showing<PopupLevelComplete>());
 		Assert.Contains("stars 2/3", HostScene.describe());
 
 		run("click on_continue_click", "wait 2");
 		Assert.Contains("level 2 DestroyAll: open", HostScene.describe());
+		// The hero has walked on to level 2's pip; once the popup on top closes, level 2 opens.
+		Assert.Contains("hero at 50% of the Forest path", HostScene.describe());
+		run("back", "wait 1");
+		Assert.Contains("The Wall", labels(showing<PopupLevelReady>()));
 		EngineHost.Quit();
 		HostScene.start(folder);
 		Assert.Equal(1, MonoBehaviourSingleton<LevelManager>.Instance.CurrentProgressionIndex);

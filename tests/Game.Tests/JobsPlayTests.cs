@@ -122,12 +122,23 @@ public class JobsPlayTests
 		Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<Ball>().Length);
 		resources.add_amount(PlayerResourceType.PowerUpSlowField, 1, PlayerResourceSource.Loot);
 		Assert.True(power_up(PlayerResourceType.PowerUpSlowField).IsActive);
-		// The missiles fly up from the paddle one after another.
-		resources.add_amount(PlayerResourceType.PowerUpMagicMissile, 1, PlayerResourceSource.Loot);
-		run("wait 0.02");
-		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<ProjectileBase>());
-		Assert.True(power_up(PlayerResourceType.PowerUpMagicMissile).IsActive);
-		run("wait 1.5");
+		// The missiles fly up from the paddle one after another and hit the bricks.
+		List<ProjectileType> hits = new List<ProjectileType>();
+		Action<DamageEventData> listener = x => { if (x.Culprit is ProjectileBase) hits.Add(((ProjectileBase)x.Culprit).ProjectileType); };
+		WorldObjectBase.on_world_object_damage_event += listener;
+		try
+		{
+			resources.add_amount(PlayerResourceType.PowerUpMagicMissile, 1, PlayerResourceSource.Loot);
+			run("wait 0.02");
+			Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<ProjectileBase>());
+			Assert.True(power_up(PlayerResourceType.PowerUpMagicMissile).IsActive);
+			run("wait 1.5");
+		}
+		finally
+		{
+			WorldObjectBase.on_world_object_damage_event -= listener;
+		}
+		Assert.Contains(ProjectileType.MagicMissile, hits);
 		Assert.False(power_up(PlayerResourceType.PowerUpMagicMissile).IsActive);
 		Assert.Equal(0, amount(PlayerResourceType.PowerUpMultiBall) + amount(PlayerResourceType.PowerUpSlowField) + amount(PlayerResourceType.PowerUpMagicMissile));
 	}

@@ -95,31 +95,25 @@ public class JobsWorldTests
 		return world_object;
 	}
 
-	/// <summary>The level editor over the host's scene, its kingdom's art covering the given looks.</summary>
-	static LevelEditorCanvas level_editor(params object[] looks)
+	/// <summary>The level editor opened from the host over one of its levels, with that level's kingdom art.</summary>
+	static LevelEditorCanvas level_editor(int level)
 	{
 		start_host();
-		LevelCells.clear();
-		// The world camera is on once no screen is stacked.
-		for (List<UIBase> screens; (screens = HostScene.showing_ui().FindAll(x => x is ScreenBase)).Count > 0; )
-		{
-			screens.ForEach(x => x.dismiss());
-			EngineHost.Step(STEP);
-		}
-		Assert.NotNull(Camera.main);
-		List<KingdomDefinition> kingdoms = (List<KingdomDefinition>)HostScene.get(MonoBehaviourSingleton<KingdomManager>.Instance, "m_kingdom_definitions");
-		List<KingdomDefinition.VisualDefinition> visuals = (List<KingdomDefinition.VisualDefinition>)HostScene.get(kingdoms[0], "m_visual_definitions");
-		for (int i = 0; i < looks.Length; i += 3)
-		{
-			KingdomDefinition.VisualDefinition visual = new KingdomDefinition.VisualDefinition();
-			HostScene.set(visual, "m_world_object_type", looks[i]);
-			HostScene.set(visual, "m_footprint", looks[i + 1]);
-			HostScene.set(visual, "m_vitality", looks[i + 2]);
-			visuals.Add(visual);
-		}
-		LevelEditorCanvas editor = new GameObject("LevelEditorCanvas").AddComponent<LevelEditorCanvas>();
-		editor.KingdomType = kingdoms[0].KingdomType;
-		return editor;
+		// Outside Unity's editor the canvas switches itself off.
+		Assert.False(new GameObject("LevelEditorCanvas").AddComponent<LevelEditorCanvas>().gameObject.activeSelf);
+		Program.run_command("editor " + level);
+		return UnityEngine.Object.FindObjectOfType<LevelEditorCanvas>();
+	}
+
+	/// <summary>The pointer over a cell, read again by the canvas; the gizmos' colour as the host shows it.</summary>
+	static string point_at(int column, int row)
+	{
+		Vector3 pointer = Camera.main.WorldToScreenPoint(LevelCells.get_cell(column, row).Position);
+		Program.run_command("touch " + (int)pointer.x + " " + (int)pointer.y);
+		Program.run_command("click clear_actives");
+		string shown = HostScene.describe();
+		Program.run_command("release");
+		return shown.Substring(shown.IndexOf("LevelEditorCanvas"));
 	}
 	#endregion
 
@@ -182,6 +176,7 @@ public class JobsWorldTests
 		try
 		{
 			play(level_with(WorldObjectType.BossSlime));
+			LevelBase level = MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel;
 			WorldObjectBase boss = world_objects(WorldObjectType.BossSlime)[0];
 			Vector3 boss_position = boss.Position;
 			Assert.Equal(5, boss.CurrentHP);
@@ -193,6 +188,10 @@ public class JobsWorldTests
 			Assert.True(minion.IsTraveling);
 			Assert.True(run_until(() => !minion.IsTraveling, 2f));
 			Assert.True(minion.Position.y < boss_position.y);
+			// The objectives follow the boss alone: a minion's landing or fall counts for nothing.
+			hit(minion, 1);
+			EngineHost.Step(STEP);
+			Assert.Equal(0f, level.ObjectivesProgress);
 
 			// At the split threshold the split state runs first; when it ends two copies share the HP left.
 			hit(boss, boss.CurrentHP - 2);
@@ -200,6 +199,7 @@ public class JobsWorldTests
 			Assert.Empty(world_objects(WorldObjectType.BossSlimeDoppelganger));
 			Assert.True(run_until(() => world_objects(WorldObjectType.BossSlimeDoppelganger).Count == 2, 2f));
 			Assert.Empty(world_objects(WorldObjectType.BossSlime));
+			Assert.Equal(0.5f, level.ObjectivesProgress);
 			List<WorldObjectBase> copies = world_objects(WorldObjectType.BossSlimeDoppelganger);
 			Assert.True(run_until(() => !copies[0].IsTraveling && !copies[1].IsTraveling, 2f));
 			Assert.True(copies[0].Position.x < boss_position.x != copies[1].Position.x < boss_position.x);
@@ -210,9 +210,8 @@ public class JobsWorldTests
 			Assert.Equal(1, copies[1].CurrentHP);
 			hit(copies[1], 1);
 			Assert.Empty(world_objects(WorldObjectType.BossSlimeDoppelganger));
-
-			// The minions left are the last targets.
-			Assert.True(run_until(() => { world_objects(WorldObjectType.Enemy).ForEach(x => hit(x, 5)); return won; }, 3f));
+			EngineHost.Step(STEP);
+			Assert.True(won);
 		}
 		finally
 		{
@@ -260,82 +259,71 @@ public class JobsWorldTests
 	[Fact]
 	public void the_level_editor_places_a_brush_only_on_free_cells_its_kingdom_has_art_for()
 	{
-		LevelEditorCanvas editor = level_editor(WorldObjectType.Brick, Footprint._1x1, Vitality.Two, WorldObjectType.Brick, Footprint._2x2, Vitality.Two);
-		// Outside the editor the canvas switches itself off.
-		Assert.False(editor.gameObject.activeSelf);
-		place<WorldObjectBrick>(400, 5, 5);
-
+		// Level 1: three 2x1 bricks in column 6, rows 0 to 2; the Forest has art for bricks of vitality One.
+		LevelEditorCanvas editor = level_editor(1);
 		editor.WorldObjectType = WorldObjectType.Tile_Background;
 		editor.Footprint = Footprint.Invalid;
 		Assert.Equal(WorldObjectType.Brick, editor.WorldObjectType);
 		Assert.Equal(Footprint._1x1, editor.Footprint);
 		Assert.Equal(400, editor.Brush.ID);
 
-		// Vitality One has no art here: the first vitality with art is taken.
-		Assert.False(editor.is_placement_valid(LevelCells.get_cell(6, 5)));
-		editor.find_first_available_resource();
-		Assert.Equal(Vitality.Two, editor.Vitality);
-		Assert.True(editor.is_placement_valid(LevelCells.get_cell(6, 5)));
+		// Vitality Two has no art here: the first vitality with art is taken.
+		editor.Vitality = Vitality.Two;
 		Assert.False(editor.is_placement_valid(LevelCells.get_cell(5, 5)));
+		Program.run_command("click find_first_available_resource");
+		Assert.Equal(Vitality.One, editor.Vitality);
+		Assert.True(editor.is_placement_valid(LevelCells.get_cell(5, 5)));
+		Assert.False(editor.is_placement_valid(LevelCells.get_cell(7, 1)));
 		Assert.False(editor.is_placement_valid(null));
 
 		// Footprints step to the next one with a prefab and stop at the last.
-		editor.change_footprint(false);
+		Program.run_command("click change_footprint false");
 		Assert.Equal(Footprint._1x2, editor.Footprint);
 		editor.Footprint = Footprint._2x2;
-		editor.change_footprint(false);
+		Program.run_command("click change_footprint false");
 		Assert.Equal(Footprint._2x2, editor.Footprint);
-		editor.clear_actives();
+		Program.run_command("click clear_actives");
 		Assert.Equal(403, editor.Brush.ID);
-		Assert.False(editor.is_placement_valid(LevelCells.get_cell(4, 4)));
+		Assert.False(editor.is_placement_valid(LevelCells.get_cell(5, 2)));
 		Assert.False(editor.is_placement_valid(LevelCells.get_cell(13, 0)));
 		Assert.True(editor.is_placement_valid(LevelCells.get_cell(12, 15)));
 
 		editor.Vitality = Vitality.Bottomless;
-		editor.change_vitality(false);
+		Program.run_command("click change_vitality false");
 		Assert.Equal(Vitality.Bottomless, editor.Vitality);
 		editor.Vitality = Vitality.One;
-		editor.change_vitality(true);
-		editor.change_vitality(true);
+		Program.run_command("click change_vitality true");
+		Program.run_command("click change_vitality true");
 		Assert.Equal(Vitality.Invulnerable, editor.Vitality);
 
-		// The editor's gizmos mark the cell under the pointer green where the brush fits, red where not.
-		editor.Vitality = Vitality.Two;
-		editor.gameObject.SetActive(true);
-		foreach (int column in new int[] { 8, 4 })
-		{
-			EngineHost.TouchBegin(Camera.main.WorldToScreenPoint(LevelCells.get_cell(column, 4).Position));
-			EngineHost.Step(STEP);
-			editor.clear_actives();
-			editor.SendMessage("OnDrawGizmosSelected");
-			Assert.Same(LevelCells.get_cell(column, 4), editor.ActiveCell);
-			Assert.Equal(column == 8 ? Color.green.g : Color.red.g, Gizmos.color.g);
-			EngineHost.TouchEnd();
-			EngineHost.Step(STEP);
-		}
+		// The gizmos mark the cell under the pointer green where the brush fits, red where not.
+		editor.Vitality = Vitality.One;
+		Assert.Contains("brush Brick _2x2 One (ResourceID 403) | cell 8, 4 | placement valid | gizmo green", point_at(8, 4));
+		Assert.Contains("cell 5, 1 | placement invalid | gizmo red", point_at(5, 1));
 	}
 
 	[Fact]
 	public void enemy_waypoints_run_straight_through_free_cells()
 	{
-		LevelEditorCanvas editor = level_editor(WorldObjectType.Enemy, Footprint._1x1, Vitality.Two);
+		// Level 3: a turret at (6, 12) over 2x1 bricks at (2, 8), (6, 8) and (10, 8).
+		LevelEditorCanvas editor = level_editor(3);
 		editor.WorldObjectType = WorldObjectType.Enemy;
-		editor.Footprint = Footprint._1x1;
-		editor.Vitality = Vitality.Two;
+		editor.Vitality = Vitality.Three;
 		editor.LevelEditorMode = LevelEditorMode.Enemy;
-		Assert.False(editor.is_placement_valid(LevelCells.get_cell(3, 8)));
+		Assert.False(editor.is_placement_valid(LevelCells.get_cell(6, 14)));
 
-		WorldObjectEnemy enemy = place<WorldObjectEnemy>(406, 3, 3);
-		place<WorldObjectBrick>(400, 6, 8);
-		editor.SelectedEnemy = enemy;
-		Assert.True(editor.is_placement_valid(LevelCells.get_cell(3, 8)));
-		Assert.False(editor.is_placement_valid(LevelCells.get_cell(5, 8)));
+		WorldObjectEnemy turret = (WorldObjectEnemy)world_objects(WorldObjectType.Enemy)[0];
+		editor.SelectedEnemy = turret;
+		Assert.True(editor.is_placement_valid(LevelCells.get_cell(6, 14)));
+		Assert.False(editor.is_placement_valid(LevelCells.get_cell(4, 10)));
+		Assert.False(editor.is_placement_valid(LevelCells.get_cell(6, 4)));
 
 		// The next waypoint starts from the last one; the sweep must not cross an object.
-		enemy.Waypoints.Add(new IntVector2(3, 8));
-		Assert.True(editor.is_placement_valid(LevelCells.get_cell(5, 8)));
-		Assert.False(editor.is_placement_valid(LevelCells.get_cell(9, 8)));
-		Assert.True(editor.is_placement_valid(LevelCells.get_cell(0, 8)));
+		turret.Waypoints.Add(new IntVector2(8, 12));
+		Assert.True(editor.is_placement_valid(LevelCells.get_cell(8, 4)));
+		turret.Waypoints.Add(new IntVector2(8, 8));
+		Assert.False(editor.is_placement_valid(LevelCells.get_cell(12, 8)));
+		Assert.True(editor.is_placement_valid(LevelCells.get_cell(8, 0)));
 	}
 
 	[Fact]
