@@ -145,12 +145,7 @@ public class ToastLevelBalls : ToastBase
 	//--------------------------------------------------
 	private void on_ball_state_changed_listener(BallState state)
 	{
-		if (MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel == null)
-		{
-			return;
-		}
-		
-		if (state == BallState.PendingLaunch)
+		if (state == BallState.PendingLaunch && MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel != null)
 		{
 			show();
 		}

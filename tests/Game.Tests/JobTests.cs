@@ -159,7 +159,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void the_next_level_starts_from_set_score_and_balls_and_quitting_it_closes_the_pre_launch_toast()
+	public void the_next_level_starts_from_set_score_and_balls_and_quitting_it_closes_its_toasts()
 	{
 		win_level_1(new_save_folder());
 		run("wait 12", "click on_continue_click", "wait 2", "pip 2", "click on_play_click", "wait 0.5");
@@ -175,6 +175,7 @@ public class JobTests
 		run("click on_quit_click", "wait 1");
 		Assert.NotNull(showing<ScreenMap>());
 		Assert.Empty(UnityEngine.Object.FindObjectsOfType<ToastPowerUpPreLaunch>());
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<ToastLevelBalls>());
 	}
 
 	[Fact]
