@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// The host: builds the main scene, steps the player loop at a fixed rate and reads one command a line
-/// (wait S, touch X Y, drag X Y, release, click HANDLER, pip LEVEL, editor LEVEL, back, pause S, notification NAME,
+/// (wait S, touch X Y, drag X Y, release, click HANDLER, pip LEVEL, editor LEVEL, select, back, pause S, notification NAME,
 /// offerwall N, video finished/aborted/none, show, quit).
 /// </summary>
 public static class Program
@@ -47,14 +47,14 @@ public static class Program
 			case "release": EngineHost.TouchEnd(); EngineHost.Step(STEP); break;
 			case "back": EngineHost.KeyPress(KeyCode.Escape); EngineHost.Step(STEP); break;
 			case "click":
-				// A true/false after the handler is its argument (the level editor's change_footprint, change_vitality).
-				bool flag;
-				object[] arguments = parts.Length > 2 && bool.TryParse(parts[2], out flag) ? new object[] { flag } : new object[0];
+				// A word after the handler that is no number is its argument: true/false or an enum member's name (the level editor's).
+				string[] arguments = parts.Length > 2 && !char.IsDigit(parts[2][0]) ? new string[] { parts[2] } : new string[0];
 				Console.WriteLine(click(parts.Length > 1 ? parts[1] : "", arguments.Length > 0 ? 0 : (int)number(parts, 2), arguments) ? "clicked " + parts[1] : "no handler " + line);
 				EngineHost.Step(STEP);
 				break;
 			case "pip": Console.WriteLine(HostScene.click_pip((int)number(parts, 1)) ? "picked level " + parts[1] : "no pip " + line); EngineHost.Step(STEP); break;
 			case "editor": Console.WriteLine(HostScene.open_level_editor((int)number(parts, 1)) ? "level editor over level " + parts[1] : "no level " + line); EngineHost.Step(STEP); break;
+			case "select": Console.WriteLine(HostScene.select_enemy() ? "selected the enemy under the pointer" : "no enemy under the pointer"); break;
 			case "pause": pause(number(parts, 1)); break;
 			case "notification": Console.WriteLine(pause(0f, parts.Length > 1 ? parts[1] : "") ? "opened " + parts[1] : "no notification " + line); break;
 			// The ad stand-ins' side: points the player earns on the offer wall, and how the next videos go (finished, aborted, none).
@@ -72,7 +72,7 @@ public static class Program
 	/// a handler of the UI's own widgets (such as a store entry's) goes to the index-th showing widget that has it;
 	/// the showing toasts (the pre-launch power-ups) and an open level editor come last.
 	/// </summary>
-	public static bool click(string handler, int index = 0, params object[] arguments)
+	public static bool click(string handler, int index = 0, params string[] arguments)
 	{
 		List<MonoBehaviour> showing = new List<MonoBehaviour>(HostScene.showing_ui());
 		showing.AddRange(UnityEngine.Object.FindObjectsOfType<ToastBase>());
@@ -85,7 +85,15 @@ public static class Program
 					targets.Add(target);
 			if (index < targets.Count)
 			{
-				handler_of(targets[index], handler, arguments.Length).Invoke(targets[index], arguments);
+				MethodInfo method = handler_of(targets[index], handler, arguments.Length);
+				ParameterInfo[] parameters = method.GetParameters();
+				object[] values = new object[arguments.Length];
+				for (int i = 0; i < values.Length; i++)
+				{
+					Type type = parameters[i].ParameterType;
+					values[i] = type.IsEnum ? Enum.Parse(type, arguments[i]) : Convert.ChangeType(arguments[i], type, CultureInfo.InvariantCulture);
+				}
+				method.Invoke(targets[index], values);
 				return true;
 			}
 		}

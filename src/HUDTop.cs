@@ -11,6 +11,14 @@ public class HUDTop : UIBase
 	public static event Action on_add_currency_premium_click_event;
 	#endregion
 
+	#region Editor Serialized Fields
+	/// <summary>
+	/// The level's objective and boss widgets, shown only while a level is on.
+	/// </summary>
+	[SerializeField] GameObject m_display_level;
+	[SerializeField] WidgetObjectiveBoss m_widget_objective_boss;
+	#endregion
+
 	#region Public Methods
 	public void on_add_currency_premium_click()
 	{
@@ -48,6 +56,7 @@ public class HUDTop : UIBase
 	{
 		base.setup_listeners();
 		LevelManager.on_level_setup_complete_event += on_level_setup_complete_listener;
+		LevelManager.on_level_quit_event += on_level_quit_listener;
 		WorldObjectBase.on_world_object_murder_complete_event += on_world_object_murder_complete_listener;
 	}
 
@@ -61,7 +70,7 @@ public class HUDTop : UIBase
 	#region Private Methods
 	/// <summary>
 	/// The level's score and balls were set, not earned: the counters, paused by the set, show them
-	/// at once and count on from there.
+	/// at once and count on from there. The level's objective and boss widgets come up.
 	/// </summary>
 	void on_level_setup_complete_listener()
 	{
@@ -70,6 +79,14 @@ public class HUDTop : UIBase
 			widget.refresh();
 			widget.unpause();
 		}
+
+		NGUITools.SetActive(m_display_level, true);
+		m_widget_objective_boss.init();
+	}
+
+	void on_level_quit_listener(LevelQuitSource source)
+	{
+		NGUITools.SetActive(m_display_level, false);
 	}
 
 	/// <summary>

@@ -84,4 +84,29 @@ public class LootBase : MonoBehaviour, IPoolResource
 		}
 	}
 	#endregion
+
+	#region Event Handlers
+	/// <summary>
+	/// Loot still falling when the level is won leaves with it, as the projectiles do.
+	/// </summary>
+	void on_all_objectives_complete_listener(ObjectiveBase objective)
+	{
+		if (m_entry != null)
+		{
+			remove();
+		}
+	}
+	#endregion
+
+	#region Unity Methods
+	void Awake()
+	{
+		LevelBase.on_all_objectives_complete_event += on_all_objectives_complete_listener;
+	}
+
+	void OnDestroy()
+	{
+		LevelBase.on_all_objectives_complete_event -= on_all_objectives_complete_listener;
+	}
+	#endregion
 }

@@ -134,9 +134,12 @@ public class ResourceRecords
 		// Status effect visuals: stun and slow (240, 242)
 		{ 240, "StatusEffects/Stun/StatusEffectVisual" },
 		{ 242, "StatusEffects/Slow/StatusEffectVisual" },
-		// Kingdom maps by KingdomType (250-251)
+		// Kingdom maps by KingdomType (250-254)
 		{ 250, "Maps/Forest/WidgetMap" },
 		{ 251, "Maps/Mushroom/WidgetMap" },
+		{ 252, "Maps/Desert/WidgetMap" },
+		{ 253, "Maps/Tundra/WidgetMap" },
+		{ 254, "Maps/ComingSoon/WidgetMap" },
 		// Levels (300-303)
 		{ 300, "Levels/Level01/LevelBase" },
 		{ 301, "Levels/Level02/LevelBase" },

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Debug and Gizmos: log lines go to standard output; drawing does nothing.
+// Stand-in for UnityEngine.Debug and Gizmos: log lines go to standard output; drawing only notes its colour.
 using System;
 
 namespace UnityEngine
@@ -16,14 +16,22 @@ namespace UnityEngine
 		public static void Break() { }
 	}
 
-	/// <summary>The colour is kept, drawing does nothing.</summary>
+	/// <summary>The colour is kept; a drawing notes its colour in EngineHost.GizmoColors and draws nothing.</summary>
 	public static class Gizmos
 	{
 		public static Color color { get; set; }
 
-		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawRay(Vector3 from, Vector3 direction) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
+		public static void DrawLine(Vector3 from, Vector3 to) { drawn(); }
+		public static void DrawRay(Vector3 from, Vector3 direction) { drawn(); }
+		public static void DrawCube(Vector3 center, Vector3 size) { drawn(); }
+		public static void DrawWireCube(Vector3 center, Vector3 size) { drawn(); }
+
+		static void drawn()
+		{
+			if (!EngineHost.GizmoColors.Contains(color))
+			{
+				EngineHost.GizmoColors.Add(color);
+			}
+		}
 	}
 }

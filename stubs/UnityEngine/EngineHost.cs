@@ -20,6 +20,9 @@ namespace UnityEngine
 		/// <summary>Every address the game passed to Application.OpenURL, in order.</summary>
 		public static List<string> OpenedUrls { get; private set; } = new List<string>();
 
+		/// <summary>The colours the gizmos drew with, in order, until the host clears the list.</summary>
+		public static List<Color> GizmoColors { get; private set; } = new List<Color>();
+
 		/// <summary>Destroys every object and clears time, input and registered prefabs (the game saves through its own
 		/// SaveSystem file, so there is no PlayerPrefs memory to clear).</summary>
 		public static void Reset()
@@ -38,6 +41,7 @@ namespace UnityEngine
 			s_fixed_accumulator = 0f;
 			QuitRequested = false;
 			OpenedUrls.Clear();
+			GizmoColors.Clear();
 			Application.isEditor = false;
 			Time.reset();
 			Input.reset();

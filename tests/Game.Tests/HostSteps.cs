@@ -22,6 +22,12 @@ public static class HostSteps
 			Assert.True(Program.run_command(command), command);
 	}
 
+	public static void click(string handler, int index = 0)
+	{
+		Assert.True(Program.click(handler, index), handler);
+		run("wait 0.3");
+	}
+
 	public static T showing<T>() where T : UIBase
 	{
 		return (T)HostScene.showing_ui().Find(x => x is T);
@@ -35,5 +41,49 @@ public static class HostSteps
 	public static int amount(PlayerResourceType type)
 	{
 		return MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(type);
+	}
+
+	/// <summary>The story panels, tutorials and offers that stand in the way, passed as a player would.</summary>
+	public static void clear_popups()
+	{
+		for (int i = 0; i < 10 && HostScene.showing_ui().Exists(x => x is PopupBase || x is TutorialBase); i++)
+			run(showing<TutorialBase>() != null ? "click on_dismiss_click" : showing<PopupStoryProgression>() != null ? "click on_next_click" : "back", "wait 0.3");
+	}
+
+	/// <summary>From the login screen to the map, past what shows over it.</summary>
+	public static void to_map()
+	{
+		run("click on_play_click", "wait 3");
+		clear_popups();
+	}
+
+	/// <summary>Boots on the save folder, a fresh one if none is given, and goes to the map.</summary>
+	public static void start_on_map(string folder = null)
+	{
+		HostScene.start(folder ?? new_save_folder());
+		to_map();
+	}
+
+	/// <summary>Picks the level on the map and plays it, past what shows over it: the ball waits on the paddle.</summary>
+	public static void play(int level)
+	{
+		run("pip " + level, "click on_play_click", "wait 0.5");
+		clear_popups();
+		Assert.NotNull(MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel);
+	}
+
+	/// <summary>A touch above the paddle and release: the ball goes straight up.</summary>
+	public static void launch()
+	{
+		run("touch 320 800", "wait 0.1", "release");
+	}
+
+	/// <summary>Level 1's bricks stand straight above the paddle: a straight launch wins it; back on the map after.</summary>
+	public static void win_level_1()
+	{
+		play(1);
+		launch();
+		run("wait 16", "click on_continue_click", "wait 3");
+		Assert.Equal(1, MonoBehaviourSingleton<LevelManager>.Instance.CurrentProgressionIndex);
 	}
 }

@@ -6,32 +6,11 @@ using Xunit;
 using static HostSteps;
 
 /// <summary>
-/// Jobs 1 to 5 from the host's main scene, typed as a player would act (example/Program's commands).
+/// Jobs 1 to 5 from the host's main scene, typed as a player would act (example/Program's commands), and the
+/// dynamic difficulty (job 21) of a level played again after a loss.
 /// </summary>
 public class JobTests
 {
-	/// <summary>Past the story panels and tutorials that show on entering a level.</summary>
-	static void dismiss_story_and_tutorials()
-	{
-		for (int i = 0; i < 6 && (showing<TutorialBase>() != null || showing<PopupStoryProgression>() != null); i++)
-			run(showing<TutorialBase>() != null ? "click on_dismiss_click" : "click on_next_click", "wait 0.2");
-	}
-
-	/// <summary>Boots to the map and plays level 1 up to the ball waiting on the paddle.</summary>
-	static void play_level_1(string folder)
-	{
-		HostScene.start(folder);
-		run("click on_play_click", "wait 1", "pip 1", "click on_play_click", "wait 0.5");
-		dismiss_story_and_tutorials();
-	}
-
-	/// <summary>Level 1's bricks stand straight above the paddle: a straight launch breaks them all (the offers on top closed first).</summary>
-	static void win_level_1(string folder)
-	{
-		play_level_1(folder);
-		run("click dismiss", "click dismiss", "touch 320 800", "wait 0.1", "release", "wait 2");
-	}
-
 	[Fact]
 	public void start_loads_the_save_counts_the_session_and_shows_the_login_screen_then_the_map()
 	{
@@ -48,6 +27,7 @@ public class JobTests
 		run("click on_play_click", "wait 1");
 		Assert.Null(showing<ScreenLogin>());
 		Assert.True(showing<ScreenMap>().IsShowing);
+		Assert.Contains("music MusicOverworld00", HostScene.describe());
 
 		EngineHost.Quit();
 		HostScene.start(folder);
@@ -75,40 +55,51 @@ public class JobTests
 	public void the_map_loads_in_the_second_kingdom_with_the_hero_on_its_first_level()
 	{
 		string folder = new_save_folder();
-		File.WriteAllText(Path.Combine(folder, "GameState.sav"), "LevelManager::MaxLevelCompleted\t3\n");
+		File.WriteAllText(Path.Combine(folder, "GameState.sav"), "LevelManager::MaxLevelCompleted\t30\n");
 		HostScene.start(folder);
 		run("click on_play_click", "wait 1");
 		Assert.False(ScreenMap.IsLoading);
-		Assert.Contains("level 3 DestroyAll: open | level 4 DestroyBoss: locked | hero at 0% of the Mushroom path", HostScene.describe());
+		string map = HostScene.describe();
+		Assert.Contains("ScreenMap | level 30 DestroyAll: open | level 31 DestroyAll: locked", map);
+		Assert.Contains("hero at 0% of the Mushroom path", map);
 	}
 
 	[Fact]
 	public void playing_spends_a_life_places_the_bricks_and_the_launched_ball_breaks_them()
 	{
-		play_level_1(new_save_folder());
+		start_on_map();
+		play(1);
 		BallManager balls = MonoBehaviourSingleton<BallManager>.Instance;
 		Assert.Equal(4, amount(PlayerResourceType.Lives));
 		Assert.Equal(3, amount(PlayerResourceType.LevelBalls));
 		Assert.Equal(3, MonoBehaviourSingleton<WorldObjectManager>.Instance.get_world_objects(WorldObjectType.Brick).Count);
 		Assert.Equal(BallState.PendingLaunch, balls.BallState);
 		Assert.Equal(MonoBehaviourSingleton<Paddle>.Instance.LaunchTransformCenter.position, balls.LaunchBall.Position);
+		// The HUD's objective opens the objective popup; aiming shows the pips of the ball's path.
+		Assert.Contains("0%", labels(showing<HUDTop>()));
+		click("on_click");
+		Assert.NotNull(showing<PopupLevelObjective>());
+		run("back", "touch 320 800", "wait 0.1");
+		Assert.Matches("aim pips [1-5]", HostScene.describe());
 
-		run("touch 320 800", "wait 0.1", "release");
+		run("release");
 		Assert.Equal(BallState.InPlay, balls.BallState);
 		Assert.Equal(2, amount(PlayerResourceType.LevelBalls));
 		run("wait 0.4");
 		Assert.Equal(2, MonoBehaviourSingleton<WorldObjectManager>.Instance.get_world_objects(WorldObjectType.Brick).Count);
 		Assert.Equal(100, amount(PlayerResourceType.LevelScore));
+		Assert.Contains("33%", labels(showing<HUDTop>()));
 		Assert.True(balls.LaunchBall.Position.y < -3f);
 
-		run("touch 500 300", "wait 0.5");
+		run("touch 500 300", "wait 0.2");
 		Assert.True(MonoBehaviourSingleton<Paddle>.Instance.transform.position.x > 3f);
 	}
 
 	[Fact]
 	public void a_broken_brick_s_score_flies_to_the_hud_counter_in_the_flyoff_its_size_picks()
 	{
-		play_level_1(new_save_folder());
+		start_on_map();
+		play(1);
 		int[] scores = { 100, 200, 500 };
 		List<WorldObjectBase> bricks = MonoBehaviourSingleton<WorldObjectManager>.Instance.get_world_objects(WorldObjectType.Brick);
 		for (int i = 0; i < bricks.Count; i++)
@@ -119,7 +110,8 @@ public class JobTests
 		FlyoffBase.on_dismiss_event += listener;
 		try
 		{
-			run("touch 320 800", "wait 0.1", "release", "wait 3");
+			launch();
+			run("wait 3");
 		}
 		finally
 		{
@@ -133,9 +125,13 @@ public class JobTests
 	public void winning_celebrates_shows_the_score_tier_gives_the_life_back_and_opens_the_next_level()
 	{
 		string folder = new_save_folder();
-		win_level_1(folder);
+		start_on_map(folder);
+		play(1);
+		launch();
+		run("wait 2");
 		Assert.True(LevelCelebration.IsPlaying);
 		Assert.Equal(1, MonoBehaviourSingleton<LevelManager>.Instance.CurrentProgressionIndex);
+		Assert.Contains("100%", labels(showing<HUDTop>()));
 		Assert.Equal(5, amount(PlayerResourceType.Lives));
 
 		// The two balls left fly off, each for a crystal, and end the celebration before its 10 s timeout.
@@ -149,8 +145,9 @@ public class JobTests
 
 		run("click on_continue_click", "wait 2");
 		Assert.Contains("level 2 DestroyAll: open", HostScene.describe());
+		Assert.DoesNotContain("Objective:", HostScene.describe());
 		// The hero has walked on to level 2's pip; once the popup on top closes, level 2 opens.
-		Assert.Contains("hero at 50% of the Forest path", HostScene.describe());
+		Assert.Contains("hero at 3% of the Forest path", HostScene.describe());
 		run("back", "wait 1");
 		Assert.Contains("The Wall", labels(showing<PopupLevelReady>()));
 		EngineHost.Quit();
@@ -161,9 +158,10 @@ public class JobTests
 	[Fact]
 	public void the_next_level_starts_from_set_score_and_balls_and_quitting_it_closes_its_toasts()
 	{
-		win_level_1(new_save_folder());
-		run("wait 12", "click on_continue_click", "wait 2", "pip 2", "click on_play_click", "wait 0.5");
-		dismiss_story_and_tutorials();
+		start_on_map();
+		win_level_1();
+		clear_popups();
+		play(2);
 		// Set, not spent: the HUD shows the level's score at once.
 		Assert.Equal(0, Statistics.get_num_spent(PlayerResourceType.LevelScore));
 		Assert.Equal(0, UIManager.HUDTop.get_widget(PlayerResourceType.LevelScore).DisplayValue);
@@ -179,40 +177,64 @@ public class JobTests
 	}
 
 	[Fact]
-	public void losing_every_ball_offers_more_then_fails_the_level_with_retry_and_back_to_the_map()
+	public void losing_every_ball_offers_more_then_fails_the_level_and_played_again_it_eases_the_ball_speed_timer_and_its_dynamic_brick()
 	{
-		win_level_1(new_save_folder());
-		run("wait 12", "click on_continue_click", "wait 2", "pip 2", "click on_play_click", "wait 0.5");
-		dismiss_story_and_tutorials();
-		for (int ball = 3; ball > 0; ball--)
-		{
-			// Launch straight up, then hold the paddle far right so the ball falls past it.
-			Assert.Equal(ball, amount(PlayerResourceType.LevelBalls));
-			run("touch 320 800", "wait 0.1", "release", "touch 560 300", "wait 6", "release");
-		}
-		Assert.Equal(0, amount(PlayerResourceType.LevelBalls));
-		Assert.Equal(BallState.Idle, MonoBehaviourSingleton<BallManager>.Instance.BallState);
-		Assert.NotNull(showing<PopupOutOfBalls>());
-
+		start_on_map();
+		win_level_1();
+		clear_popups();
+		// The ball speed timer as BallManager draws it at the setup start, and after the setup; level 2's top brick is dynamic.
+		List<float> drawn = new List<float>();
+		List<float> eased = new List<float>();
+		List<Vitality> top_brick = new List<Vitality>();
 		List<PopupBase> shown = new List<PopupBase>();
-		Action<PopupBase> listener = x => shown.Add(x);
-		PopupBase.on_popup_show_event += listener;
+		Action on_start = () => drawn.Add(MonoBehaviourSingleton<BallManager>.Instance.BallAccelerationTime.Value);
+		Action on_complete = () =>
+		{
+			eased.Add(MonoBehaviourSingleton<BallManager>.Instance.BallAccelerationTime.Value);
+			top_brick.Add(LevelCells.get_cell(6, 13).WorldObject.Vitality);
+		};
+		Action<PopupBase> on_show = x => shown.Add(x);
+		LevelManager.on_level_setup_start_event += on_start;
+		LevelManager.on_level_setup_complete_event += on_complete;
+		PopupBase.on_popup_show_event += on_show;
 		try
 		{
+			play(2);
+			for (int ball = 3; ball > 0; ball--)
+			{
+				// Launch straight up, then hold the paddle far right so the ball falls past it.
+				Assert.Equal(ball, amount(PlayerResourceType.LevelBalls));
+				launch();
+				run("touch 560 300", "wait 6", "release");
+			}
+			Assert.Equal(0, amount(PlayerResourceType.LevelBalls));
+			Assert.Equal(BallState.Idle, MonoBehaviourSingleton<BallManager>.Instance.BallState);
+			Assert.NotNull(showing<PopupOutOfBalls>());
+
 			run("click on_decline_click", "wait 5");
+			Assert.Contains(shown, x => x is PopupLevelLose);
+			Assert.Contains("music MusicGameOver00", HostScene.describe());
+			Assert.NotNull(showing<PopupLevelFailed>());
+			run("click on_retry_click");
+			Assert.NotNull(showing<PopupLevelReady>());
+			Assert.Null(MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel);
+			run("click on_cancel_click", "wait 1");
+			Assert.NotNull(showing<ScreenMap>());
+			Assert.Equal(1, MonoBehaviourSingleton<LevelManager>.Instance.CurrentProgressionIndex);
+			play(2);
 		}
 		finally
 		{
-			PopupBase.on_popup_show_event -= listener;
+			LevelManager.on_level_setup_start_event -= on_start;
+			LevelManager.on_level_setup_complete_event -= on_complete;
+			PopupBase.on_popup_show_event -= on_show;
 		}
-		Assert.Contains(shown, x => x is PopupLevelLose);
-		Assert.NotNull(showing<PopupLevelFailed>());
-		run("click on_retry_click");
-		Assert.NotNull(showing<PopupLevelReady>());
-		Assert.Null(MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel);
-
-		run("click on_cancel_click", "wait 1");
-		Assert.NotNull(showing<ScreenMap>());
-		Assert.Equal(1, MonoBehaviourSingleton<LevelManager>.Instance.CurrentProgressionIndex);
+		DynamicDifficultyManager difficulty = MonoBehaviourSingleton<DynamicDifficultyManager>.Instance;
+		Assert.Equal(1, difficulty.CurrentLevelNumFails);
+		Assert.True(difficulty.CurrentLevelAssistPoints > 0);
+		Assert.Equal(2, eased.Count);
+		Assert.Equal(drawn[0], eased[0]);
+		Assert.True(eased[1] > drawn[1]);
+		Assert.Equal(new List<Vitality> { Vitality.Three, Vitality.One }, top_brick);
 	}
 }

@@ -1,62 +1,33 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 using static HostSteps;
 
 /// <summary>
-/// Jobs 6, 7, 20 and 21 (pause and quit, power-ups, tutorials, dynamic difficulty), played on the host's scene
-/// with example/Program's commands as a player would.
+/// Jobs 6, 7, 20 and 21 (pause and quit, power-ups, tutorials, dynamic difficulty; a level played again after a loss
+/// is in JobTests), played on the host's scene with example/Program's commands as a player would.
 /// </summary>
 public class JobsPlayTests
 {
-	static void click(string handler, int index = 0)
-	{
-		Assert.True(Program.click(handler, index), handler);
-		run("wait 0.3");
-	}
-
 	static PowerUpBase power_up(PlayerResourceType type)
 	{
 		return MonoBehaviourSingleton<PowerUpManager>.Instance.get_power_up(type);
 	}
 
-	/// <summary>Boots on a fresh save folder and leaves the login screen for the map.</summary>
-	static void start()
-	{
-		HostScene.start(Path.Combine(Path.GetTempPath(), "jobs-play-" + Guid.NewGuid().ToString("N")));
-		run("click on_play_click", "wait 1");
-	}
-
-	/// <summary>Picks the level on the map, plays it and closes what shows over it (story, tutorials, offers).</summary>
-	static void play(int level)
-	{
-		run("pip " + level, "click on_play_click", "wait 0.5");
-		for (int i = 0; i < 10 && (HostScene.showing_ui().Exists(x => x is PopupBase || x is TutorialBase)); i++)
-			run(showing<TutorialBase>() != null ? "click on_dismiss_click" : showing<PopupStoryProgression>() != null ? "click on_next_click" : "back", "wait 0.3");
-		Assert.NotNull(MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel);
-	}
-
-	/// <summary>Level 1's bricks stand straight above the paddle: a straight launch wins it; back on the map after.</summary>
-	static void win_level_1()
-	{
-		play(1);
-		run("touch 320 800", "wait 0.1", "release", "wait 16", "click on_continue_click", "wait 3");
-		Assert.Equal(1, MonoBehaviourSingleton<LevelManager>.Instance.CurrentProgressionIndex);
-	}
-
 	[Fact]
 	public void pause_holds_the_world_and_mutes_quit_leaves_the_level_for_the_map_and_back_on_the_map_asks_to_quit_the_game()
 	{
-		start();
+		start_on_map();
 		play(1);
 		SoundManager sound = MonoBehaviourSingleton<SoundManager>.Instance;
+		Assert.Contains("music MusicGameplay00", HostScene.describe());
 		click("on_settings_click");
 		Assert.True(Main.IsWorldPaused);
 		click("on_music_click");
 		click("on_sfx_click");
 		Assert.True(sound.MuteMusic && sound.MuteSFX);
+		Assert.DoesNotContain("music MusicGameplay00", HostScene.describe());
 		click("on_settings_click");
 		Assert.False(Main.IsWorldPaused);
 
@@ -77,7 +48,7 @@ public class JobsPlayTests
 	[Fact]
 	public void pre_level_and_pre_launch_power_ups_are_queued_bought_spent_and_do_their_effect()
 	{
-		start();
+		start_on_map();
 		win_level_1();
 		// Reaching level 2 gifts the power-ups it unlocks and tells of one.
 		Assert.NotNull(showing<PopupPowerUpUnlocked>());
@@ -105,7 +76,8 @@ public class JobsPlayTests
 		// The pre-launch toast: the fireball goes with the launch and the ball hits harder.
 		Assert.Equal(BallState.PendingLaunch, MonoBehaviourSingleton<BallManager>.Instance.BallState);
 		click("on_toggle_click", 0);
-		run("touch 320 800", "wait 0.1", "release", "wait 0.2");
+		launch();
+		run("wait 0.2");
 		Assert.Equal(0, amount(PlayerResourceType.PowerUpFireball));
 		Assert.True(power_up(PlayerResourceType.PowerUpFireball).IsActive);
 		Assert.Equal(2, MonoBehaviourSingleton<BallManager>.Instance.LaunchBall.DamageModifier);
@@ -114,9 +86,10 @@ public class JobsPlayTests
 	[Fact]
 	public void loot_power_ups_act_as_they_are_picked_up()
 	{
-		start();
+		start_on_map();
 		play(1);
-		run("touch 320 800", "wait 0.1", "release", "wait 0.2");
+		launch();
+		run("wait 0.2");
 		PlayerResourceManager resources = MonoBehaviourSingleton<PlayerResourceManager>.Instance;
 		resources.add_amount(PlayerResourceType.PowerUpMultiBall, 1, PlayerResourceSource.Loot);
 		Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<Ball>().Length);
@@ -146,8 +119,11 @@ public class JobsPlayTests
 	[Fact]
 	public void the_first_level_shows_its_tutorials_once_holding_the_world_until_each_is_dismissed()
 	{
-		start();
-		run("pip 1", "click on_play_click", "wait 0.5", "click on_next_click", "click on_next_click", "wait 0.5");
+		start_on_map();
+		// The level's objective and the crystal sale show first; once they are closed the tutorials follow.
+		run("pip 1", "click on_play_click", "wait 0.5");
+		for (int i = 0; i < 4 && showing<TutorialBase>() == null; i++)
+			run("back", "wait 0.3");
 		Assert.NotNull(showing<TutorialLevelTypeDestroyAll>());
 		Assert.True(Main.IsWorldPaused);
 		click("on_dismiss_click");
@@ -192,44 +168,5 @@ public class JobsPlayTests
 		}
 		Assert.True(value.reset(owner));
 		Assert.False(value.IsRegistered);
-	}
-
-	[Fact]
-	public void a_failed_level_played_again_eases_the_ball_speed_timer_and_its_dynamic_brick()
-	{
-		start();
-		win_level_1();
-		run("back", "wait 0.5");
-		// The ball speed timer as BallManager draws it at the setup start, and after the setup; level 2's top brick is dynamic.
-		List<float> drawn = new List<float>();
-		List<float> eased = new List<float>();
-		List<Vitality> top_brick = new List<Vitality>();
-		Action on_start = () => drawn.Add(MonoBehaviourSingleton<BallManager>.Instance.BallAccelerationTime.Value);
-		Action on_complete = () =>
-		{
-			eased.Add(MonoBehaviourSingleton<BallManager>.Instance.BallAccelerationTime.Value);
-			top_brick.Add(LevelCells.get_cell(6, 13).WorldObject.Vitality);
-		};
-		LevelManager.on_level_setup_start_event += on_start;
-		LevelManager.on_level_setup_complete_event += on_complete;
-		try
-		{
-			play(2);
-			for (int ball = 3; ball > 0; ball--)
-				run("touch 320 800", "wait 0.1", "release", "touch 560 300", "wait 6", "release");
-			run("click on_decline_click", "wait 5", "click on_retry_click", "click on_play_click", "wait 1");
-		}
-		finally
-		{
-			LevelManager.on_level_setup_start_event -= on_start;
-			LevelManager.on_level_setup_complete_event -= on_complete;
-		}
-		DynamicDifficultyManager difficulty = MonoBehaviourSingleton<DynamicDifficultyManager>.Instance;
-		Assert.Equal(1, difficulty.CurrentLevelNumFails);
-		Assert.True(difficulty.CurrentLevelAssistPoints > 0);
-		Assert.Equal(2, eased.Count);
-		Assert.Equal(drawn[0], eased[0]);
-		Assert.True(eased[1] > drawn[1]);
-		Assert.Equal(new List<Vitality> { Vitality.Three, Vitality.One }, top_brick);
 	}
 }

@@ -20,12 +20,6 @@ public class JobsServicesTests
 		run("wait 1");
 	}
 
-	static void click(string handler, int index = 0)
-	{
-		Assert.True(Program.click(handler, index), handler);
-		run("wait 0.2");
-	}
-
 	static List<string> visible_labels(Component ui)
 	{
 		List<string> texts = new List<string>();
@@ -33,22 +27,6 @@ public class JobsServicesTests
 			if (label.gameObject.activeInHierarchy && !string.IsNullOrEmpty(label.text))
 				texts.Add(label.text);
 		return texts;
-	}
-
-	/// <summary>The story panels, tutorials and offers that stand in the way, passed as a player would.</summary>
-	static void clear_popups()
-	{
-		for (int i = 0; i < 8 && (MonoBehaviourSingleton<PopupManager>.Instance.is_any_active() || MonoBehaviourSingleton<TutorialManager>.Instance.is_any_active()); i++)
-			run(showing<TutorialBase>() != null ? "click on_dismiss_click" : showing<PopupStoryProgression>() != null ? "click on_next_click" : "back", "wait 0.3");
-	}
-
-	/// <summary>From the login screen to level 1 with the ball on the paddle.</summary>
-	static void play_level_1()
-	{
-		run("click on_play_click", "wait 3");
-		clear_popups();
-		run("pip 1", "click on_play_click", "wait 0.5");
-		clear_popups();
 	}
 
 	static AnalyticsPlugin.RecordedEvent last_event(string name)
@@ -95,7 +73,8 @@ public class JobsServicesTests
 	public void level_starts_quits_completions_and_popups_are_handed_to_metrics()
 	{
 		start(new_save_folder());
-		play_level_1();
+		to_map();
+		play(1);
 		AnalyticsPlugin.RecordedEvent started = last_event("LevelStarted");
 		Assert.Equal("Level01", started.Parameters["Level"]);
 		Assert.Equal("Progression", started.Parameters["PrimaryType"]);
@@ -108,9 +87,10 @@ public class JobsServicesTests
 		Assert.Equal("Level01", last_event("LevelQuit").Parameters["Level"]);
 		Assert.Null(last_event("LevelCompleted"));
 
-		run("wait 1", "pip 1", "click on_play_click", "wait 0.5");
-		clear_popups();
-		run("touch 320 800", "wait 0.1", "release", "wait 14");
+		run("wait 1");
+		play(1);
+		launch();
+		run("wait 14");
 		Assert.NotNull(showing<PopupLevelComplete>());
 		click("on_continue_click");
 		AnalyticsPlugin.RecordedEvent completed = last_event("LevelCompleted");
@@ -183,8 +163,7 @@ public class JobsServicesTests
 	public void the_rate_us_prompt_opens_the_store_page_once_per_progression_point()
 	{
 		start(new_save_folder());
-		run("click on_play_click", "wait 3");
-		clear_popups();
+		to_map();
 		PopupRateUs.check_status();
 		Assert.False(PopupRateUs.Pending);
 
@@ -247,7 +226,7 @@ public class JobsServicesTests
 		LevelManager levels = MonoBehaviourSingleton<LevelManager>.Instance;
 		levels.editor_prep_level(MonoBehaviourSingleton<ResourceManager>.Instance.create<LevelBase>(levels.LevelDefinitions[0].ResourceID, null));
 		PopupBootstrap bootstrap = showing<PopupBootstrap>();
-		Assert.Equal(new List<string> { "Kingdom Type", "Forest" }, visible_labels(bootstrap));
+		Assert.Equal(new List<string> { "Kingdom Type", "Forest", "Mushroom", "Desert", "Tundra" }, visible_labels(bootstrap));
 		UIButton.current = bootstrap.GetComponentInChildren<UIButton>();
 		click("on_button_click");
 		Assert.Equal(new List<string> { "Level Type", "DestroyAll", "DestroyBoss", "DestroyMinions", "DestroyTargets", "RescueTargets" }, visible_labels(bootstrap));
@@ -258,13 +237,37 @@ public class JobsServicesTests
 	}
 
 	[Fact]
+	public void the_next_kingdom_s_story_follows_the_win_that_enters_it_and_the_ending_shows_once()
+	{
+		string folder = new_save_folder();
+		File.WriteAllText(Path.Combine(folder, "GameState.sav"), "LevelManager::MaxLevelCompleted\t29\n");
+		start(folder);
+		to_map();
+		play(29);
+		launch();
+		run("wait 16", "click on_continue_click", "wait 3");
+		Assert.Equal(30, MonoBehaviourSingleton<LevelManager>.Instance.CurrentProgressionIndex);
+		Assert.True(((GameObject[])HostScene.get(showing<PopupStoryProgression>(), "m_displays"))[2].activeSelf);
+
+		// Every level done: the ending shows over the closing map, and not again when the map is back.
+		folder = new_save_folder();
+		File.WriteAllText(Path.Combine(folder, "GameState.sav"), "LevelManager::MaxLevelCompleted\t100\n");
+		start(folder);
+		run("click on_play_click", "wait 3");
+		Assert.True(((GameObject[])HostScene.get(showing<PopupStoryProgression>(), "m_displays"))[5].activeSelf);
+		run("click on_next_click", "back", "wait 0.5", "click on_play_click", "wait 3");
+		Assert.NotNull(showing<ScreenMap>());
+		Assert.Null(showing<PopupStoryProgression>());
+	}
+
+	[Fact]
 	public void resources_and_progress_survive_a_restart_and_only_a_long_pause_counts_a_new_session()
 	{
 		string folder = new_save_folder();
 		start(folder);
 		click("on_login_click", 1);
-		run("wait 3", "back", "click on_play_click", "wait 3");
-		clear_popups();
+		run("wait 3", "back");
+		to_map();
 		int gems = amount(PlayerResourceType.CurrencyPremium);
 		Assert.Equal(1, Main.Session);
 

@@ -1,9 +1,9 @@
 using System;
-using System.IO;
 using Tapjoy;
 using SponsorPay;
 using UnityEngine;
 using Xunit;
+using static HostSteps;
 
 /// <summary>
 /// Jobs 10-13 and 16 (lives, store, sales and offers, level locks, rewarded video and offer wall),
@@ -11,22 +11,7 @@ using Xunit;
 /// </summary>
 public class JobsStoreTests
 {
-	static PlayerResourceManager s_resources;
-
-	/// <summary>Boots the host's scene on a fresh save folder, logs in and leaves the login screen for the map.</summary>
-	static void start()
-	{
-		HostScene.start(Path.Combine(Path.GetTempPath(), "jobs-store-" + Guid.NewGuid().ToString("N")));
-		wait(1f);
-		s_resources = MonoBehaviourSingleton<PlayerResourceManager>.Instance;
-		Assert.True(Program.click("on_play_click"));
-		wait(1f);
-		// The kingdom's story comes up once the map has loaded; the player reads it through.
-		MonoBehaviourSingleton<PopupManager>.Instance.show_pending_popups();
-		wait(0.5f);
-		for (int i = 0; i < 10 && popup<PopupStoryProgression>().IsShowing; i++)
-			click("on_next_click");
-	}
+	static PlayerResourceManager s_resources { get { return MonoBehaviourSingleton<PlayerResourceManager>.Instance; } }
 
 	/// <summary>Lets hours pass on the map: the fixed step grows with the frame, as no level is in play.</summary>
 	static void pass(float seconds, float step)
@@ -48,25 +33,9 @@ public class JobsStoreTests
 		return int.Parse(parts[0]) * 3600 + int.Parse(parts[1]) * 60 + int.Parse(parts[2]);
 	}
 
-	static void wait(float seconds)
-	{
-		Program.run_command("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
-	}
-
-	static void click(string handler, int index = 0)
-	{
-		Assert.True(Program.click(handler, index), handler);
-		wait(0.5f);
-	}
-
 	static T popup<T>() where T : PopupBase
 	{
 		return MonoBehaviourSingleton<PopupManager>.Instance.get<T>();
-	}
-
-	static int amount(PlayerResourceType type)
-	{
-		return s_resources.get_amount(type);
 	}
 
 	static string text(Component ui, string label)
@@ -77,7 +46,7 @@ public class JobsStoreTests
 	[Fact]
 	public void with_no_life_left_a_level_opens_PopupLives_instead_and_a_refilled_life_closes_it()
 	{
-		start();
+		start_on_map();
 		Assert.True(s_resources.remove_amount(PlayerResourceType.Lives, ABVariables.PLAYER_RESOURCE_LIVES_MAX.Value, PlayerResourceSource.LevelSetup));
 		Assert.True(HostScene.click_pip(1));
 		Assert.True(popup<PopupLives>().IsShowing);
@@ -88,12 +57,17 @@ public class JobsStoreTests
 		Assert.False(popup<PopupLives>().IsShowing);
 		Assert.True(HostScene.click_pip(1));
 		Assert.True(popup<PopupLevelReady>().IsShowing);
+
+		// The refill stops at the maximum.
+		int max = ABVariables.PLAYER_RESOURCE_LIVES_MAX.Value;
+		pass(PlayerResourceManager.LIFE_REFILL_SECONDS * (max + 1), 60f);
+		Assert.Equal(max, amount(PlayerResourceType.Lives));
 	}
 
 	[Fact]
 	public void the_store_lists_its_offers_and_an_unpaid_purchase_fails_while_a_paid_one_grants_the_currency()
 	{
-		start();
+		start_on_map();
 		click("on_add_currency_premium_click");
 		PopupCurrencyPremium store = popup<PopupCurrencyPremium>();
 		Assert.True(store.IsShowing);
@@ -108,7 +82,7 @@ public class JobsStoreTests
 		Assert.Equal(currency, amount(PlayerResourceType.CurrencyPremium));
 		Assert.Equal(0, widgets[0].Product.NumPurchases);
 
-		Program.run_command("back");
+		run("back");
 		Assert.True(store.IsShowing);
 		AppStoreBilling.approve_next_purchase();
 		click("on_purchase_click");
@@ -116,23 +90,12 @@ public class JobsStoreTests
 		Assert.Equal(1, widgets[0].Product.NumPurchases);
 		Assert.True(popup<PopupPurchaseSuccessful>().IsShowing);
 		Assert.False(store.IsShowing);
-
-		// Filled while hidden, the popup shows the product bought next.
-		wait(2f);
-		Program.run_command("back");
-		s_resources.remove_amount(PlayerResourceType.Lives, 1, PlayerResourceSource.LevelSetup);
-		click("on_add_lives_click");
-		click("on_purchase_click");
-		click("on_confirm_click");
-		PopupPurchaseSuccessful successful = popup<PopupPurchaseSuccessful>();
-		Assert.Null(successful.GetComponentInChildren<WidgetProductIAP>());
-		Assert.Equal(MonoBehaviourSingleton<ProductManager>.Instance.get_products(PlayerResourceType.Lives)[0].DisplayName, text(successful.GetComponentInChildren<WidgetProductPlayerResource>(), "m_label_title"));
 	}
 
 	[Fact]
 	public void lives_bought_with_too_little_currency_open_the_currency_store_and_with_enough_refill_after_confirming()
 	{
-		start();
+		start_on_map();
 		int max = ABVariables.PLAYER_RESOURCE_LIVES_MAX.Value;
 		s_resources.remove_amount(PlayerResourceType.Lives, 2, PlayerResourceSource.LevelSetup);
 		click("on_add_lives_click");
@@ -146,22 +109,29 @@ public class JobsStoreTests
 		Assert.True(popup<PopupCurrencyPremium>().IsShowing);
 		Assert.Equal(max - 2, amount(PlayerResourceType.Lives));
 
-		Program.run_command("back");
-		s_resources.add_amount(PlayerResourceType.CurrencyPremium, 1, PlayerResourceSource.Shop);
+		// Crystals bought (a paid answer), then the lives: the success popup, filled while hidden, shows the lives.
+		AppStoreBilling.approve_next_purchase();
+		click("on_purchase_click");
+		Assert.NotNull(popup<PopupPurchaseSuccessful>().GetComponentInChildren<WidgetProductIAP>());
+		run("wait 2", "back");
+		int crystals = amount(PlayerResourceType.CurrencyPremium);
 		click("on_purchase_click");
 		click("on_confirm_click");
 		Assert.Equal(max, amount(PlayerResourceType.Lives));
-		Assert.Equal(0, amount(PlayerResourceType.CurrencyPremium));
-		Assert.True(popup<PopupPurchaseSuccessful>().IsShowing);
+		Assert.Equal(crystals - price, amount(PlayerResourceType.CurrencyPremium));
+		PopupPurchaseSuccessful successful = popup<PopupPurchaseSuccessful>();
+		Assert.True(successful.IsShowing);
+		Assert.Null(successful.GetComponentInChildren<WidgetProductIAP>());
+		Assert.Equal(lives.DisplayName, text(successful.GetComponentInChildren<WidgetProductPlayerResource>(), "m_label_title"));
 		// A refill that stops at the limit raises no "maxed" message under it.
-		Program.run_command("back");
+		run("back");
 		Assert.False(MonoBehaviourSingleton<PopupManager>.Instance.is_any_active());
 	}
 
 	[Fact]
 	public void the_sale_starts_at_login_its_popup_and_the_starter_pack_count_down_and_the_pack_bought_grants_its_gifts()
 	{
-		start();
+		start_on_map();
 		Assert.True(IAPHelper.IsSaleActive);
 		Assert.Equal(6, MonoBehaviourSingleton<ProductManager>.Instance.ProductsIAPCurrencyPremiumOnSale.Length);
 		Assert.True(PopupSaleCurrencyPremium.Pending);
@@ -172,15 +142,15 @@ public class JobsStoreTests
 		Assert.Equal("825", text(sale.GetComponentsInChildren<WidgetProductIAP>()[1], "m_label_amount"));
 		double before = seconds(sale);
 		Assert.InRange(before, 1790, 1800);
-		wait(60f);
+		run("wait 60");
 		Assert.InRange(before - seconds(sale), 59, 61);
-		Program.run_command("back");
+		run("back");
 
 		// The starter pack waits while a resource is at its limit.
 		Assert.True(PopupStarterPack.Pending);
 		s_resources.remove_amount(PlayerResourceType.Lives, 1, PlayerResourceSource.LevelSetup);
 		MonoBehaviourSingleton<PopupManager>.Instance.show_pending_popups();
-		wait(1f);
+		run("wait 1");
 		PopupStarterPack starter_pack = popup<PopupStarterPack>();
 		Assert.True(starter_pack.IsShowing);
 		Assert.InRange(seconds(starter_pack), 8 * 3600 - 120, 8 * 3600 - 60);
@@ -202,7 +172,7 @@ public class JobsStoreTests
 	[Fact]
 	public void a_sale_that_ends_unused_counts_as_ignored_and_a_premium_purchase_during_one_resets_the_count()
 	{
-		start();
+		start_on_map();
 		ProductManager products = MonoBehaviourSingleton<ProductManager>.Instance;
 		pass(SaleCurrencyPremiumBase.TimeRemainingSeconds + 2f, 1f);
 		Assert.Equal(1, products.NumSalesIgnored);
@@ -213,7 +183,7 @@ public class JobsStoreTests
 
 		AppStoreBilling.approve_next_purchase();
 		products.get_product(ProductIAPCurrencyPremium.Variant.Two).finalize_purchase();
-		wait(0.5f);
+		run("wait 0.5");
 		Assert.True(products.UtilizedLastSale);
 		Assert.Equal(0, products.NumSalesIgnored);
 	}
@@ -221,11 +191,11 @@ public class JobsStoreTests
 	[Fact]
 	public void an_unlock_level_blocks_progress_until_it_is_paid_for_or_its_timer_runs_out()
 	{
-		start();
+		start_on_map();
 		// Levels 1 and 2 done, as the debug widget's next-level button does it.
 		LevelManager levels = MonoBehaviourSingleton<LevelManager>.Instance;
 		levels.debug_set_current_progression_index(2);
-		wait(0.5f);
+		run("wait 0.5");
 		Assert.True(HostScene.click_pip(-2));
 		PopupUnlockLevel unlock = popup<PopupUnlockLevel>();
 		Assert.True(unlock.IsShowing);
@@ -238,7 +208,7 @@ public class JobsStoreTests
 		click("on_unlock_click");
 		Assert.True(popup<PopupCurrencyPremium>().IsShowing);
 		Assert.Equal(2, levels.CurrentProgressionIndex);
-		Program.run_command("back");
+		run("back");
 
 		s_resources.add_amount(PlayerResourceType.CurrencyPremium, 1, PlayerResourceSource.Shop);
 		click("on_unlock_click");
@@ -247,14 +217,14 @@ public class JobsStoreTests
 		Assert.True(popup<PopupUnlockLevelComplete>().IsShowing);
 
 		// Away from the game for its day, the player finds the lock open on return.
-		start();
+		start_on_map();
 		levels = MonoBehaviourSingleton<LevelManager>.Instance;
 		levels.debug_set_current_progression_index(2);
-		wait(0.5f);
+		run("wait 0.5");
 		Assert.True(HostScene.click_pip(-2));
-		Program.run_command("back");
-		Program.run_command("pause " + (ABVariables.ROADBLOCK_TIME_TO_WAIT.Value + 2));
-		wait(2f);
+		run("back");
+		run("pause " + (ABVariables.ROADBLOCK_TIME_TO_WAIT.Value + 2));
+		run("wait 2");
 		Assert.Equal(3, levels.CurrentProgressionIndex);
 		Assert.Equal(100, amount(PlayerResourceType.CurrencyPremium));
 	}
@@ -262,34 +232,34 @@ public class JobsStoreTests
 	[Fact]
 	public void offer_wall_points_become_currency_and_finished_videos_fill_the_reward_bar()
 	{
-		start();
+		start_on_map();
 		int currency = amount(PlayerResourceType.CurrencyPremium);
 		try
 		{
 			// Points earned on the wall since the last reading are paid when the game comes back.
-			wait(2f);
+			run("wait 2");
 			TapjoyPlugin.TapPoints += 30;
 			EngineHost.ApplicationPause(true);
 			EngineHost.ApplicationPause(false);
-			wait(3f);
+			run("wait 3");
 			Assert.Equal(currency + 30, amount(PlayerResourceType.CurrencyPremium));
 			PopupPlayerResourceOffer offer = popup<PopupPlayerResourceOffer>();
 			Assert.True(offer.IsShowing);
 
-			wait(3f);
+			run("wait 3");
 			click("on_confirm_click");
 			PopupWatchVideos videos = popup<PopupWatchVideos>();
 			Assert.True(videos.IsShowing);
 			Assert.Equal("2 videos to go!", text(videos, "m_label_progress"));
 
 			click("on_watch_click");
-			wait(5f);
+			run("wait 5");
 			Assert.True(videos.IsShowing);
 			Assert.Equal("1 video to go!", text(videos, "m_label_progress"));
 			Assert.Equal(currency + 30, amount(PlayerResourceType.CurrencyPremium));
 
 			click("on_watch_click");
-			wait(10f);
+			run("wait 10");
 			Assert.Equal(currency + 30 + ABVariables.VIDEO_CURRENCY_PREMIUM_REWARD_AMOUNT.Value, amount(PlayerResourceType.CurrencyPremium));
 		}
 		finally
@@ -304,20 +274,20 @@ public class JobsStoreTests
 		SponsorPayPlugin.OffersAvailable = false;
 		try
 		{
-			start();
+			start_on_map();
 			int currency = amount(PlayerResourceType.CurrencyPremium);
 			PopupWatchVideos videos = popup<PopupWatchVideos>();
 			videos.show();
 			click("on_watch_click");
-			wait(12f);
+			run("wait 12");
 			Assert.True(popup<PopupVideoNotReady>().IsShowing);
-			Program.run_command("back");
+			run("back");
 
 			SponsorPayPlugin.OffersAvailable = true;
 			SponsorPayPlugin.AdsWatchedToEnd = false;
 			videos.show();
 			click("on_watch_click");
-			wait(5f);
+			run("wait 5");
 			Assert.Equal(currency, amount(PlayerResourceType.CurrencyPremium));
 			Assert.False(videos.IsShowing);
 			Assert.True(popup<PopupPlayerResourceOffer>().IsShowing);

@@ -180,10 +180,12 @@ public class JobsWorldTests
 			WorldObjectBase boss = world_objects(WorldObjectType.BossSlime)[0];
 			Vector3 boss_position = boss.Position;
 			Assert.Equal(5, boss.CurrentHP);
+			Assert.Contains("boss pips lit 5", HostScene.describe());
 
-			// A hit throws a minion from the contact point to a free cell below.
+			// A hit throws a minion from the contact point to a free cell below; the HUD's boss pips follow the HP.
 			hit(boss, 1);
 			EngineHost.Step(STEP);
+			Assert.Contains("boss pips lit 4", HostScene.describe());
 			WorldObjectBase minion = world_objects(WorldObjectType.Enemy)[0];
 			Assert.True(minion.IsTraveling);
 			Assert.True(run_until(() => !minion.IsTraveling, 2f));
@@ -212,6 +214,7 @@ public class JobsWorldTests
 			Assert.Empty(world_objects(WorldObjectType.BossSlimeDoppelganger));
 			EngineHost.Step(STEP);
 			Assert.True(won);
+			Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<FlyoffScreenLevelScore02>());
 		}
 		finally
 		{
@@ -242,6 +245,7 @@ public class JobsWorldTests
 		try
 		{
 			turret.doom(DamageType.Impact);
+			Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<FlyoffScreenLevelScore01>());
 			Assert.True(run_until(() => acquired != null, 6f, false));
 			Assert.Same(entry.PlayerResources, acquired.PlayerResources);
 			Assert.Equal(before + reward.ChangeAmount, resources.get_amount(PlayerResourceType.CurrencyPremium));
@@ -254,6 +258,20 @@ public class JobsWorldTests
 			LootBase.on_loot_acquired_event -= listener;
 			FlyoffBase.on_dismiss_event -= flyoff_listener;
 		}
+	}
+
+	[Fact]
+	public void loot_still_falling_when_the_level_is_won_leaves_with_it()
+	{
+		start_host();
+		play(MonoBehaviourSingleton<LevelManager>.Instance.LevelDefinitions[0]);
+		LootTable.Entry entry = new LootTable.Entry();
+		HostScene.set(entry, "m_player_resources", new List<PlayerResourceChangeData> { new PlayerResourceChangeData(PlayerResourceType.LevelBalls, 1) });
+		MonoBehaviourSingleton<LootManager>.Instance.spawn_loot(entry, new Vector3(-3f, 4f));
+		world_objects(WorldObjectType.Brick).ForEach(x => x.doom(DamageType.Impact));
+		EngineHost.Step(STEP);
+		Assert.Equal(1f, MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel.ObjectivesProgress);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<LootBase>());
 	}
 
 	[Fact]
@@ -297,10 +315,17 @@ public class JobsWorldTests
 		Program.run_command("click change_vitality true");
 		Assert.Equal(Vitality.Invulnerable, editor.Vitality);
 
-		// The gizmos mark the cell under the pointer green where the brush fits, red where not.
+		// The gizmos mark the cell under the pointer green where the brush fits, red where not; the art mode draws cyan and blue.
 		editor.Vitality = Vitality.One;
-		Assert.Contains("brush Brick _2x2 One (ResourceID 403) | cell 8, 4 | placement valid | gizmo green", point_at(8, 4));
-		Assert.Contains("cell 5, 1 | placement invalid | gizmo red", point_at(5, 1));
+		Assert.Contains("brush Brick _2x2 One (ResourceID 403) | cell 8, 4 | placement valid | gizmos white, green", point_at(8, 4));
+		Assert.Contains("cell 5, 1 | placement invalid | gizmos white, red", point_at(5, 1));
+		Program.run_command("click set_LevelEditorMode Art");
+		Assert.Contains("gizmos cyan, blue", point_at(8, 4));
+
+		// The next editor replaces this one; level 2's dynamic brick is outlined in magenta.
+		Program.run_command("editor 2");
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<LevelEditorCanvas>());
+		Assert.Contains("gizmos white, magenta, green", point_at(8, 4));
 	}
 
 	[Fact]
@@ -308,16 +333,19 @@ public class JobsWorldTests
 	{
 		// Level 3: a turret at (6, 12) over 2x1 bricks at (2, 8), (6, 8) and (10, 8).
 		LevelEditorCanvas editor = level_editor(3);
-		editor.WorldObjectType = WorldObjectType.Enemy;
-		editor.Vitality = Vitality.Three;
-		editor.LevelEditorMode = LevelEditorMode.Enemy;
-		Assert.False(editor.is_placement_valid(LevelCells.get_cell(6, 14)));
+		foreach (string command in new[] { "click set_WorldObjectType Enemy", "click set_Vitality Three", "click set_LevelEditorMode Enemy" })
+			Program.run_command(command);
+		Assert.Contains("cell 6, 14 | placement invalid", point_at(6, 14));
 
-		WorldObjectEnemy turret = (WorldObjectEnemy)world_objects(WorldObjectType.Enemy)[0];
-		editor.SelectedEnemy = turret;
-		Assert.True(editor.is_placement_valid(LevelCells.get_cell(6, 14)));
-		Assert.False(editor.is_placement_valid(LevelCells.get_cell(4, 10)));
-		Assert.False(editor.is_placement_valid(LevelCells.get_cell(6, 4)));
+		// The turret picked in the scene view: a target in its column is valid, a diagonal one or one past a brick is not.
+		Vector3 pointer = Camera.main.WorldToScreenPoint(LevelCells.get_cell(6, 12).Position);
+		Program.run_command("touch " + (int)pointer.x + " " + (int)pointer.y);
+		Program.run_command("select");
+		Program.run_command("release");
+		WorldObjectEnemy turret = editor.SelectedEnemy;
+		Assert.Contains("enemy 6, 12 waypoints [] | cell 6, 14 | placement valid", point_at(6, 14));
+		Assert.Contains("cell 4, 10 | placement invalid", point_at(4, 10));
+		Assert.Contains("cell 6, 4 | placement invalid", point_at(6, 4));
 
 		// The next waypoint starts from the last one; the sweep must not cross an object.
 		turret.Waypoints.Add(new IntVector2(8, 12));
