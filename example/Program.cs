@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// The host: builds the main scene, steps the player loop at a fixed rate and reads one command a line
-/// (wait S, touch X Y, drag X Y, release, click HANDLER, pip LEVEL, editor LEVEL, select, back, pause S, notification NAME,
+/// (wait S, touch X Y, drag X Y, release, click HANDLER, pip LEVEL, editor LEVEL [play], select, back, pause S, notification NAME,
 /// offerwall N, video finished/aborted/none, show, quit).
 /// </summary>
 public static class Program
@@ -47,13 +47,14 @@ public static class Program
 			case "release": EngineHost.TouchEnd(); EngineHost.Step(STEP); break;
 			case "back": EngineHost.KeyPress(KeyCode.Escape); EngineHost.Step(STEP); break;
 			case "click":
-				// A word after the handler that is no number is its argument: true/false or an enum member's name (the level editor's).
+				// A word after the handler that is no number is its argument: true/false or an enum member's name (the level editor's),
+				// or, for a handler that takes none, the label of the button pressed.
 				string[] arguments = parts.Length > 2 && !char.IsDigit(parts[2][0]) ? new string[] { parts[2] } : new string[0];
 				Console.WriteLine(click(parts.Length > 1 ? parts[1] : "", arguments.Length > 0 ? 0 : (int)number(parts, 2), arguments) ? "clicked " + parts[1] : "no handler " + line);
 				EngineHost.Step(STEP);
 				break;
 			case "pip": Console.WriteLine(HostScene.click_pip((int)number(parts, 1)) ? "picked level " + parts[1] : "no pip " + line); EngineHost.Step(STEP); break;
-			case "editor": Console.WriteLine(HostScene.open_level_editor((int)number(parts, 1)) ? "level editor over level " + parts[1] : "no level " + line); EngineHost.Step(STEP); break;
+			case "editor": Console.WriteLine(HostScene.open_level_editor((int)number(parts, 1), parts.Length > 2 && parts[2] == "play") ? "level editor over level " + parts[1] : "no level " + line); EngineHost.Step(STEP); break;
 			case "select": Console.WriteLine(HostScene.select_enemy() ? "selected the enemy under the pointer" : "no enemy under the pointer"); break;
 			case "pause": pause(number(parts, 1)); break;
 			case "notification": Console.WriteLine(pause(0f, parts.Length > 1 ? parts[1] : "") ? "opened " + parts[1] : "no notification " + line); break;
@@ -79,10 +80,16 @@ public static class Program
 		showing.AddRange(UnityEngine.Object.FindObjectsOfType<LevelEditorCanvas>());
 		foreach (MonoBehaviour ui in showing)
 		{
-			List<MonoBehaviour> targets = new List<MonoBehaviour>();
-			foreach (MonoBehaviour target in ui.GetComponentsInChildren<MonoBehaviour>())
-				if (handler_of(target, handler, arguments.Length) != null)
-					targets.Add(target);
+			List<MonoBehaviour> targets = targets_of(ui, handler, arguments.Length);
+			// A word after a handler that takes none presses the showing button of that label: a wired NGUI button
+			// sets UIButton.current to itself.
+			UIButton button = null;
+			if (targets.Count == 0 && arguments.Length == 1)
+			{
+				button = Array.Find(ui.GetComponentsInChildren<UIButton>(), x => x.GetComponentInChildren<UILabel>() != null && x.GetComponentInChildren<UILabel>().text == arguments[0]);
+				arguments = button != null ? new string[0] : arguments;
+				targets = button != null ? targets_of(ui, handler, 0) : targets;
+			}
 			if (index < targets.Count)
 			{
 				MethodInfo method = handler_of(targets[index], handler, arguments.Length);
@@ -91,13 +98,27 @@ public static class Program
 				for (int i = 0; i < values.Length; i++)
 				{
 					Type type = parameters[i].ParameterType;
-					values[i] = type.IsEnum ? Enum.Parse(type, arguments[i]) : Convert.ChangeType(arguments[i], type, CultureInfo.InvariantCulture);
+					try
+					{
+						values[i] = type.IsEnum ? Enum.Parse(type, arguments[i]) : Convert.ChangeType(arguments[i], type, CultureInfo.InvariantCulture);
+					}
+					catch (Exception e) when (e is ArgumentException || e is FormatException)
+					{
+						return false;
+					}
 				}
+				UIButton.current = button;
 				method.Invoke(targets[index], values);
+				UIButton.current = null;
 				return true;
 			}
 		}
 		return false;
+	}
+
+	static List<MonoBehaviour> targets_of(MonoBehaviour ui, string handler, int arguments)
+	{
+		return new List<MonoBehaviour>(ui.GetComponentsInChildren<MonoBehaviour>()).FindAll(x => handler_of(x, handler, arguments) != null);
 	}
 
 	static MethodInfo handler_of(MonoBehaviour target, string handler, int arguments)

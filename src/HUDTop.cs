@@ -13,7 +13,7 @@ public class HUDTop : UIBase
 
 	#region Editor Serialized Fields
 	/// <summary>
-	/// The level's objective and boss widgets, shown only while a level is on.
+	/// The level's score and balls counters, objective and boss widgets, shown only while a level is on.
 	/// </summary>
 	[SerializeField] GameObject m_display_level;
 	[SerializeField] WidgetObjectiveBoss m_widget_objective_boss;
@@ -69,8 +69,9 @@ public class HUDTop : UIBase
 
 	#region Private Methods
 	/// <summary>
-	/// The level's score and balls were set, not earned: the counters, paused by the set, show them
-	/// at once and count on from there. The level's objective and boss widgets come up.
+	/// The counters that a set or a video reward paused show their amounts at once and count on from
+	/// there. The level's part comes up: its score and balls counters, hidden while the level set them
+	/// (a set is no loss to fly off), show the set amounts, and its objective and boss widgets start.
 	/// </summary>
 	void on_level_setup_complete_listener()
 	{

@@ -418,6 +418,7 @@ public class LevelEditorCanvas : MonoBehaviourSingleton<LevelEditorCanvas>
 	[Conditional("UNITY_EDITOR")]
 	void boot_strap_level(LevelBase level)
 	{
+		MonoBehaviourSingleton<LevelManager>.Instance.editor_prep_level(level);
 		gameObject.SetActive(false);
 	}
 

@@ -339,6 +339,28 @@ public class WorldObjectEnemy : WorldObjectBase
 		return (step_cell != null && (x != 0 || y != 0) && LevelCells.is_space_available(LevelCells.get_root_cell(step, new IntVector2(root.Column, root.Row)), this, Mathf.Abs(x), Mathf.Abs(y))) ? step_cell : null;
 	}
 
+	/// <summary>
+	/// The level is won: the enemy stops acting and moving where it stands.
+	/// </summary>
+	void on_all_objectives_complete_listener(ObjectiveBase final_objective)
+	{
+		if (m_ai_state_machine != null)
+		{
+			m_ai_state_machine.stop();
+			m_ai_state_machine = null;
+		}
+	}
+
+	void Awake()
+	{
+		LevelBase.on_all_objectives_complete_event += on_all_objectives_complete_listener;
+	}
+
+	void OnDestroy()
+	{
+		LevelBase.on_all_objectives_complete_event -= on_all_objectives_complete_listener;
+	}
+
 	void Update()
 	{
 		// A travelling enemy is not on its cells yet, so it neither acts nor moves.

@@ -162,9 +162,10 @@ public class JobTests
 		win_level_1();
 		clear_popups();
 		play(2);
-		// Set, not spent: the HUD shows the level's score at once.
+		// Set, not spent: the HUD shows the level's score at once, and flies off no loss.
 		Assert.Equal(0, Statistics.get_num_spent(PlayerResourceType.LevelScore));
 		Assert.Equal(0, UIManager.HUDTop.get_widget(PlayerResourceType.LevelScore).DisplayValue);
+		Assert.DoesNotContain(" Points", HostScene.describe());
 		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<ToastPowerUpPreLaunch>());
 
 		// The offers over the level close on back; then back asks to quit it.

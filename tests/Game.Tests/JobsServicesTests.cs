@@ -1,5 +1,3 @@
-// The level editor's call that plays a level scene (LevelManager.editor_prep_level) is kept in this file.
-#define UNITY_EDITOR
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -222,18 +220,21 @@ public class JobsServicesTests
 		Assert.Null(showing<PopupStoryProgression>());
 		clear_popups();
 
-		// The level editor plays a level scene: the bootstrap popup picks its kingdom, then its level type.
-		LevelManager levels = MonoBehaviourSingleton<LevelManager>.Instance;
-		levels.editor_prep_level(MonoBehaviourSingleton<ResourceManager>.Instance.create<LevelBase>(levels.LevelDefinitions[0].ResourceID, null));
+		// Play on the level editor's scene: the bootstrap popup picks the level's kingdom, then its level type, and the
+		// edited level plays with its own bricks.
+		run("editor 1 play", "wait 1");
 		PopupBootstrap bootstrap = showing<PopupBootstrap>();
 		Assert.Equal(new List<string> { "Kingdom Type", "Forest", "Mushroom", "Desert", "Tundra" }, visible_labels(bootstrap));
-		UIButton.current = bootstrap.GetComponentInChildren<UIButton>();
-		click("on_button_click");
+		run("click on_button_click Forest");
 		Assert.Equal(new List<string> { "Level Type", "DestroyAll", "DestroyBoss", "DestroyMinions", "DestroyTargets", "RescueTargets" }, visible_labels(bootstrap));
-		click("on_button_click");
-		run("wait 1");
+		run("click on_button_click DestroyAll", "wait 1");
 		Assert.Null(showing<PopupBootstrap>());
-		Assert.NotNull(levels.CurrentLevel);
+		LevelBase level = MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel;
+		Assert.Equal(0f, level.ObjectivesProgress);
+		Assert.Equal(BallState.PendingLaunch, MonoBehaviourSingleton<BallManager>.Instance.BallState);
+		launch();
+		run("wait 14");
+		Assert.Equal(1f, level.ObjectivesProgress);
 	}
 
 	[Fact]

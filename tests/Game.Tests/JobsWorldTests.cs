@@ -208,6 +208,7 @@ public class JobsWorldTests
 			Assert.True(copies[0].CurrentHP > 0 && copies[0].CurrentHP <= 2);
 
 			// Damage to one copy is damage to both; the killing blow takes both down.
+			WorldObjectEnemy turret = place<WorldObjectEnemy>(406, 0, 16, Vitality.Three);
 			hit(copies[0], copies[0].CurrentHP - 1);
 			Assert.Equal(1, copies[1].CurrentHP);
 			hit(copies[1], 1);
@@ -215,6 +216,11 @@ public class JobsWorldTests
 			EngineHost.Step(STEP);
 			Assert.True(won);
 			Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<FlyoffScreenLevelScore02>());
+
+			// Won: the enemies left fire no more.
+			EngineHost.Run(5f, STEP);
+			Assert.True(turret.CurrentHP > 0);
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<ProjectileBase>());
 		}
 		finally
 		{
