@@ -19,6 +19,15 @@ public class KingdomManager : MonoBehaviourSingleton<KingdomManager>
 	[SerializeField] List<KingdomDefinition> m_kingdom_definitions = new List<KingdomDefinition>();
 	#endregion
 
+	#region Private Variables
+	/// <summary>
+	/// The kingdom picked in PopupBootstrap for the level it bootstraps, at that level's index; -1
+	/// until a pick.
+	/// </summary>
+	int m_bootstrap_level_index = -1;
+	KingdomType m_bootstrap_kingdom_type = KingdomType.Invalid;
+	#endregion
+
 	#region Properties
 	public List<KingdomDefinition> KingdomDefinitions { get { return m_kingdom_definitions; } }
 	#endregion
@@ -28,8 +37,15 @@ public class KingdomManager : MonoBehaviourSingleton<KingdomManager>
 	{
 		SortingHelper.sort(m_kingdom_definitions, SortType.Weight);
 	}
+	public void set_bootstrap_kingdom_type(int level_index, KingdomType kingdom_type)
+	{
+		m_bootstrap_level_index = level_index;
+		m_bootstrap_kingdom_type = kingdom_type;
+	}
 	public KingdomType get_kingdom_type(int level_index)
 	{
+		if (level_index == m_bootstrap_level_index)
+			return m_bootstrap_kingdom_type;
 		KingdomDefinition kingdom_definition = find_kingdom_definition(level_index);
 		return kingdom_definition == null ? KingdomType.Invalid : kingdom_definition.KingdomType;
 	}

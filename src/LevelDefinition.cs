@@ -32,7 +32,7 @@ public class LevelDefinition : ISortable
 	public string DisplayName { get { return m_display_name; } }
 	public string ObjectName { get { return m_object_name; } }
 	public string UniqueID { get { return m_unique_id; } }
-	public LevelType LevelType { get { return m_level_type; } }
+	public LevelType LevelType { get { return m_level_type; } set { m_level_type = value; } }
 	public ResourceID ResourceID { get { return m_resource_id; } }
 	public int SortWeight { get { return m_sort_weight; } set { m_sort_weight = value; } }
 	/// <summary>

@@ -38,11 +38,13 @@ public class PopupBootstrap : PopupBase
 				if(m_kingdom_set == false)
 				{
 					m_kingdom_set = true;
+					MonoBehaviourSingleton<KingdomManager>.Instance.set_bootstrap_kingdom_type(MonoBehaviourSingleton<LevelManager>.Instance.PendingLevelDefinition.Index, MonoBehaviourSingleton<KingdomManager>.Instance.KingdomDefinitions[i].KingdomType);
 
 					refresh();
 					break;
 				}
 
+				MonoBehaviourSingleton<LevelManager>.Instance.PendingLevelDefinition.LevelType = (LevelType)Enum.GetValues(typeof(LevelType)).GetValue(i);
 				dismiss();
 				break;
 			}

@@ -221,20 +221,22 @@ public class JobsServicesTests
 		clear_popups();
 
 		// Play on the level editor's scene: the bootstrap popup picks the level's kingdom, then its level type, and the
-		// edited level plays with its own bricks.
-		run("editor 1 play", "wait 1");
+		// edited level plays with its own world objects as that type in that kingdom.
+		run("editor 4 play", "wait 1");
 		PopupBootstrap bootstrap = showing<PopupBootstrap>();
 		Assert.Equal(new List<string> { "Kingdom Type", "Forest", "Mushroom", "Desert", "Tundra" }, visible_labels(bootstrap));
-		run("click on_button_click Forest");
+		run("click on_button_click Desert");
 		Assert.Equal(new List<string> { "Level Type", "DestroyAll", "DestroyBoss", "DestroyMinions", "DestroyTargets", "RescueTargets" }, visible_labels(bootstrap));
-		run("click on_button_click DestroyAll", "wait 1");
+		run("click on_button_click DestroyBoss", "wait 0.5");
 		Assert.Null(showing<PopupBootstrap>());
-		LevelBase level = MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel;
-		Assert.Equal(0f, level.ObjectivesProgress);
+		Assert.Contains("Defeat the boss of the Desert!", labels(showing<PopupLevelObjective>()));
+		Assert.Contains("level -1 (DestroyBoss): objectives 0%", HostScene.describe());
+		Assert.Contains("boss pips lit 5", HostScene.describe());
+		clear_popups();
 		Assert.Equal(BallState.PendingLaunch, MonoBehaviourSingleton<BallManager>.Instance.BallState);
 		launch();
-		run("wait 14");
-		Assert.Equal(1f, level.ObjectivesProgress);
+		run("wait 3");
+		Assert.Contains("boss pips lit 4", HostScene.describe());
 	}
 
 	[Fact]
