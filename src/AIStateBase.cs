@@ -138,8 +138,9 @@ public class AIStateBase : MonoBehaviour
 
         float active_duration = m_duration.Value;
 
-        // A duration of zero or less means the active animation's own length is used.
-        if (active_duration <= 0.0f)
+        // A duration of zero or less means the active animation's own length is used, when there is
+        // one.
+        if (active_duration <= 0.0f && m_animation_controller_active != null)
         {
             active_duration = m_animation_controller_active.Duration;
         }

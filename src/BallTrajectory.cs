@@ -166,6 +166,11 @@ public class BallTrajectory : MonoBehaviour {
 		BallManager.on_ball_state_changed_event += on_ball_state_changed_listener;
 		PowerUpManager.on_power_up_toggled_event += this.on_power_up_toggled_listener;
 	}
+
+	private void OnDestroy(){
+		BallManager.on_ball_state_changed_event -= on_ball_state_changed_listener;
+		PowerUpManager.on_power_up_toggled_event -= this.on_power_up_toggled_listener;
+	}
 	
 	#endregion
 }

@@ -237,15 +237,15 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager>
 			// front of it.
 			if (MonoBehaviourSingleton<ScreenManager>.Instance.is_any_active())
 			{
-				duration = show_resource_flyoffs<FlyoffPopupCurrencyPremium00>(amount, 0.0F, start, true);
+				duration = show_resource_flyoffs<FlyoffPopupCurrencyPremium00>(amount, delay, start, true);
 			}
 			else
 			{
-				duration = show_resource_flyoffs<FlyoffPopupCurrencyPremium01>(amount, 0.0F, start, false);
+				duration = show_resource_flyoffs<FlyoffPopupCurrencyPremium01>(amount, delay, start, false);
 			}
 		}
 		
-		UIManager.HUDTop.enable_input(ui_base, duration + get_flyoff_duration<FlyoffTextUp>());
+		UIManager.HUDTop.enable_input(ui_base, delay + duration + get_flyoff_duration<FlyoffTextUp>());
 		return duration;
 	}
 	
@@ -298,7 +298,8 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager>
 		float flyoff_duration = get_flyoff_duration<T>(count_flyoff);
 		
 		// The amount text appears after the last flyoff has been sent.
-		show_flyoff<FlyoffTextUp>(get_resource_text_options<T>(resource_widget, amount, flyoff_duration + delay));
+		float text_delay = flyoff_duration + delay;
+		show_flyoff<FlyoffTextUp>(get_resource_text_options<T>(resource_widget, amount, text_delay));
 		
 		for (int i = 0; i < count_flyoff; i++)
 		{
@@ -319,7 +320,7 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager>
 		if (pull_widget)
 		{
 			// The widget's parent is restored only after the flyoffs and the text have finished.
-			GameHelper.wait_to_call(this, resource_widget.restore_parent, flyoff_duration + get_flyoff_duration<FlyoffTextUp>(), false);
+			GameHelper.wait_to_call(this, resource_widget.restore_parent, text_delay + get_flyoff_duration<FlyoffTextUp>(), false);
 		}
 		
 		return flyoff_duration;
@@ -338,7 +339,7 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager>
 		}
 		// Base duration plus one spawn delay for each flyoff. For example, 1.0 s base, 0.1 s delay
 		// and 5 flyoffs gives 1.5 s.
-		return duration + get_flyoff_count(amount) * m_spawn_delay;
+		return duration + amount * m_spawn_delay;
 	}
 	
 	/// <summary>

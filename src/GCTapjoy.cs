@@ -163,6 +163,11 @@ public class GCTapjoy : MonoBehaviourSingleton<GCTapjoy>
 
 	private void get_tap_points_failed_listener()
 	{
+		// A failed reading keeps the schedule going.
+		if (++m_poll_index < POLL_RATE.Length)
+		{
+			GameHelper.wait_to_call(this, TapjoyPlugin.GetTapPoints, POLL_RATE[m_poll_index]);
+		}
 	}
 
 	private void on_view_opened_listener(TapjoyViewType tapjoy_view_type)

@@ -55,11 +55,12 @@ public class GCVideoAds : MonoBehaviourSingleton<GCVideoAds>
 	}
 
 	/// <summary>
-	/// AdColony has no explicit caching call here, so on Amazon this does nothing.
+	/// AdColony has no explicit caching call here, so on Amazon this does nothing, and nothing is set
+	/// up to cache in the editor.
 	/// </summary>
 	public void request_video_caching()
 	{
-		if (!Platforms.IsAmazon)
+		if (!Application.isEditor && !Platforms.IsAmazon)
 		{
 			MonoBehaviourSingleton<GCSponsorPay>.Instance.request_video_caching();
 		}

@@ -51,14 +51,15 @@ public class GameNotificationManager : MonoBehaviourSingleton<GameNotificationMa
 
             foreach (var notification in schedulable_notifications)
             {
-                // Groups by day of month only, so the 3rd of two different months share one
-                // bucket.
-                if (!daily_notifications.ContainsKey(notification.FireTime.Day))
+                // Groups by the day's number counted from year 1, so the same day of two months
+                // stays apart and the days sort in date order.
+                int day = (int)(notification.FireTime.Ticks / TimeSpan.TicksPerDay);
+                if (!daily_notifications.ContainsKey(day))
                 {
-                    daily_notifications[notification.FireTime.Day] = new List<GameNotificationBase>();
+                    daily_notifications[day] = new List<GameNotificationBase>();
                 }
 
-                daily_notifications[notification.FireTime.Day].Add(notification);
+                daily_notifications[day].Add(notification);
             }
 
             notifications_were_changed = false;
@@ -89,7 +90,7 @@ public class GameNotificationManager : MonoBehaviourSingleton<GameNotificationMa
                             // Example: with a cap of 2 and three on the 5th, the last one moves to
                             // the 6th at m_blackout_period_end_hour:00.
                             DateTime fire_time = todays_notifications[j].FireTime.AddDays(1);
-                            int day = fire_time.Day;
+                            int day = (int)(fire_time.Ticks / TimeSpan.TicksPerDay);
 
                             if (!daily_notifications.ContainsKey(day))
                             {

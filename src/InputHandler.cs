@@ -199,8 +199,8 @@ public class InputHandler : MonoBehaviourSingleton<InputHandler>
 
     private Vector2 get_input_coordinates()
     {
-        // This reads touch 0 even in the editor path.
-        return Main.Camera.ScreenToWorldPoint(Input.GetTouch(0).position);
+        // The editor reads the mouse, as update_editor_input does.
+        return Main.Camera.ScreenToWorldPoint(Application.isEditor ? Input.mousePosition : (Vector3)Input.GetTouch(0).position);
     }
 
     //

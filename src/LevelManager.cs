@@ -366,7 +366,10 @@ public class LevelManager : MonoBehaviourSingleton<LevelManager>
 		yield return new WaitForSeconds(0.1f);
 
         // The pending pair moves to current only after the short delay, after listeners have seen
-        // the start event.
+        // the start event. A second load asked for within the delay finds it taken and stops.
+        if (PendingLevel == null || PendingLevelDefinition == null)
+            yield break;
+
         CurrentLevelDefinition = PendingLevelDefinition;
         CurrentLevel = PendingLevel;
         PendingLevelDefinition = null;

@@ -326,7 +326,8 @@ public class Main : MonoBehaviourSingleton<Main>
 	{
 		PlayTimeSeconds = SaveSystem.get_float(PLAY_TIME_SECONDS_SAVE_KEY);
 		// Until the server date arrives the login date is the last saved logout date.
-		m_login_date = SaveSystem.get_date(LOGOUT_SAVE_KEY);
+		if (!IsLoginDateSet)
+			m_login_date = SaveSystem.get_date(LOGOUT_SAVE_KEY);
 
 		SocialManager.Instance.load();
 		PlayerResourceManager.Instance.load();

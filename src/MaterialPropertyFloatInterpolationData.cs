@@ -34,8 +34,8 @@ public class MaterialPropertyFloatInterpolationData
 
         float time = 0.0f;
         float t = 0.0f;
-        // Curve.Evaluate is called with t only while t < 1, so the exact end value is not written
-        // on the last step. Time does not advance while the world is paused.
+        // Curve.Evaluate is called with t only while t < 1, so the end value is written after the
+        // loop. Time does not advance while the world is paused.
         while (t < 1.0f)
         {
             if (!Main.IsWorldPaused)
@@ -53,6 +53,11 @@ public class MaterialPropertyFloatInterpolationData
                 t = time / Duration;
             }
             yield return new WaitForEndOfFrame();
+        }
+
+        if (null != target)
+        {
+            target.SetFloat(PropertyName, Mathf.Lerp(StartValue, EndValue, Curve.Evaluate(1.0f)));
         }
     }
 }

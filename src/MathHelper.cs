@@ -145,9 +145,8 @@ public static class MathHelper
     public static float convert_360_degrees_to_180_degrees(float in_angle)
     {
         float angle = in_angle % 360.0f;
-        // The result lies in [-180, 180). Negative inputs stay negative because % keeps the sign,
-        // so -270 returns -270.
-        return angle < 180.0f ? angle : angle - 360.0f;
+        // The result lies in [-180, 180); % keeps the sign, so -270 is brought up to 90.
+        return angle < -180.0f ? angle + 360.0f : angle < 180.0f ? angle : angle - 360.0f;
     }
     
     public static bool is_point_in_circle(float x1, float y1, float x2, float y2, float r)
@@ -260,9 +259,8 @@ public static class MathHelper
             return result;
         }
         
-        // Integer division truncates toward zero, so for a negative result this goes past the next
-        // multiple up. Example: -5 with multiple 10 gives 10.
-        return (result / multiple + 1) * multiple;
+        // Rounds up for negatives too. Example: -5 with multiple 10 gives 0.
+        return Mathf.CeilToInt((float)result / multiple) * multiple;
     }
 
     public static int floor_to_multiple(float value, int multiple)
@@ -285,8 +283,8 @@ public static class MathHelper
             return result;
         }
         
-        // Truncation rounds toward zero for negatives. Example: floor -5 with multiple 10 gives 0.
-        return (result / multiple) * multiple;
+        // Rounds down for negatives too. Example: floor -5 with multiple 10 gives -10.
+        return Mathf.FloorToInt((float)result / multiple) * multiple;
     }
     
     public static DateTime floor_to_time(DateTime date, int hour, int minutes = 0, int seconds = 0)

@@ -329,7 +329,9 @@ public class Paddle : MonoBehaviourSingleton<Paddle>
         // effects while it cannot move.
         if (m_status_effects.is_active(StatusEffectType.Stun) ||  m_status_effects.is_active(StatusEffectType.Knockback))
         {
-            // Unable to move while stunned or knocked back
+            // Unable to move while stunned or knocked back, so the paddle stops where it is
+            m_target.x = m_transform.position.x;
+            m_move_direction = MovementDirection.Idle;
             return;
         }
         if (InputHandler.Instance.InputState == InputState.NewTouch)

@@ -129,9 +129,9 @@ public class PopupManager : MonoBehaviourSingleton<PopupManager>
 		{	
 			PopupBase popup = m_popup_stack.last();
 
-			// Stops at the first top popup whose input is enabled, leaving it and everything under
+			// Stops at the first top popup whose input is disabled, leaving it and everything under
 			// it open; on_complete is then never called.
-			if(!popup.InputDisabled)
+			if(popup.InputDisabled)
 			{
 				yield break;
 			}

@@ -92,7 +92,7 @@ public class PopupPlayerResourceInfo : PopupConfirmation
 		}
 		else if(m_resource_type == PlayerResourceType.Lives)
 		{
-			MonoBehaviourSingleton<PopupManager>.Instance.web_redirect(this, WebRedirectDestination.Tapjoy, WebRedirectSource.FreeCurrencyPremium);
+			MonoBehaviourSingleton<PopupManager>.Instance.web_redirect(this, WebRedirectDestination.Tapjoy, WebRedirectSource.FreePlayerResourceLives);
 		}
 	}
 

@@ -117,7 +117,8 @@ public class PopupWatchVideos : PopupBase {
 		if (m_current_multiplier > 1)
 		{
 			// Timer coroutines run on m_timer_object, a child of PopupManager, so they keep
-			// counting after this popup is dismissed for a video.
+			// counting after this popup is dismissed for a video; only one runs at a time.
+			m_timer_object.StopAllCoroutines();
 			m_timer_object.StartCoroutine(time_out_coroutine());
 		}
 	}
@@ -276,8 +277,9 @@ public class PopupWatchVideos : PopupBase {
 		}
 		m_current_multiplier = Mathf.Max(1, m_current_multiplier - 1);
 		NGUITools.SetActive(m_slider_timer, false);
-		// Calling refresh again restarts this coroutine while the multiplier is still above 1, but
-		// with zero time left, so it lowers once more at the next step.
+		// Calling refresh again restarts this coroutine while the multiplier is still above 1,
+		// with a full timeout before it lowers once more.
+		m_remaining_multiplier_time = m_time_out;
 		refresh();
 	}
 

@@ -84,8 +84,8 @@ public class PowerUpMeteor : MonoBehaviour, IPoolResource
         }
 
         CameraShaker.Instance.shake(m_camera_shake_intensity, m_camera_shake_duration);
-        // A quit stops this coroutine before it gets here, so the count is not decremented for
-        // that meteor.
+        // A quit stops this coroutine before it gets here, so the quit handler counts that meteor
+        // off.
         PowerUpMeteor.NumActiveMeteors--;
     }
 
@@ -95,6 +95,7 @@ public class PowerUpMeteor : MonoBehaviour, IPoolResource
 
         if (gameObject.activeSelf)
         {
+            NumActiveMeteors--;
             gameObject.SetActive(false);
             ResourceManager.Instance.return_to_pool(this);
         }

@@ -76,12 +76,15 @@ public class PowerUpSlowField : PowerUpTimed
         play_activation_animation(true);
         m_visual_effect.SetActive(true);
 
-        // Schedules the reverse animation to end as the time runs out; it needs m_animation_state,
-        // which Awake leaves unset when no child Animation is found.
-        GameHelper.wait_while_paused(this, () =>
+        // Schedules the reverse animation to end as the time runs out; without a child Animation
+        // there is none to play.
+        if (m_animation_state != null)
         {
-            play_activation_animation(false);
-        }, TimeRemaining - m_animation_state.length);
+            GameHelper.wait_while_paused(this, () =>
+            {
+                play_activation_animation(false);
+            }, TimeRemaining - m_animation_state.length);
+        }
 
         return true;
     }

@@ -69,7 +69,10 @@ public class ProductStandardPlayerResource : ProductStandard
 				// With prorated pricing, the price is recomputed whenever lives load or change.
 				if (ABVariables.PLAYER_RESOURCE_LIVES_PRORATED_PRICE.Value)
 				{
+					// Removed before adding so a repeated setup leaves a single subscription.
+					PlayerResourceManager.on_player_resources_loaded_event -= on_player_resources_loaded_listener;
 					PlayerResourceManager.on_player_resources_loaded_event += on_player_resources_loaded_listener;
+					PlayerResource.on_lives_changed_event -= on_lives_changed_listener;
 					PlayerResource.on_lives_changed_event += on_lives_changed_listener;
 				}
 				break;
@@ -98,8 +101,8 @@ public class ProductStandardPlayerResource : ProductStandard
 
 		if (price_data != null)
 		{
-			// A variant beyond the price table keeps its serialized price.
-			if ((int)m_variant - 1 >= price_data.Length)
+			// A variant outside the price table, Invalid included, keeps its serialized price.
+			if ((int)m_variant < 1 || (int)m_variant - 1 >= price_data.Length)
 			{
 				return;
 			}
@@ -136,6 +139,14 @@ public class ProductStandardPlayerResource : ProductStandard
 	private void on_lives_changed_listener(int amount, int delta, PlayerResourceSource source)
 	{
 		adjust_price(ABVariables.PLAYER_RESOURCE_PRICES_LIVES[0].Value);
+	}
+	#endregion
+
+	#region Unity Methods
+	void OnDestroy()
+	{
+		PlayerResourceManager.on_player_resources_loaded_event -= on_player_resources_loaded_listener;
+		PlayerResource.on_lives_changed_event -= on_lives_changed_listener;
 	}
 	#endregion
 }

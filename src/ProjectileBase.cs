@@ -49,6 +49,7 @@ public class ProjectileBase : MovingObjectBase, IPoolResource
     private float m_current_homing_interval = default(float);
     private bool m_homing_tartget_reached = default(bool);
     private bool m_should_die = default(bool);
+    private float m_trail_time = default(float);
 
     /// <summary>
     /// Each event starts with an empty delegate, so raising it needs no null check even with no
@@ -201,6 +202,10 @@ public class ProjectileBase : MovingObjectBase, IPoolResource
         m_proximity_distance_reached = false;
         m_current_homing_interval = 0f;
         m_homing_tartget_reached = false;
+        if (m_trail_renderer != null)
+        {
+            m_trail_renderer.time = m_trail_time;
+        }
         if (m_effect_description != null)
         {
             m_effect_description.Duration = payload.StatusEffectDuration;
@@ -510,8 +515,19 @@ public class ProjectileBase : MovingObjectBase, IPoolResource
         // radius so the whole circle stays inside.
         m_radius = m_collider_circle.radius;
         compute_out_of_bound_limits(m_radius);
-        // Subscribed for the lifetime of the instance, pooled or not; no unsubscription is shown.
+        // The trail's length is kept so a spawn restores what murder cleared.
+        if (m_trail_renderer != null)
+        {
+            m_trail_time = m_trail_renderer.time;
+        }
+        // Subscribed for the lifetime of the instance, pooled or not, and released on destroy.
         LevelBase.on_all_objectives_complete_event += on_all_objectives_complete_listener;
         BallManager.on_ball_state_changed_event += on_ball_state_changed_listener;
+    }
+
+    protected virtual void OnDestroy()
+    {
+        LevelBase.on_all_objectives_complete_event -= on_all_objectives_complete_listener;
+        BallManager.on_ball_state_changed_event -= on_ball_state_changed_listener;
     }
 }

@@ -110,6 +110,8 @@ public class ProjectileManager : MonoBehaviourSingleton<ProjectileManager>
                 if (target != null)
                 {
                     payload.Direction = target.position - origin_position;
+                    // Only the direction is kept, so a marker taken for it goes back at once.
+                    return_projectile_target(target);
                 }
                 break;
             case ProjectileDirection.Random:
@@ -117,7 +119,13 @@ public class ProjectileManager : MonoBehaviourSingleton<ProjectileManager>
                 payload.Direction = position - origin_position;
                 break;
         }
-        return spawn(launcher_data.ProjectileType, payload);
+        var projectile = spawn(launcher_data.ProjectileType, payload);
+        // A marker taken for a projectile that did not spawn goes back.
+        if (projectile == null)
+        {
+            return_projectile_target(payload.Target);
+        }
+        return projectile;
     }
 
     /// <summary>

@@ -99,16 +99,20 @@ public class ScreenMap : ScreenScrollView {
 			}
 		}
 		yield return StartCoroutine(snap_to_data_coroutine(current_kingdom_definition));
-		// Give the widgets a chance to initialize.
+		// Give the widgets a chance to initialize; a widget left without a kingdom stays inactive
+		// and loads none.
 		while(true) {
 			yield return new WaitForSeconds(0.1f);
+			bool is_loaded = true;
 			foreach(WidgetScrollable widget in m_widgets) {
 				WidgetMapScrollable scrollable = widget as WidgetMapScrollable;
-				if(!scrollable.IsMapLoaded) {
-					continue;
+				if(scrollable.gameObject.activeSelf && !scrollable.IsMapLoaded) {
+					is_loaded = false;
 				}
 			}
-			break;
+			if(is_loaded) {
+				break;
+			}
 		}
 		// Snap to the current level.
 		WidgetMapPip current_pip = get_pip(MonoBehaviourSingleton<LevelManager>.Instance.CurrentProgressionIndex);

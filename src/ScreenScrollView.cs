@@ -229,7 +229,7 @@ public abstract class ScreenScrollView : ScreenBase
 			{
 				shift_widgets(true);
 			}
-			else if (scroll_view_y >= (m_limit - DEAD_ZONE) && m_scroll_index > 0)
+			else if (scroll_view_y >= (m_limit + DEAD_ZONE) && m_scroll_index > 0)
 			{
 				shift_widgets(false);
 			}
@@ -311,6 +311,7 @@ public abstract class ScreenScrollView : ScreenBase
 		{
 			yield break;
 		}
+		m_is_line_up_active = true;
 		
 		disable_input(this);
 		
@@ -323,8 +324,7 @@ public abstract class ScreenScrollView : ScreenBase
 		
 		bool above = destination.position.y > source.transform.position.y;
 		
-		// m_is_line_up_active is never set true in this class, so the creep loop runs only if a
-		// subclass sets it.
+		// Creeps the rest of the way if the move fell short.
 		while (m_is_line_up_active)
 		{
 			if (above && destination.position.y <= source.transform.position.y)

@@ -233,8 +233,8 @@ public class StatusEffectController
         {
             return 0f;
         }
-        // Max throws if no configured effect has this type.
-        return m_status_effects.Where(x => x != null && x.Description.StatusEffectType == status_effect).Max(x => x.RemainingTime);
+        // A type that no configured effect has gives zero.
+        return m_status_effects.Where(x => x != null && x.Description.StatusEffectType == status_effect).Select(x => x.RemainingTime).DefaultIfEmpty(0f).Max();
     }
 
     public void set_up()
@@ -382,6 +382,7 @@ public class StatusEffectController
     private void on_status_effect_complete(StatusEffect status_effect)
     {
         status_effect.RemainingTime = 0f;
+        status_effect.Value = 0f;
         if (status_effect.Visual != null)
         {
             play_remove_effect(status_effect, Direction.Both);

@@ -143,16 +143,16 @@ public static class UIHelper
 	}
 
 	/// <summary>
-	/// The sprite's centre in its own local space, which depends on its pivot.
+	/// The widget's centre in its own local space, which depends on its pivot.
 	/// </summary>
-	public static Vector3 local_center(UISprite sprite)
+	public static Vector3 local_center(UIWidget widget)
 	{
-		if (sprite == null)
+		if (widget == null)
 		{
 			return Vector3.zero;
 		}
 
-		return new Vector3((0.5f - sprite.pivotOffset.x) * sprite.width, (0.5f - sprite.pivotOffset.y) * sprite.height, 0f);
+		return new Vector3((0.5f - widget.pivotOffset.x) * widget.width, (0.5f - widget.pivotOffset.y) * widget.height, 0f);
 	}
 
 	/// <summary>

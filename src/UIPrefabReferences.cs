@@ -115,7 +115,7 @@ public class UIPrefabReferences : MonoBehaviourSingleton<UIPrefabReferences>
 
 		// Each type can appear in the map only once, so the type T alone decides which prefab is
 		// used. A type with no entry falls back to null rather than throwing.
-		if(!s_prefab_mappings.TryGetValue(typeof(T), out resource_id))
+		if(s_prefab_mappings == null || !s_prefab_mappings.TryGetValue(typeof(T), out resource_id))
 		{ 
 			return default(T);
 		}

@@ -136,9 +136,8 @@ public class WidgetFacebook : MonoBehaviour
     }
 
     /// <summary>
-    /// Subscribed in Awake with no matching unsubscribe in this class, so handlers keep firing
-    /// while the object is inactive; the currency listener guards on activeInHierarchy for that
-    /// reason.
+    /// Subscribed in Awake and released in OnDestroy, so handlers keep firing while the object is
+    /// inactive; the currency listener guards on activeInHierarchy for that reason.
     /// </summary>
     void Awake()
     {
@@ -149,6 +148,17 @@ public class WidgetFacebook : MonoBehaviour
         NetworkStateManager.OnConnectedEvent                += on_network_connected_listener;
         SaveSystem.on_load_game_state_finished_event        += on_load_game_state_finished_listener;
         PlayerResource.on_currency_premium_changed_event    += on_player_resource_currency_premium_changed_listener;
+    }
+
+    void OnDestroy()
+    {
+        GCFacebookManager.on_login_complete_event           -= on_facebook_login_complete_listener;
+        GCFacebookManager.on_login_failed_event             -= on_facebook_login_failed_listener;
+        GCFacebookManager.on_logout_complete_event          -= on_facebook_logout_complete_listener;
+        GCFacebookManager.on_initialize_complete_event      -= on_initialize_complete_listener;
+        NetworkStateManager.OnConnectedEvent                -= on_network_connected_listener;
+        SaveSystem.on_load_game_state_finished_event        -= on_load_game_state_finished_listener;
+        PlayerResource.on_currency_premium_changed_event    -= on_player_resource_currency_premium_changed_listener;
     }
     #endregion
 

@@ -72,9 +72,10 @@ public class WidgetIcon2D : MonoBehaviour
             {
                 m_center = GameHelper.add_child<Transform>(this, "Center");
             }            
-            // The child's position is recomputed on every read, so it follows the current sprite's
-            // size.
-            m_center.transform.localPosition = UIHelper.local_center(Sprite);
+            // The child's position is recomputed on every read, so it follows the size of the
+            // sprite or texture shown.
+            validate();
+            m_center.transform.localPosition = UIHelper.local_center(m_basic_sprite);
             return m_center;
         }
     }
@@ -146,8 +147,12 @@ public class WidgetIcon2D : MonoBehaviour
 
         Texture texture = m_texture.mainTexture;
         m_texture.mainTexture = null;
-        // The texture is detached before unloading so the widget never keeps a reference to an
-        // unloaded asset.
+        if (m_silhouette != null)
+        {
+            m_silhouette.change_texture(m_texture);
+        }
+        // The texture is detached before unloading so neither the widget nor its silhouette keeps
+        // a reference to an unloaded asset.
         Resources.UnloadAsset(texture);
     }
 

@@ -254,5 +254,10 @@ public class WidgetMapScrollable : WidgetScrollable
     {
         KingdomManager.on_kingdom_progression_event += on_kingdom_progression_listner;
     }
+
+    void OnDestroy()
+    {
+        KingdomManager.on_kingdom_progression_event -= on_kingdom_progression_listner;
+    }
     #endregion
 }

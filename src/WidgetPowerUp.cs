@@ -157,6 +157,16 @@ public class WidgetPowerUp : MonoBehaviour
 		
 		PowerUpManager.on_power_up_toggled_event += on_power_up_toggled_listener;
 	}
+
+	private void OnDestroy()
+	{
+		PlayerResource.on_power_up_changed_event -= on_player_resource_power_up_changed_listener;
+		
+		PowerUpBase.on_power_up_activation_complete_event -= on_power_up_activation_complete_listener;
+		PowerUpBase.on_power_up_deactivated_event -= on_power_up_deactivated_listener;
+		
+		PowerUpManager.on_power_up_toggled_event -= on_power_up_toggled_listener;
+	}
 	
 	#endregion
 }

@@ -86,8 +86,8 @@ public class WorldObjectBossSlime : WorldObjectBossSlimeBase
         if(m_spawnable_data == null)
             return true;
 
-        // May stay null if no doppelganger entry exists. find_spot_and_spawn_doppelganger reads
-        // its Footprint without a check.
+        // May stay null if no doppelganger entry exists; then find_spot_and_spawn_doppelganger
+        // spawns nothing.
         m_doppelganger_spawnable_data = m_spawnable_data.Find(x => x.WorldObjectType == WorldObjectType.BossSlimeDoppelganger);
 
         return true;
@@ -249,6 +249,9 @@ public class WorldObjectBossSlime : WorldObjectBossSlimeBase
 
     private WorldObjectBossSlimeDoppelganger find_spot_and_spawn_doppelganger(IntVector2 spawn_direction)
     {
+        if (m_doppelganger_spawnable_data == null)
+            return null;
+
         Cell cell = LevelCells.get_cell(Position);
 
         IntVector2 search_start = new IntVector2(cell.Column, cell.Row);

@@ -104,6 +104,7 @@ public class WorldObjectSaveDataCommon
             return;
         }
 
+        m_resource_id = resource_id.ID;
         m_resource_id_object = new ResourceID(resource_id);
         m_world_object_type = world_object_type;
         m_vitality = vitality;

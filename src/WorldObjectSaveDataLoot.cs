@@ -18,13 +18,13 @@ public class WorldObjectSaveDataLoot
     private PlayerResourceType m_player_resource_type = PlayerResourceType.Invalid;
 
     /// <summary>
-    /// Sets IsValid to true regardless of whether the source record was valid.
+    /// The copy is valid only where the source record was.
     /// </summary>
     public WorldObjectSaveDataLoot(WorldObjectSaveDataLoot save_data)
     {
         m_loot_table_variant = save_data.LootTableVariant;
         m_player_resource_type = save_data.PlayerResourceType;
-        m_is_valid = true;
+        m_is_valid = save_data.IsValid;
     }
 
     public WorldObjectSaveDataLoot(LootTableEntryData loot_data)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -36,6 +37,13 @@ public static class HostSteps
 	public static List<string> labels(Component ui)
 	{
 		return new List<UILabel>(ui.GetComponentsInChildren<UILabel>()).ConvertAll(x => x.text);
+	}
+
+	/// <summary>Whether the target's handler is on the type's static event.</summary>
+	public static bool listens(Type type, string name, object target)
+	{
+		Delegate handlers = (Delegate)type.GetField(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+		return handlers != null && Array.Exists(handlers.GetInvocationList(), x => x.Target == target);
 	}
 
 	public static int amount(PlayerResourceType type)

@@ -68,7 +68,14 @@ public class JobTests
 	public void playing_spends_a_life_places_the_bricks_and_the_launched_ball_breaks_them()
 	{
 		start_on_map();
-		play(1);
+		// Play pressed twice before the popup closes loads the level once.
+		run("pip 1");
+		PopupLevelReady ready = showing<PopupLevelReady>();
+		ready.on_play_click();
+		ready.on_play_click();
+		run("wait 0.5");
+		clear_popups();
+		Assert.NotNull(MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel);
 		BallManager balls = MonoBehaviourSingleton<BallManager>.Instance;
 		Assert.Equal(4, amount(PlayerResourceType.Lives));
 		Assert.Equal(3, amount(PlayerResourceType.LevelBalls));
@@ -237,5 +244,9 @@ public class JobTests
 		Assert.Equal(drawn[0], eased[0]);
 		Assert.True(eased[1] > drawn[1]);
 		Assert.Equal(new List<Vitality> { Vitality.Three, Vitality.One }, top_brick);
+		// A dynamic record turned into another object saves that object's id.
+		WorldObjectSaveData record = MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel.WorldObjects.Find(x => x.DynamicDifficultyData != null);
+		record.change_world_object_type(new ResourceID(401), WorldObjectType.Brick, Vitality.Two);
+		Assert.Equal(401, HostScene.get(record, "m_resource_id"));
 	}
 }

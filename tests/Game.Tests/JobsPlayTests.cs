@@ -31,10 +31,15 @@ public class JobsPlayTests
 		click("on_settings_click");
 		Assert.False(Main.IsWorldPaused);
 
+		// Quit while a meteor falls: it is no longer counted as falling.
+		PowerUpMeteor meteor = MonoBehaviourSingleton<ResourceManager>.Instance.create<PowerUpMeteor>(new ResourceID(230), null, false);
+		Assert.True(meteor.spawn(LevelCells.get_cell(5, 10), 1f) > 1f);
+		Assert.Equal(1, PowerUpMeteor.NumActiveMeteors);
 		run("back");
 		Assert.NotNull(showing<PopupQuitLevel>());
 		click("on_quit_click");
 		Assert.Null(MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel);
+		Assert.Equal(0, PowerUpMeteor.NumActiveMeteors);
 		Assert.NotNull(showing<ScreenMap>());
 
 		// Back on the map goes to the login screen, and back there asks to quit.

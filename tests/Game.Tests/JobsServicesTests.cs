@@ -108,8 +108,11 @@ public class JobsServicesTests
 		{
 			start(new_save_folder());
 			int gems = amount(PlayerResourceType.CurrencyPremium);
-			click("on_login_click", 1);
+			// Connecting from the settings closes them for the invite.
+			click("on_settings_click");
+			click("on_login_click");
 			run("wait 3");
+			Assert.Null(showing<PopupSettings>());
 			SocialManager social = MonoBehaviourSingleton<SocialManager>.Instance;
 			Assert.True(MonoBehaviourSingleton<GCFacebookManager>.Instance.IsLoggedIn);
 			Assert.True(social.HasCollectedFacebookLoginReward);

@@ -126,6 +126,13 @@ public class JobsStoreTests
 		// A refill that stops at the limit raises no "maxed" message under it.
 		run("back");
 		Assert.False(MonoBehaviourSingleton<PopupManager>.Instance.is_any_active());
+
+		// A lives product left without a variant keeps its own price.
+		ProductStandardPlayerResource unpriced = new GameObject("unpriced").AddComponent<ProductStandardPlayerResource>();
+		HostScene.set(unpriced, "m_amount", new PlayerResourceChangeData(PlayerResourceType.Lives, 1));
+		HostScene.set(unpriced, "m_price", new PlayerResourceChangeData(PlayerResourceType.CurrencyPremium, 7));
+		unpriced.on_setup();
+		Assert.Equal(7, unpriced.Price.ChangeAmount);
 	}
 
 	[Fact]
@@ -261,6 +268,15 @@ public class JobsStoreTests
 			click("on_watch_click");
 			run("wait 10");
 			Assert.Equal(currency + 30 + ABVariables.VIDEO_CURRENCY_PREMIUM_REWARD_AMOUNT.Value, amount(PlayerResourceType.CurrencyPremium));
+
+			// The streak drops by one a minute left unwatched, however often the popup shows.
+			Assert.Equal(3, HostScene.get(videos, "m_current_multiplier"));
+			click("on_dismiss_click");
+			videos.show();
+			run("wait 40");
+			Assert.Equal(3, HostScene.get(videos, "m_current_multiplier"));
+			run("wait 30");
+			Assert.Equal(2, HostScene.get(videos, "m_current_multiplier"));
 		}
 		finally
 		{

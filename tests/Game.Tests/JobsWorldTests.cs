@@ -14,6 +14,8 @@ public class JobsWorldTests
 	static void start_host()
 	{
 		HostScene.start(Path.Combine(Path.GetTempPath(), "jobs-world-" + Guid.NewGuid().ToString("N")));
+		// The save's load closes every popup shown before it.
+		EngineHost.Run(0.1f, STEP);
 	}
 
 	/// <summary>The host's first level whose saved objects hold one of this type.</summary>
@@ -137,6 +139,14 @@ public class JobsWorldTests
 			// Balls shoot some shots down; one gets through.
 			Assert.True(run_until(() => paddle_status().is_active(StatusEffectType.Stun), 20f));
 			Assert.True(run_until(() => !paddle_status().is_active(StatusEffectType.Stun), 2f));
+
+			// Shots aimed at where the paddle stood leave no target marker behind.
+			ProjectileLauncherData launcher = turret.GetComponent<ProjectileLauncherData>();
+			HostScene.set(launcher, "m_projectile_target_type", ProjectileTargetType.PlayerPositionAtLaunch);
+			ProjectileManager projectiles = MonoBehaviourSingleton<ProjectileManager>.Instance;
+			for (int i = 0; i < 3; i++)
+				Assert.NotNull(projectiles.spawn(launcher, turret.Center, SpawnSource.Normal));
+			Assert.Empty((List<GameObject>)HostScene.get(projectiles, "m_active_targets"));
 		}
 		finally
 		{
@@ -159,6 +169,10 @@ public class JobsWorldTests
 			Assert.True(run_until(() => !projectile.gameObject.activeSelf, 2f));
 			Assert.Same(projectile, shot.Victim);
 			Assert.Same(ball, shot.Culprit);
+			// Destroyed, it listens to the level no more.
+			Assert.True(HostSteps.listens(typeof(LevelBase), "on_all_objectives_complete_event", projectile));
+			UnityEngine.Object.DestroyImmediate(projectile.gameObject);
+			Assert.False(HostSteps.listens(typeof(LevelBase), "on_all_objectives_complete_event", projectile));
 		}
 		finally
 		{
@@ -226,6 +240,29 @@ public class JobsWorldTests
 		{
 			LevelBase.on_all_objectives_complete_event -= listener;
 		}
+	}
+
+	[Fact]
+	public void a_boss_whose_level_holds_no_copy_splits_into_none()
+	{
+		start_host();
+		play(level_with(WorldObjectType.BossSlime));
+		WorldObjectBase boss = world_objects(WorldObjectType.BossSlime)[0];
+		HostScene.set(boss, "m_doppelganger_spawnable_data", null);
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try
+		{
+			hit(boss, boss.CurrentHP - 2);
+			Assert.True(run_until(() => world_objects(WorldObjectType.BossSlime).Count == 0, 3f));
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		Assert.DoesNotContain("Exception", printed.ToString());
+		Assert.Empty(world_objects(WorldObjectType.BossSlimeDoppelganger));
 	}
 
 	[Fact]
@@ -389,7 +426,10 @@ public class JobsWorldTests
 		effects.update(0.5f);
 		effects.update(1f);
 		Assert.False(effects.is_active(StatusEffectType.Slow));
+		Assert.Equal(1f, effects.SlowFactor);
 		Assert.Equal(new List<StatusEffectType> { StatusEffectType.Slow }, removed);
+		// A type the paddle has no effect of has no time left.
+		Assert.Equal(0f, effects.remaining_time(StatusEffectType.Knockback));
 	}
 
 	[Fact]

@@ -17,4 +17,12 @@ public class MathTests
 		Assert.Equal(Vector2.right * -1f, MathHelper.nearest_axis(new Vector2(-3f, 2f)));
 		Assert.Equal(Vector2.up, MathHelper.nearest_axis(new Vector2(2f, 2f)));
 	}
+
+	[Fact]
+	public void negative_values_round_up_down_and_to_the_nearest_multiple()
+	{
+		Assert.Equal(0, MathHelper.ceil_to_multiple(-5f, 10));
+		Assert.Equal(-10, MathHelper.floor_to_multiple(-5f, 10));
+		Assert.Equal(-10, MathHelper.round_to_multiple(-6f, 10));
+	}
 }

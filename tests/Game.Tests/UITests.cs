@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -122,5 +123,46 @@ public class UITests
 
 		below.dismiss();
 		Assert.False(popups.is_any_active());
+	}
+
+	[Fact]
+	public void an_icon_centres_on_the_texture_it_shows()
+	{
+		setup();
+		UITexture texture = make<UITexture>("icon");
+		texture.pivotOffset = Vector2.zero;
+		texture.width = 40;
+		Assert.Equal(new Vector3(20f, 50f, 0f), texture.gameObject.AddComponent<WidgetIcon2D>().Center.localPosition);
+	}
+
+	[Fact]
+	public void a_prefab_asked_for_before_the_references_are_set_up_is_none()
+	{
+		FieldInfo mappings = typeof(UIPrefabReferences).GetField("s_prefab_mappings", BindingFlags.Static | BindingFlags.NonPublic);
+		object set_up = mappings.GetValue(null);
+		mappings.SetValue(null, null);
+		try
+		{
+			Assert.Null(UIPrefabReferences.instantiate<PopupPaused>());
+		}
+		finally
+		{
+			mappings.SetValue(null, set_up);
+		}
+	}
+
+	[Fact]
+	public void destroyed_widgets_stop_listening_to_the_game_s_events()
+	{
+		setup();
+		WidgetFacebook facebook = make<WidgetFacebook>("facebook");
+		WidgetPowerUp power_up = make<WidgetPowerUp>("power up");
+		Assert.True(HostSteps.listens(typeof(GCFacebookManager), "on_login_complete_event", facebook));
+		Assert.True(HostSteps.listens(typeof(PlayerResource), "on_power_up_changed_event", power_up));
+
+		UnityEngine.Object.DestroyImmediate(facebook.gameObject);
+		UnityEngine.Object.DestroyImmediate(power_up.gameObject);
+		Assert.False(HostSteps.listens(typeof(GCFacebookManager), "on_login_complete_event", facebook));
+		Assert.False(HostSteps.listens(typeof(PlayerResource), "on_power_up_changed_event", power_up));
 	}
 }
