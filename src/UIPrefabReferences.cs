@@ -308,13 +308,13 @@ public class UIPrefabReferences : MonoBehaviourSingleton<UIPrefabReferences>
 			{
 				// GetMethod with only a name throws AmbiguousMatchException if the type has more
 				// than one public overload named "register".
-				MethodInfo post_destroy_method = mapping.Key.GetMethod("register");
+				MethodInfo register_method = mapping.Key.GetMethod("register");
                 
-				if(post_destroy_method != null)
+				if(register_method != null)
 				{
 					// The target is null, so the method must be static. Invoking an instance
 					// method this way throws TargetException.
-					post_destroy_method.Invoke(null, null);
+					register_method.Invoke(null, null);
 				}
 			}
 		}
