@@ -169,14 +169,14 @@ public class WidgetIcon2D : MonoBehaviour
         float scale_factor = 1f;
         if (m_max_width > 0)
         {
-            scale_factor = (float)m_max_width / (float)m_basic_sprite.width;
+            scale_factor = (float)m_max_width / m_basic_sprite.width;
         }
 
         if (m_max_height > 0)
         {
             // Takes the tighter of the two limits. Example: 200x100 native with max 100x100 gives
             // min(0.5, 1.0) = 0.5, so 100x50.
-            scale_factor = Mathf.Min((m_max_width > 0 ? scale_factor : float.MaxValue), (float)m_max_height / (float)m_basic_sprite.height);
+            scale_factor = Mathf.Min((m_max_width > 0 ? scale_factor : float.MaxValue), (float)m_max_height / m_basic_sprite.height);
         }
 
         if (m_clamp_scale)
