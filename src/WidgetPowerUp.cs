@@ -122,7 +122,7 @@ public class WidgetPowerUp : MonoBehaviour
 	
 	private void on_power_up_activation_complete_listener(PowerUpBase power_up)
 	{
-		if (power_up == this.PowerUp)
+		if (power_up == PowerUp)
 		{
 			refresh();
 		}
@@ -130,7 +130,7 @@ public class WidgetPowerUp : MonoBehaviour
 	
 	private void on_power_up_deactivated_listener(PowerUpBase power_up)
 	{
-		if (power_up == this.PowerUp)
+		if (power_up == PowerUp)
 		{
 			refresh();
 		}
@@ -138,7 +138,7 @@ public class WidgetPowerUp : MonoBehaviour
 	
 	private void on_power_up_toggled_listener(PowerUpBase power_up, bool active)
 	{
-		if (power_up == this.PowerUp)
+		if (power_up == PowerUp)
 		{
 			refresh();
 		}
