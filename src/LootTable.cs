@@ -54,8 +54,8 @@ public class LootTable : MonoBehaviour, IWeightedObject
 			// become the dominant type.
 			m_player_resources.RemoveAll(x => x.PlayerResourceType == PlayerResourceType.Invalid || x.PlayerResourceType == PlayerResourceType.PowerUpInvalid);
 			
-			// Resource type values above 100 are treated as power-ups.
-			List<PlayerResourceChangeData> power_up_resources = m_player_resources.FindAll(x => (int)x.PlayerResourceType > 100);
+			// Resource types above PowerUpInvalid are treated as power-ups.
+			List<PlayerResourceChangeData> power_up_resources = m_player_resources.FindAll(x => x.PlayerResourceType > PlayerResourceType.PowerUpInvalid);
 			if (power_up_resources.Count == 0)
 				return;
 
