@@ -240,7 +240,7 @@ public class Paddle : MonoBehaviourSingleton<Paddle>
 
         // Tilts straight up toward the right by the offset times the arc, so a negative offset
         // tilts left; a zero collider length always returns straight up.
-        return (Vector2)Vector3.RotateTowards(Vector3.up, Vector3.right, dir_to_hit_point * m_reflection_arc_radians, 0);
+        return Vector3.RotateTowards(Vector3.up, Vector3.right, dir_to_hit_point * m_reflection_arc_radians, 0);
     }
 
     private void handle_pending_loot()
@@ -287,12 +287,12 @@ public class Paddle : MonoBehaviourSingleton<Paddle>
         // leg, so a back-and-forth wiggle reduces effects at each turn.
         if (input_state == InputState.Drag && Mathf.Abs(swipe_initial_direction) > m_recovery_swipe_threshold)
         {
-            float curr_swipe_swipe_dir = Mathf.Sign(m_status_recovery_swipe_pos - m_status_recovery_swipe_start);
+            float swipe_leg_dir = Mathf.Sign(m_status_recovery_swipe_pos - m_status_recovery_swipe_start);
             float curr_swipe_dir = Mathf.Sign(input_x - m_status_recovery_swipe_pos);
-            apply = (curr_swipe_swipe_dir != curr_swipe_dir);
+            apply = (swipe_leg_dir != curr_swipe_dir);
         }
 
-       if (apply)
+        if (apply)
         {
             // Reduction scales with leg length; a 3-unit leg with factor 2 cuts 1.5 seconds from
             // each effect that allows reduction.
@@ -505,6 +505,7 @@ public class Paddle : MonoBehaviourSingleton<Paddle>
 
     private void OnDrawGizmosSelected()
     {
+        // Sets m_transform here because the editor can draw this before Awake has run.
         if (m_transform == null)
         {
             m_transform = transform;
@@ -516,7 +517,6 @@ public class Paddle : MonoBehaviourSingleton<Paddle>
         // editor.
         int count = 8;
         float step = collider.bounds.min.x;
-        // Sets m_transform here because the editor can draw this before Awake has run.
         while (step <= collider.bounds.max.x)
         {
             Vector2 start_position = new Vector2(step, collider.bounds.max.y);
