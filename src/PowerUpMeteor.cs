@@ -89,7 +89,7 @@ public class PowerUpMeteor : MonoBehaviour, IPoolResource
         PowerUpMeteor.NumActiveMeteors--;
     }
 
-    private void on_level_quit_event(LevelQuitSource source)
+    private void on_level_quit_listener(LevelQuitSource source)
     {
         StopAllCoroutines();
 
@@ -105,6 +105,6 @@ public class PowerUpMeteor : MonoBehaviour, IPoolResource
     {
         m_transform = transform;
 
-        LevelManager.on_level_quit_event += on_level_quit_event;
+        LevelManager.on_level_quit_event += on_level_quit_listener;
     }
 }

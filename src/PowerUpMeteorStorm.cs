@@ -157,7 +157,7 @@ public class PowerUpMeteorStorm : PowerUpBase
         on_activate_complete();
     }
 
-    private void on_level_quit_event(LevelQuitSource source)
+    private void on_level_quit_listener(LevelQuitSource source)
     {
         StopAllCoroutines();
         m_meteors_to_spawn = 0;
@@ -172,7 +172,7 @@ public class PowerUpMeteorStorm : PowerUpBase
     private void Awake()
     {
         LevelBase.on_all_objectives_complete_event += on_all_objectives_complete_listener;
-        LevelManager.on_level_quit_event += on_level_quit_event;
+        LevelManager.on_level_quit_event += on_level_quit_listener;
     }
 
     [System.Serializable]

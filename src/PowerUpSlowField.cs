@@ -113,7 +113,7 @@ public class PowerUpSlowField : PowerUpTimed
         m_animation.Play();
     }
 
-    private void on_ball_state_changed_event(BallState ball_state)
+    private void on_ball_state_changed_listener(BallState ball_state)
     {
         if (ball_state == BallState.PendingLaunch)
         {
@@ -139,6 +139,6 @@ public class PowerUpSlowField : PowerUpTimed
         m_animation = animations[0];
         m_animation_state = m_animation[m_animation.clip.name];
 
-        BallManager.on_ball_state_changed_event += on_ball_state_changed_event;
+        BallManager.on_ball_state_changed_event += on_ball_state_changed_listener;
     }
 }
