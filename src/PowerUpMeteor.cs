@@ -86,7 +86,7 @@ public class PowerUpMeteor : MonoBehaviour, IPoolResource
         CameraShaker.Instance.shake(m_camera_shake_intensity, m_camera_shake_duration);
         // A quit stops this coroutine before it gets here, so the quit handler counts that meteor
         // off.
-        PowerUpMeteor.NumActiveMeteors--;
+        NumActiveMeteors--;
     }
 
     private void on_level_quit_listener(LevelQuitSource source)
