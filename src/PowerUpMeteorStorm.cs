@@ -60,18 +60,18 @@ public class PowerUpMeteorStorm : PowerUpBase
 
     private List<WeightedCell> build_cell_list()
     {
-        // Fixed 14 by 17 grid, 238 cells, indexed as row then column.
-        List<WeightedCell> weighted_cell = new List<WeightedCell>(14 * 17);
+        // Every cell of the level grid, column by column.
+        List<WeightedCell> weighted_cells = new List<WeightedCell>(LevelCells.NUM_COLUMNS * LevelCells.NUM_ROWS);
 
-        for (int y = 0; y < 14; y++)
+        for (int column = 0; column < LevelCells.NUM_COLUMNS; column++)
         {
-            for (int x = 0; x < 17; x++)
+            for (int row = 0; row < LevelCells.NUM_ROWS; row++)
             {
-                weighted_cell.Add(new WeightedCell(this, LevelCells.get_cell(y, x)));
+                weighted_cells.Add(new WeightedCell(this, LevelCells.get_cell(column, row)));
             }
         }
 
-        return weighted_cell;
+        return weighted_cells;
     }
 
     private void spawn_meteor(WeightedCell target_cell)
