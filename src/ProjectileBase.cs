@@ -482,9 +482,9 @@ public class ProjectileBase : MovingObjectBase, IPoolResource
         }
         if (Target != null)
         {
-            // The constant turns world units into cell units, so ProximityDistanceInCells is
+            // The factor turns world units into cell units, so ProximityDistanceInCells is
             // compared against a squared distance in cells. A value of 4 means 2 cells.
-            var to_target_vector_in_cell_units = (Target.position - m_transform.position) * 1.3333334f;
+            var to_target_vector_in_cell_units = (Target.position - m_transform.position) * (1f / LevelCells.CELL_SIZE);
             homing_target_update(to_target_vector_in_cell_units, Time.deltaTime);
             // The proximity callbacks fire only once per spawn.
             if (m_proximity_distance_reached)
