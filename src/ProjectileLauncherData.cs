@@ -107,10 +107,10 @@ public class ProjectileLauncherData : MonoBehaviour
     /// </summary>
     public List<DynamicDifficultyFloat> fetch_dynamic_dificulty_floats()
     {
-        var temp = new List<DynamicDifficultyFloat>();
-        temp.Add(m_launch_delay);
-        temp.Add(m_projectile_speed);
-        temp.Add(m_status_effect_duration);
-        return temp;
+        var dynamic_difficulty_floats = new List<DynamicDifficultyFloat>();
+        dynamic_difficulty_floats.Add(m_launch_delay);
+        dynamic_difficulty_floats.Add(m_projectile_speed);
+        dynamic_difficulty_floats.Add(m_status_effect_duration);
+        return dynamic_difficulty_floats;
     }
 }

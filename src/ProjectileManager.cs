@@ -64,11 +64,11 @@ public class ProjectileManager : MonoBehaviourSingleton<ProjectileManager>
     {
         if (m_unused_targets.Count > 0)
         {
-            var temp = GameHelper.pop(m_unused_targets);
-            m_active_targets.Add(temp);
-            temp.gameObject.SetActive(true);
-            temp.transform.position = target_position;
-            return temp.transform;
+            var unused_target = GameHelper.pop(m_unused_targets);
+            m_active_targets.Add(unused_target);
+            unused_target.gameObject.SetActive(true);
+            unused_target.transform.position = target_position;
+            return unused_target.transform;
         }
         var target_resource = MonoBehaviourSingleton<ResourceManager>.Instance.create(m_target_prefab_id, m_temp_object_container);
         if (target_resource == null)
@@ -91,13 +91,13 @@ public class ProjectileManager : MonoBehaviourSingleton<ProjectileManager>
         switch (launcher_data.ProjectileDirection)
         {
             case ProjectileDirection.Homing:
-                var temp = get_projectile_target(origin_position, launcher_data.ProjectileTargetType, launcher_data.TargetWorldObjectTypes);
+                var homing_target = get_projectile_target(origin_position, launcher_data.ProjectileTargetType, launcher_data.TargetWorldObjectTypes);
                 // Homing without a resolvable target spawns nothing and returns null.
-                if (temp == null)
+                if (homing_target == null)
                 {
                     return null;
                 }
-                payload.Target = temp;
+                payload.Target = homing_target;
                 break;
             case ProjectileDirection.Direct:
                 // Direct with a Random target keeps the payload's own direction. When a target
