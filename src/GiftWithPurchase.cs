@@ -10,8 +10,8 @@ public class GiftWithPurchase : MonoBehaviour
 	{
 		get
 		{
-			// Types numbered above 100 count as power-ups.
-			return Array.FindAll(m_resources, (PlayerResourceChangeData x) => (int)x.PlayerResourceType > 100);
+			// Types above PowerUpInvalid count as power-ups.
+			return Array.FindAll(m_resources, x => x.PlayerResourceType > PlayerResourceType.PowerUpInvalid);
 		}
 	}
 
@@ -22,31 +22,29 @@ public class GiftWithPurchase : MonoBehaviour
 	/// </summary>
 	public float appraise()
 	{
-		float num = 0f;
-		float num2 = MonoBehaviourSingleton<ProductManager>.Instance.calculate_price_per_currency_premium();
-		PlayerResourceChangeData[] array = m_resources;
-		foreach (PlayerResourceChangeData playerResourceChangeData in array)
+		float total_value = 0f;
+		float price_per_currency_premium = MonoBehaviourSingleton<ProductManager>.Instance.calculate_price_per_currency_premium();
+		foreach (PlayerResourceChangeData resource in m_resources)
 		{
-			if (playerResourceChangeData.PlayerResourceType == PlayerResourceType.CurrencyPremium)
+			if (resource.PlayerResourceType == PlayerResourceType.CurrencyPremium)
 			{
-				num += (float)playerResourceChangeData.ChangeAmount * num2;
+				total_value += resource.ChangeAmount * price_per_currency_premium;
 			}
-			else if ((int)playerResourceChangeData.PlayerResourceType > 100)
+			else if (resource.PlayerResourceType > PlayerResourceType.PowerUpInvalid)
 			{
-				PowerUpBase powerUpBase = MonoBehaviourSingleton<PowerUpManager>.Instance.get_power_up(playerResourceChangeData.PlayerResourceType);
+				PowerUpBase power_up = MonoBehaviourSingleton<PowerUpManager>.Instance.get_power_up(resource.PlayerResourceType);
 				// Needs at least one product for the power-up, or indexing fails.
-				num += (float)MonoBehaviourSingleton<ProductManager>.Instance.get_products(powerUpBase)[0].Price.ChangeAmount * num2;
+				total_value += MonoBehaviourSingleton<ProductManager>.Instance.get_products(power_up)[0].Price.ChangeAmount * price_per_currency_premium;
 			}
 		}
-		return num;
+		return total_value;
 	}
 
 	public void activate()
 	{
-		PlayerResourceChangeData[] array = m_resources;
-		foreach (PlayerResourceChangeData playerResourceChangeData in array)
+		foreach (PlayerResourceChangeData resource in m_resources)
 		{
-			MonoBehaviourSingleton<PlayerResourceManager>.Instance.add_amount(playerResourceChangeData, PlayerResourceSource.IAP);
+			MonoBehaviourSingleton<PlayerResourceManager>.Instance.add_amount(resource, PlayerResourceSource.IAP);
 		}
 	}
 }
