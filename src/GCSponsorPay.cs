@@ -30,7 +30,7 @@ public class GCSponsorPay : MonoBehaviourSingleton<GCSponsorPay>
 	/// Starts at minus the caching interval so the first caching check at time zero already sees
 	/// the interval as elapsed.
 	/// </summary>
-	private float m_last_video_request_time = -15f;
+	private float m_last_video_request_time = -VIDEO_CACHING_INTERVAL;
 
 	/// <summary>
 	/// Delays in seconds between coin-delta requests: five at 1s, then five at 2s, ten requests in
@@ -123,7 +123,7 @@ public class GCSponsorPay : MonoBehaviourSingleton<GCSponsorPay>
 		{
 			// Re-requests at most once per 15 seconds while no video is cached, checking every
 			// second.
-			if (!VideoReady && Time.time - m_last_video_request_time > 15f)
+			if (!VideoReady && Time.time - m_last_video_request_time > VIDEO_CACHING_INTERVAL)
 			{
 				request_video_caching();
 			}
@@ -167,10 +167,10 @@ public class GCSponsorPay : MonoBehaviourSingleton<GCSponsorPay>
 
 	private void on_video_completed_listener(string message)
 	{
-		if (message == "CLOSE_FINISHED")
+		if (message == VIDEO_COMPLETE_MSG)
 		{
 		}
-		else if (message == "CLOSE_ABORTED")
+		else if (message == VIDEO_ABORTED_MSG)
 		{
 			if (on_video_aborted_event != null)
 			{
