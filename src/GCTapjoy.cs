@@ -84,8 +84,8 @@ public class GCTapjoy : MonoBehaviourSingleton<GCTapjoy>
 			{
 				if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
 				{
-					Dictionary<string, string> dictionary = new Dictionary<string, string>();
-					TapjoyPlugin.RequestTapjoyConnect(AppIDs.TapjoyID, AppIDs.TapjoySecretKey, dictionary);
+					Dictionary<string, string> connect_flags = new Dictionary<string, string>();
+					TapjoyPlugin.RequestTapjoyConnect(AppIDs.TapjoyID, AppIDs.TapjoySecretKey, connect_flags);
 				}
 			}
 			catch (Exception)
@@ -109,12 +109,12 @@ public class GCTapjoy : MonoBehaviourSingleton<GCTapjoy>
 		{
 			// Fires only on the pass where the index is 3, so it reaches listeners at most once
 			// per show.
-			if (m_pending_warning && m_poll_index == 3)
+			if (m_pending_warning && m_poll_index == POLL_FAIL_INDEX)
 			{
 				m_pending_warning = false;
-				if (GCTapjoy.on_no_tapjoy_offers_completed_event != null)
+				if (on_no_tapjoy_offers_completed_event != null)
 				{
-					GCTapjoy.on_no_tapjoy_offers_completed_event();
+					on_no_tapjoy_offers_completed_event();
 				}
 			}
 			if (++m_poll_index < POLL_RATE.Length)
@@ -155,9 +155,9 @@ public class GCTapjoy : MonoBehaviourSingleton<GCTapjoy>
 	{
 		// The saved total grows before listeners run, so a later poll reading 150 yields 0.
 		LifeTimeTapjoyPoints += points;
-		if (GCTapjoy.on_tapjoy_award_points_event != null)
+		if (on_tapjoy_award_points_event != null)
 		{
-			GCTapjoy.on_tapjoy_award_points_event(points);
+			on_tapjoy_award_points_event(points);
 		}
 	}
 
@@ -213,7 +213,7 @@ public class GCTapjoy : MonoBehaviourSingleton<GCTapjoy>
 	{
 		DeviceUtilities.OnAdvertiserIDObtained -= on_advertiser_id_obtained_listener;
 		// The saved total is per advertiser ID, so a new ID starts a fresh baseline.
-		m_lifetime_save_key = "GCTapjoy::LifeTimeTapjoyPoints::" + id;
+		m_lifetime_save_key = LIFETIME_TAPJOY_POINTS_SAVE_KEY + "::" + id;
 	}
 
 	private void Awake()
