@@ -68,17 +68,17 @@ public class GCVideoAds : MonoBehaviourSingleton<GCVideoAds>
 
 	private void on_video_completed_listener(int points)
 	{
-		if (GCVideoAds.on_video_completed_event != null)
+		if (on_video_completed_event != null)
 		{
-			GCVideoAds.on_video_completed_event(points);
+			on_video_completed_event(points);
 		}
 	}
 
 	private void on_video_aborted_listener()
 	{
-		if (GCVideoAds.on_video_aborted_event != null)
+		if (on_video_aborted_event != null)
 		{
-			GCVideoAds.on_video_aborted_event();
+			on_video_aborted_event();
 		}
 	}
 
