@@ -192,8 +192,7 @@ public class InputHandler : MonoBehaviourSingleton<InputHandler>
 
         if (InputState.None != InputState)
         {
-            Vector2 position = get_input_coordinates();
-            InputPosition = position;
+            InputPosition = get_input_coordinates();
         }
     }
 
@@ -209,7 +208,7 @@ public class InputHandler : MonoBehaviourSingleton<InputHandler>
     private void Update()
     {
         if (Application.platform == RuntimePlatform.Android ||
-            Application.isEditor == true)
+            Application.isEditor)
         {
             if (null != on_android_back_button_event && Input.GetKeyUp(KeyCode.Escape))
             {
