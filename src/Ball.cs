@@ -349,7 +349,7 @@ public class Ball : MovingObjectBase, IPoolResource
 		}
 		else
 		{
-            var normal = MonoBehaviourSingleton<Paddle>.Instance.get_impact_normal((Vector2) Position);
+            var normal = MonoBehaviourSingleton<Paddle>.Instance.get_impact_normal(Position);
 			m_base_velocity = normal * m_speed;
             
             // Adjustment runs before the angle constraint so the random or assisted nudge can
@@ -536,8 +536,8 @@ public class Ball : MovingObjectBase, IPoolResource
 		if (cell_forward != null && (cell_forward.WorldObject != null || cell_forward.PendingWorldObject != null))
 		{
 			// Reject hitting a cell directly forward if the cell has a world object
-			int layerMask = 1 << LayerDefinitions.WorldObject;
-			RaycastHit2D hit = Physics2D.CircleCast((Vector2)Position + velocity_normalized * 0.01f, m_radius, velocity_normalized, STUCK_DISTANCE_THRESHOLD, layerMask);
+			int layer_mask = 1 << LayerDefinitions.WorldObject;
+			RaycastHit2D hit = Physics2D.CircleCast((Vector2)Position + velocity_normalized * 0.01f, m_radius, velocity_normalized, STUCK_DISTANCE_THRESHOLD, layer_mask);
 
 			if (hit.collider != null)
 			{
