@@ -188,26 +188,26 @@ public class BallManager : MonoBehaviourSingleton<BallManager> {
 
 		if (InputHandler.Instance.InputState == InputState.Hold ||
 			InputHandler.Instance.InputState == InputState.Drag) {
-			Vector2 v = InputHandler.Instance.InputPosition - (Vector2)Paddle.Instance.LaunchTransformCenter.position;
+			Vector2 launch_vector = InputHandler.Instance.InputPosition - (Vector2)Paddle.Instance.LaunchTransformCenter.position;
 
 			if (BallState == BallState.DirectLaunch) {
 				// Dragging back across the threshold hides the preview and cancels the pending
 				// launch until the touch returns.
-				m_accept_launch_input = (v.y >= m_min_launch_touch_y);
+				m_accept_launch_input = (launch_vector.y >= m_min_launch_touch_y);
 				m_ball_trajectory.gameObject.SetActive (m_accept_launch_input);
 
 				if (m_accept_launch_input) {
-					m_ball_trajectory.set_direction (new Vector2 (v.x, v.y));
+					m_ball_trajectory.set_direction (new Vector2 (launch_vector.x, launch_vector.y));
                 }
             }
 			else if (BallState == BallState.InverseLaunch) {
-				m_accept_launch_input = (v.y < -m_min_launch_touch_y);
+				m_accept_launch_input = (launch_vector.y < -m_min_launch_touch_y);
 				m_ball_trajectory.gameObject.SetActive (m_accept_launch_input);
 
 				if (m_accept_launch_input) {
 					// The preview is drawn mirrored, matching the negated vector the ball will
 					// actually be launched with.
-					m_ball_trajectory.set_direction (new Vector2 (-v.x, -v.y));
+					m_ball_trajectory.set_direction (new Vector2 (-launch_vector.x, -launch_vector.y));
 				}
 			}
 		}
