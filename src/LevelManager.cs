@@ -461,14 +461,14 @@ public class LevelManager : MonoBehaviourSingleton<LevelManager>
 
         LevelBase.on_all_objectives_complete_event += on_all_objectives_complete_listener;
         LevelCelebration.on_level_celebration_complete_event += on_level_celebration_complete_listener;
-		global::LevelLock.on_level_lock_unlocked_event += on_level_lock_unlocked_listener;
+		LevelLock.on_level_lock_unlocked_event += on_level_lock_unlocked_listener;
     }
 
 	[Serializable]
 	private class LevelTypeRequirement
 	{
 		[SerializeField] private int       m_required_progression_index = 0;
-		[SerializeField] private LevelType m_level_type                 = global::LevelType.Invalid;
+		[SerializeField] private LevelType m_level_type                 = LevelType.Invalid;
 
 		public LevelType LevelType
 		{
