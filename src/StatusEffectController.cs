@@ -183,10 +183,10 @@ public class StatusEffectController
     [SerializeField]
     private StatusEffectDescription[] m_status_effect_descriptions = null;
     /// <summary>
-    /// Indexed by StatusEffectSource, so every source value used must be below 10; there is one
-    /// slot per source.
+    /// Indexed by StatusEffectSource, so every source value used must be below NumSources; there is
+    /// one slot per source.
     /// </summary>
-    private StatusEffect[] m_status_effects = new StatusEffect[10];
+    private StatusEffect[] m_status_effects = new StatusEffect[(int)StatusEffectSource.NumSources];
 
     public StatusEffectType apply_projectile_effect(ProjectileEffectTypeDescription projectile_effect)
     {
