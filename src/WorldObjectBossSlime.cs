@@ -115,9 +115,9 @@ public class WorldObjectBossSlime : WorldObjectBossSlimeBase
         Cell search_cell = LevelCells.get_cell(Position);
 
         int column_index_from_left = search_cell.Column;
-        // Columns left free to the right of the boss, from a width of 14 less its own width. For
+        // Columns left free to the right of the boss, from the grid's width less its own width. For
         // example, a 3-wide boss at column 4 gives 14-3-4 = 7.
-        int column_index_from_right = 14 - this.NumColumns - search_cell.Column;
+        int column_index_from_right = LevelCells.NUM_COLUMNS - NumColumns - search_cell.Column;
 
         WorldObjectBossSlimeDoppelganger left_doppelganger = null;
         WorldObjectBossSlimeDoppelganger right_doppelganger = null;
