@@ -10,7 +10,7 @@ public class WorldObjectSaveDataCommon
 {
     [SerializeField]
     [HideInInspector]
-    protected int m_resource_id = -1;
+    protected int m_resource_id = ResourceID.INVALID_ID;
 
     [SerializeField]
     [HideInInspector]

@@ -56,15 +56,15 @@ public class WorldObjectSaveDataSpawnable : WorldObjectSaveDataCommon
     [Conditional("UNITY_EDITOR")]
     public void refresh_resource_id()
     {
-        // Without both a type and a footprint no id can be looked up, so the id is reset to -1.
-        if (this.WorldObjectType == WorldObjectType.Invalid || this.Footprint == Footprint.Invalid)
+        // Without both a type and a footprint no id can be looked up, so the id is reset to none.
+        if (WorldObjectType == WorldObjectType.Invalid || Footprint == Footprint.Invalid)
         {
-            m_resource_id = -1;
+            m_resource_id = ResourceID.INVALID_ID;
             return;
         }
 
-        ResourceID resource_id = MonoBehaviourSingleton<WorldObjectManager>.Instance.fetch_resource_id(this.WorldObjectType, this.Footprint);
-        // A failed lookup also stores -1 rather than keeping the previous id.
-        m_resource_id = resource_id != null ? resource_id.ID : -1;
+        ResourceID resource_id = MonoBehaviourSingleton<WorldObjectManager>.Instance.fetch_resource_id(WorldObjectType, Footprint);
+        // A failed lookup also stores none rather than keeping the previous id.
+        m_resource_id = resource_id != null ? resource_id.ID : ResourceID.INVALID_ID;
     }
 }
