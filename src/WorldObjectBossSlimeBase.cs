@@ -295,11 +295,11 @@ public class WorldObjectBossSlimeBase : WorldObjectEnemy, IWorldObjectSpawner
             }
         }
         
-        foreach (WorldObjectEnemy fwo in minions_to_absorb)
+        foreach (WorldObjectEnemy minion in minions_to_absorb)
         {
             // Absorbed minions are made to fire at the boss. The listener below treats a
             // projectile reaching VisualTransform as a hit on this boss.
-            fwo.set_ai_state(AIStateType.LaunchProjectile);
+            minion.set_ai_state(AIStateType.LaunchProjectile);
         }
 
         if (m_ai_state_machine != null && minions_to_absorb.Count > 0)

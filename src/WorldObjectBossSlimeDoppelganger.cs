@@ -46,7 +46,7 @@ public class WorldObjectBossSlimeDoppelganger : WorldObjectBossSlimeBase
         {
             // Values above Vitality are dropped, not clamped, so a heal past max HP changes
             // nothing.
-            if (value > ((int)Vitality))
+            if (value > (int)Vitality)
                 return;
 
             s_current_doppleganger_hp = value;
