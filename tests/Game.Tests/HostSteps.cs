@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Steps the job tests share: host commands typed as a player would, and what shows.
+/// Steps the scene tests share: host commands typed as a player would, and what shows.
 /// </summary>
 public static class HostSteps
 {

@@ -6,10 +6,10 @@ using Xunit;
 using static HostSteps;
 
 /// <summary>
-/// Jobs 10-13 and 16 (lives, store, sales and offers, level locks, rewarded video and offer wall),
+/// Lives, the store, sales and offers, level locks, rewarded video and the offer wall,
 /// played on the host's scene as a player would.
 /// </summary>
-public class JobsStoreTests
+public class SceneStoreTests
 {
 	static PlayerResourceManager s_resources { get { return MonoBehaviourSingleton<PlayerResourceManager>.Instance; } }
 

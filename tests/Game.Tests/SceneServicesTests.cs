@@ -6,10 +6,10 @@ using Xunit;
 using static HostSteps;
 
 /// <summary>
-/// Jobs 14, 15, 17, 18, 19 and 23 (notifications, metrics, social, settings, kingdoms and story, save and resume),
+/// Notifications, metrics, social, settings, kingdoms and story, save and resume,
 /// played on the host's scene as a player would.
 /// </summary>
-public class JobsServicesTests
+public class SceneServicesTests
 {
 	static void start(string folder)
 	{

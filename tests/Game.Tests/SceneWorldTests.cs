@@ -4,16 +4,16 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Jobs 8 (enemies, projectiles, boss), 9 (loot) and 22 (level editor), played on the host's scene.
+// Enemies, projectiles and the boss, loot and the level editor, played on the host's scene.
 [Collection("Engine")]
-public class JobsWorldTests
+public class SceneWorldTests
 {
 	const float STEP = 1f / 60f;
 
 	#region Helpers
 	static void start_host()
 	{
-		HostScene.start(Path.Combine(Path.GetTempPath(), "jobs-world-" + Guid.NewGuid().ToString("N")));
+		HostScene.start(Path.Combine(Path.GetTempPath(), "scene-world-" + Guid.NewGuid().ToString("N")));
 		// The save's load closes every popup shown before it.
 		EngineHost.Run(0.1f, STEP);
 	}

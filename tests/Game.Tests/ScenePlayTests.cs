@@ -5,10 +5,10 @@ using Xunit;
 using static HostSteps;
 
 /// <summary>
-/// Jobs 6, 7, 20 and 21 (pause and quit, power-ups, tutorials, dynamic difficulty; a level played again after a loss
-/// is in JobTests), played on the host's scene with example/Program's commands as a player would.
+/// Pause and quit, power-ups, tutorials and dynamic difficulty (a level played again after a loss is in
+/// SceneLevelTests), played on the host's scene with example/Program's commands as a player would.
 /// </summary>
-public class JobsPlayTests
+public class ScenePlayTests
 {
 	static PowerUpBase power_up(PlayerResourceType type)
 	{

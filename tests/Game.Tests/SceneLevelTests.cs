@@ -6,10 +6,10 @@ using Xunit;
 using static HostSteps;
 
 /// <summary>
-/// Jobs 1 to 5 from the host's main scene, typed as a player would act (example/Program's commands), and the
-/// dynamic difficulty (job 21) of a level played again after a loss.
+/// The host's main scene, typed as a player would act (example/Program's commands): start, the map, a level played,
+/// won and lost, and the dynamic difficulty of a level played again after a loss.
 /// </summary>
-public class JobTests
+public class SceneLevelTests
 {
 	[Fact]
 	public void start_loads_the_save_counts_the_session_and_shows_the_login_screen_then_the_map()
