@@ -116,15 +116,15 @@ public static class Program
 		return false;
 	}
 
-	static List<MonoBehaviour> targets_of(MonoBehaviour ui, string handler, int arguments)
+	static List<MonoBehaviour> targets_of(MonoBehaviour ui, string handler, int num_arguments)
 	{
-		return new List<MonoBehaviour>(ui.GetComponentsInChildren<MonoBehaviour>()).FindAll(x => handler_of(x, handler, arguments) != null);
+		return new List<MonoBehaviour>(ui.GetComponentsInChildren<MonoBehaviour>()).FindAll(x => handler_of(x, handler, num_arguments) != null);
 	}
 
-	static MethodInfo handler_of(MonoBehaviour target, string handler, int arguments)
+	static MethodInfo handler_of(MonoBehaviour target, string handler, int num_arguments)
 	{
 		MethodInfo method = target.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
-		return method != null && method.GetParameters().Length == arguments ? method : null;
+		return method != null && method.GetParameters().Length == num_arguments ? method : null;
 	}
 
 	/// <summary>
