@@ -68,13 +68,12 @@ public abstract class ProductIAP : ProductBase
 	{
 		get
 		{
-			float num = (float)Amount * MonoBehaviourSingleton<ProductManager>.Instance.calculate_price_per_currency_premium();
-			GiftWithPurchase[] gifts = Gifts;
-			foreach (GiftWithPurchase giftWithPurchase in gifts)
+			float appraisal = Amount * MonoBehaviourSingleton<ProductManager>.Instance.calculate_price_per_currency_premium();
+			foreach (GiftWithPurchase gift in Gifts)
 			{
-				num += giftWithPurchase.appraise();
+				appraisal += gift.appraise();
 			}
-			return num;
+			return appraisal;
 		}
 	}
 
@@ -107,31 +106,31 @@ public abstract class ProductIAP : ProductBase
 		{
 			return 0f;
 		}
-		IAPOffer iAPOffer = IAPHelper.get_offer(SaleName);
-		if (iAPOffer == null)
+		IAPOffer sale_offer = IAPHelper.get_offer(SaleName);
+		if (sale_offer == null)
 		{
 			return 0f;
 		}
-		IAPOffer iAPOffer2 = IAPHelper.get_offer(OfferName);
-		if (iAPOffer2 == null)
+		IAPOffer normal_offer = IAPHelper.get_offer(OfferName);
+		if (normal_offer == null)
 		{
 			return 0f;
 		}
-		int value = 0;
-		Dictionary<string, int> consumable_info = iAPOffer.consumable_info;
-		if (!consumable_info.TryGetValue(OfferKey, out value))
+		int sale_amount = 0;
+		Dictionary<string, int> consumable_info = sale_offer.consumable_info;
+		if (!consumable_info.TryGetValue(OfferKey, out sale_amount))
 		{
 			return 0f;
 		}
-		int value2 = 0;
-		consumable_info = iAPOffer2.consumable_info;
-		if (!consumable_info.TryGetValue(OfferKey, out value2))
+		int normal_amount = 0;
+		consumable_info = normal_offer.consumable_info;
+		if (!consumable_info.TryGetValue(OfferKey, out normal_amount))
 		{
 			return 0f;
 		}
 		// Extra share of the sale pack over the normal pack. Example: sale 150, normal 100, gives
 		// 0.5. A normal amount of zero divides by zero.
-		return (float)(value - value2) / (float)value2;
+		return (float)(sale_amount - normal_amount) / normal_amount;
 	}
 
 	private void on_purchase_successful_listener(IAPOffer offer)
