@@ -78,7 +78,7 @@ public abstract class ProductBase : MonoBehaviour, ISortable
 	{
 		get
 		{
-			return ((UnityEngine.Object)this).ToString();
+			return ToString();
 		}
 	}
 
@@ -170,10 +170,9 @@ public abstract class ProductBase : MonoBehaviour, ISortable
 	/// </summary>
 	public virtual void finalize_purchase()
 	{
-		GiftWithPurchase[] gifts = Gifts;
-		foreach (GiftWithPurchase giftWithPurchase in gifts)
+		foreach (GiftWithPurchase gift in Gifts)
 		{
-			giftWithPurchase.activate();
+			gift.activate();
 		}
 		if (IsOnSale)
 		{
@@ -185,9 +184,9 @@ public abstract class ProductBase : MonoBehaviour, ISortable
 			NumPurchasesNoSale++;
 			LastPurchaseDateNoSale = Main.LastConfirmedDate;
 		}
-		if (ProductBase.on_purchased_event != null)
+		if (on_purchased_event != null)
 		{
-			ProductBase.on_purchased_event(this);
+			on_purchased_event(this);
 		}
 	}
 
