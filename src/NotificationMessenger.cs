@@ -14,7 +14,7 @@ public class NotificationMessenger : Notification
         {
             // The name is built from the type's number padded to two digits, so each type keeps
             // one stable name.
-            return ("Notification" + ((int)m_notification_type).ToString("00"));
+            return "Notification" + ((int)m_notification_type).ToString("00");
         }
     }
 
@@ -40,7 +40,7 @@ public class NotificationMessenger : Notification
     {
         get
         {
-              return GameNotification.AlertBodyText;
+            return GameNotification.AlertBodyText;
         }
     }
 
