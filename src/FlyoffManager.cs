@@ -79,9 +79,9 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager>
 	
 	public void toggle_all_depths(bool visible)
 	{
-		this.toggle_depth(FlyoffDepth.Popups, visible);
-		this.toggle_depth(FlyoffDepth.Screens, visible);
-		this.toggle_depth(FlyoffDepth.World, visible);
+		toggle_depth(FlyoffDepth.Popups, visible);
+		toggle_depth(FlyoffDepth.Screens, visible);
+		toggle_depth(FlyoffDepth.World, visible);
 	}
 	
 	public void register_duration(Type type, float duration)
@@ -206,7 +206,7 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager>
 				flyoffs = new List<FlyoffBase>(20);
 				m_active_flyoffs_resource[player_resource_type] = flyoffs;
 			}
-			flyoffs.Add(flyoff as FlyoffBase);
+			flyoffs.Add(flyoff);
 		}
 		
 		if (!m_active_flyoffs.TryGetValue(typeof(T), out flyoffs))
@@ -214,7 +214,7 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager>
 			flyoffs = new List<FlyoffBase>(20);
 			m_active_flyoffs[typeof(T)] = flyoffs;
 		}
-		flyoffs.Add(flyoff as FlyoffBase);
+		flyoffs.Add(flyoff);
 		
 		flyoff.play(options);
 		
@@ -382,7 +382,7 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager>
 		GameHelper.add_child_to_parent(flyoff.transform, m_panel_transforms[flyoff.Depth], true);
 		NGUITools.SetActive(flyoff, false);
 		
-		on_flyoff_dimsiss_listener(flyoff);
+		on_flyoff_dismiss_listener(flyoff);
 		
 		return flyoff;
 	}
@@ -391,7 +391,7 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager>
 
 #region Handlers
 	
-	private void on_flyoff_dimsiss_listener(FlyoffBase flyoff)
+	private void on_flyoff_dismiss_listener(FlyoffBase flyoff)
 	{
 		// Only flyoffs that still sit under their depth panel go back to the pool; a reparented
 		// one is dropped from tracking by being ignored here.
@@ -470,7 +470,7 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager>
 		// Handlers are attached here and never removed, so this object is expected to live as long
 		// as the game.
 		MonoBehaviourSingleton<FlyoffManager>.Instance = this;
-		FlyoffBase.on_dismiss_event += on_flyoff_dimsiss_listener;
+		FlyoffBase.on_dismiss_event += on_flyoff_dismiss_listener;
 		LevelManager.on_level_setup_start_event += on_level_setup_start_listener;
 		
 		m_panel_transforms[FlyoffDepth.Popups] = m_panel_transform_popups;
