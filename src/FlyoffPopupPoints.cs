@@ -21,10 +21,10 @@ public class FlyoffPopupPoints : FlyoffBase
 	/// </summary>
 	protected override bool on_finished()
 	{
-		foreach (var particle_systems in m_particle_systems)
+		foreach (var particle_system in m_particle_systems)
 		{
-			particle_systems.Stop();
-			particle_systems.Clear();
+			particle_system.Stop();
+			particle_system.Clear();
 		}
 		
 		return base.on_finished();
