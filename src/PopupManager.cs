@@ -50,7 +50,7 @@ public class PopupManager : MonoBehaviourSingleton<PopupManager>
 			}
 		}
 		// Also counts popups under the root that are active but not on the stack.
-		return this.is_active<PopupBase>();
+		return is_active<PopupBase>();
 	}
 
 	public PopupBase debug_get_top_popup()
@@ -98,7 +98,7 @@ public class PopupManager : MonoBehaviourSingleton<PopupManager>
 
 	public void show_pending_popups()
 	{
-		if(this.is_any_active() || MonoBehaviourSingleton<TutorialManager>.Instance.is_any_active())
+		if(is_any_active() || MonoBehaviourSingleton<TutorialManager>.Instance.is_any_active())
 		{
 			return;
 		}
@@ -234,7 +234,7 @@ public class PopupManager : MonoBehaviourSingleton<PopupManager>
 
 		// The faded background stays on while any popup, including one raised by pending popups,
 		// is showing.
-		if(this.is_active<PopupBase>())
+		if(is_active<PopupBase>())
 		{
 			yield break;
 		}
@@ -242,7 +242,7 @@ public class PopupManager : MonoBehaviourSingleton<PopupManager>
 		show_pending_popups();
 
 		yield return new WaitForFixedUpdate();
-		if(this.is_active<PopupBase>())
+		if(is_active<PopupBase>())
 		{
 			yield break;
 		}
