@@ -350,7 +350,7 @@ public class PopupManager : MonoBehaviourSingleton<PopupManager>
 	}
 
 	//----------------------------------------------------------------------
-	private void on_load_game_state_started_event()
+	private void on_load_game_state_started_listener()
 	{
 		dismiss_all();
 
@@ -588,7 +588,7 @@ public class PopupManager : MonoBehaviourSingleton<PopupManager>
 		PopupBase.on_popup_dismiss_event 								+= on_popup_dismiss_listener;
 		PopupConfirmation.editor_on_popup_confirmation_confirm_event 	+= editor_on_popup_confirmation_confirm_listener;
 		PopupConfirmation.editor_on_popup_confirmation_decline_event 	+= editor_on_popup_confirmation_decline_listener;
-		SaveSystem.on_load_game_state_started_event 					+= on_load_game_state_started_event;
+		SaveSystem.on_load_game_state_started_event 					+= on_load_game_state_started_listener;
 		ScreenBase.on_screen_dismiss_event 								+= on_screen_dismiss_listener;
 		SessionManager.OnApplicationResumeEvent 						+= on_application_resume_listener;
 		StarterPack.on_starter_pack_initialized_event 					+= on_starter_pack_initialized_listener;
