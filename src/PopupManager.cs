@@ -407,7 +407,7 @@ public class PopupManager : MonoBehaviourSingleton<PopupManager>
 				{
 					get<PopupLevelLose>().show();
 				}
-				else if(MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel.ObjectivesProgress >= 0.9f)
+				else if(MonoBehaviourSingleton<LevelManager>.Instance.CurrentLevel.ObjectivesProgress >= PopupSoClose.OBJECTIVE_PERCENT)
 				{
 					get<PopupSoClose>().show();
 				}
