@@ -22,7 +22,7 @@ public class PopupGenericMessage : PopupBase
 	{
 		// The popup is shown before the text is set. Subclass on_show_start code that clears state
 		// therefore runs before the labels are filled.
-		this.show();
+		show();
 		
 		// The title label is optional. The message text goes to every label in m_message_label.
 		if(m_title_label != null)

@@ -38,7 +38,7 @@ public class PopupLevelComplete : PopupBase
 		base.on_show_start();
 
 		// Facebook
-		if(MonoBehaviourSingleton<GCFacebookManager>.Instance.IsLoggedIn == true)
+		if(MonoBehaviourSingleton<GCFacebookManager>.Instance.IsLoggedIn)
 		{
             NGUITools.SetActive(m_panel_display_facebook, true);
             UIHelper.play_tween(m_tween_display_facebook, true);

@@ -45,7 +45,7 @@ public abstract class ScreenBase : UIBase {
 	// MonoBehaviourExt.
 	protected override void on_load_game_state_finished_listener(bool success) {
 		base.on_load_game_state_finished_listener(success);
-		this.refresh();
+		refresh();
 	}
 	/// <summary>
 	/// Starting a level closes every screen.
