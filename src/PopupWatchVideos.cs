@@ -103,7 +103,7 @@ public class PopupWatchVideos : PopupBase {
 		NGUITools.SetActive(m_display_get_started, m_current_multiplier == 0);
 		NGUITools.SetActive(m_display_in_progress, m_current_multiplier != 0);
 		int count = count_num_to_watch();
-		m_label_progress.text = ((count > 1) ? $"{count} videos to go!" : "1 video to go!");
+		m_label_progress.text = count > 1 ? $"{count} videos to go!" : "1 video to go!";
 		m_label_amount.text = StringDefinitions.build_string(PlayerResourceType.CurrencyPremium, ABVariables.VIDEO_CURRENCY_PREMIUM_REWARD_AMOUNT.Value, 0);
 		for (int i = 0; i < m_displays_multiplier.Length; i++)
 		{
@@ -173,7 +173,7 @@ public class PopupWatchVideos : PopupBase {
 		m_particle_system_slider.Play();
 		// The slider only animates the base share; the bonus share is shown separately on
 		// m_slider_bonus below.
-		float target = m_slider_points.value + (float)m_base_points / (float)m_points_per_currency_premium;
+		float target = m_slider_points.value + (float)m_base_points / m_points_per_currency_premium;
 		// Overflow past a full bar is carried into the next bar after the reward. Example: 0.8 +
 		// 0.3 gives target 1.1 and remainder 0.1.
 		float remainder = Mathf.Max(0f, target - 1f);
@@ -190,7 +190,7 @@ public class PopupWatchVideos : PopupBase {
 			m_slider_bonus.value = m_slider_points.value;
 			StartCoroutine(flyoff_points_coroutine(bonus_points, true));
 			yield return new WaitForSeconds(flyoff_duration);
-			target = m_slider_points.value + (float)bonus_points / (float)m_points_per_currency_premium;
+			target = m_slider_points.value + (float)bonus_points / m_points_per_currency_premium;
 			remainder = Mathf.Max(0f, target - 1f);
 			yield return StartCoroutine(update_slider_coroutine(m_slider_bonus, target));
 			if (target >= 1f)
@@ -232,7 +232,7 @@ public class PopupWatchVideos : PopupBase {
 			BezierPath.Options bezier_options = new BezierPath.Options
 			{
 				Start = m_display_button.transform,
-				End = (bonus ? m_flyoff_destination_points_bonus : m_flyoff_destination_points),
+				End = bonus ? m_flyoff_destination_points_bonus : m_flyoff_destination_points,
 				IsEndMoving = true
 			};
 			Choreography.Options choreography_options = new Choreography.Options
