@@ -66,8 +66,8 @@ public class PopupPlayerResourceInfo : PopupConfirmation
 	private string build_title()
 	{
 		// Passing int.MaxValue asks build_plurality for the plural form of the name.
-		string t = StringDefinitions.build_plurality(m_resource_type, int.MaxValue);
-		return m_not_enough ? string.Format("Not Enough {0}!", t) : t;
+		string plural_name = StringDefinitions.build_plurality(m_resource_type, int.MaxValue);
+		return m_not_enough ? string.Format("Not Enough {0}!", plural_name) : plural_name;
 	}
 	
 	private string build_message()
