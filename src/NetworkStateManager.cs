@@ -3,13 +3,18 @@ using UnityEngine;
 
 /// <summary>
 /// Connectivity from Application.internetReachability, with an event when it changes, and the
-/// trusted date, answered on the next frame from the time server. A hidden object polls.
+/// trusted date, answered from the time server after a round trip. A hidden object polls.
 /// </summary>
 public static class NetworkStateManager
 {
+	#region Constants
+	const float ROUND_TRIP_SECONDS = 0.1f;
+	#endregion
+
 	#region Attributes
 	static Action<bool> s_on_connected;
 	static bool s_date_query_pending;
+	static float s_date_query_time;
 	static Poller s_poller;
 	#endregion
 
@@ -27,6 +32,7 @@ public static class NetworkStateManager
 	{
 		ensure_poller();
 		s_date_query_pending = true;
+		s_date_query_time = Time.realtimeSinceStartup;
 	}
 	/// <summary>
 	/// Drops a date query still waiting for its answer.
@@ -63,7 +69,7 @@ public static class NetworkStateManager
 					s_on_connected(connected);
 			}
 
-			if (s_date_query_pending && connected)
+			if (s_date_query_pending && connected && Time.realtimeSinceStartup - s_date_query_time >= ROUND_TRIP_SECONDS)
 			{
 				s_date_query_pending = false;
 				if (on_date_set_event != null)

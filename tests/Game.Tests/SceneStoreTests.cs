@@ -177,6 +177,23 @@ public class SceneStoreTests
 	}
 
 	[Fact]
+	public void a_running_starter_pack_is_offered_again_over_the_login_screen_at_a_restart()
+	{
+		string folder = new_save_folder();
+		start_on_map(folder);
+		s_resources.remove_amount(PlayerResourceType.Lives, 1, PlayerResourceSource.LevelSetup);
+		EngineHost.Quit();
+
+		// The start-up load closes what is showing; the pack follows the date reply and stays.
+		HostScene.start(folder);
+		run("wait 1");
+		Assert.True(popup<PopupStarterPack>().IsShowing);
+		run("wait 1");
+		Assert.NotNull(showing<PopupStarterPack>());
+		Assert.NotNull(showing<ScreenLogin>());
+	}
+
+	[Fact]
 	public void a_sale_that_ends_unused_counts_as_ignored_and_a_premium_purchase_during_one_resets_the_count()
 	{
 		start_on_map();
